@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using Survival.Views.UIView;
+
+namespace MainScreen
+{
+    public class PremiumWindowNew : Acme.Gui.Abstractions.AbstractWindowPrefab
+    {
+        public override void Unlisten()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Construct.Model
+{
+	public class FindConstructionPlace : Signal<string, FindConstructionPlace>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace DefaultNamespace.ModernShop.Banners
+{
+    public enum ModernShopBannerType
+    {
+        Premium
+    }
+}

@@ -1,0 +1,10 @@
+namespace DefaultNamespace
+{
+    internal enum Orientation
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,9 @@
+namespace DefaultNamespace.Survival.Ai.Enemy
+{
+    public enum TypeEndAction
+    {
+        Done,
+        Fail,
+        AddAction
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dialogs.Enums
+{
+    public enum DialogType
+    {
+        Default,
+        Telephone
+    }
+}

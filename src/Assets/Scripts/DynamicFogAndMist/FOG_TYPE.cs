@@ -1,0 +1,14 @@
+namespace DynamicFogAndMist
+{
+    public enum FOG_TYPE
+    {
+        DesktopFogWithSkyHaze,
+        MobileFogWithSkyHaze,
+        MobileFogOnlyGround,
+        DesktopFogPlusWithSkyHaze,
+        MobileFogSimple,
+        MobileFogBasic,
+        MobileFogOrthogonal,
+        DesktopFogPlusOrthogonal
+    }
+}

@@ -1,0 +1,12 @@
+namespace InteractableInterface.Models
+{
+    public enum InteractableHandForcedDirection
+    {
+        None,
+        Left,
+        Right,
+        Up,
+        Down,
+        FromParentCenter
+    }
+}

@@ -1,0 +1,8 @@
+namespace InteractableInterface.Models
+{
+    public enum InteractableViewType
+    {
+        Square,
+        Circle
+    }
+}

@@ -1,0 +1,13 @@
+namespace InteractionObjects.Model
+{
+    public enum InteractionRules
+    {
+        NothingDo,
+        Take,
+        Give,
+        EnterArea,
+        Dialog,
+        PopUp,
+        LongUnlock
+    }
+}

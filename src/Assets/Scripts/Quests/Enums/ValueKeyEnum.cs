@@ -1,0 +1,10 @@
+namespace Quests.Enums
+{
+    public enum ValueKeyEnum
+    {
+        Total,
+        Average,
+        Count,
+        Last
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Ai.Components.Interfaces
+{
+    public interface IDamage
+    {
+        bool Damage(float damage);
+    }
+}

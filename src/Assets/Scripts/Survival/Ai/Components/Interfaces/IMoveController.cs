@@ -1,0 +1,9 @@
+namespace Survival.Ai.Components.Interfaces
+{
+    public interface IMoveController
+    {
+        bool InMove { set; }
+
+        void CheckMoveActity();
+    }
+}

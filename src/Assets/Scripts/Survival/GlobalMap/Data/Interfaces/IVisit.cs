@@ -1,0 +1,7 @@
+namespace Survival.GlobalMap.Data.Interfaces
+{
+    public interface IVisit
+    {
+        bool Visit();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Survival.GlobalMap.Data
+{
+    public enum Position
+    {
+        Anchor,
+        Island,
+        ToIsland,
+        ToAnchor
+    }
+}

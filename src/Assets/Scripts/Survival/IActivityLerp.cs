@@ -1,0 +1,10 @@
+namespace Survival
+{
+    public interface IActivityLerp : IActivityOld
+    {
+        bool IsUse();
+        float Press();
+        void Release();
+        void NotActual();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Survival.Interfaces
+{
+    public interface IUseActivity
+    {
+        bool IsHand();
+        void Use();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Survival.Islands.Data
+{
+    [Serializable]
+    public enum IconScale
+    {
+        Normal,
+        Large
+    }
+}

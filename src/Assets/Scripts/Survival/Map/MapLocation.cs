@@ -1,0 +1,11 @@
+namespace Survival.Map
+{
+    public enum MapLocation
+    {
+        Raft,
+        House,
+        Temple,
+        Boat,
+        Islands
+    }
+}

@@ -1,0 +1,12 @@
+namespace Survival.Models
+{
+    public enum ToolsAudioState
+    {
+        None,
+        InAction,
+        Action,
+        DoneOutAction,
+        Attack,
+        FailOutAction
+    }
+}

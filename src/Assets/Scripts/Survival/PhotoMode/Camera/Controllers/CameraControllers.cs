@@ -1,0 +1,7 @@
+namespace Survival.PhotoMode.Camera.Controllers
+{
+    public enum CameraControllers
+    {
+        Sphere
+    }
+}

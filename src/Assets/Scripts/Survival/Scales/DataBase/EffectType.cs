@@ -1,0 +1,12 @@
+namespace Survival.Scales.DataBase
+{
+    public enum EffectType
+    {
+        to,
+        up,
+        down,
+        maxLimit,
+        minLimit,
+        increment
+    }
+}

@@ -1,0 +1,8 @@
+namespace Survival.Scales.DataBase
+{
+    public enum EndType
+    {
+        signal,
+        time
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Scales.Interfaces
+{
+    public interface ICharacteristicRange : IMinMax
+    {
+        string State();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Survival.Scales.Interfaces
+{
+    public interface IMinMax
+    {
+        string Name { get; }
+        int Max { get; }
+        int Min { get; }
+    }
+}

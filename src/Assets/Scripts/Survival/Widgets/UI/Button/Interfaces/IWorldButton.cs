@@ -1,0 +1,7 @@
+namespace Survival.Widgets.UI.Button.Interfaces
+{
+    public interface IWorldButton
+    {
+        void OnClick();
+    }
+}

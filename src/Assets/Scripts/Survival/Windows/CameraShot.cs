@@ -1,0 +1,8 @@
+namespace Survival.Windows
+{
+    public enum CameraShot
+    {
+        Far,
+        Close
+    }
+}

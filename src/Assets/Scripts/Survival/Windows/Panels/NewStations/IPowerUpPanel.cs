@@ -1,0 +1,7 @@
+namespace Survival.Windows.Panels.NewStations
+{
+    public interface IPowerUpPanel
+    {
+        void Initialize(string bonusBefore, string bonusAfter, int currentLevel);
+    }
+}

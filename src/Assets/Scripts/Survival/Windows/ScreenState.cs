@@ -1,0 +1,14 @@
+namespace Survival.Windows
+{
+    public enum ScreenState
+    {
+        None,
+        Backpack,
+        Crafting,
+        Pause,
+        Swimming,
+        Station,
+        Opening,
+        Map
+    }
+}

@@ -1,0 +1,12 @@
+namespace Things.Enums
+{
+    public enum RecipeClass
+    {
+        Resources,
+        Tools,
+        Structures,
+        Consumables,
+        None,
+        DropContainers
+    }
+}

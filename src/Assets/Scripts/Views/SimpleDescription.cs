@@ -1,0 +1,40 @@
+using Other.UISupport;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using InteractableDescription.Enums;
+
+namespace InteractableDescription.Views
+{
+    public class SimpleDescription : BaseDescription
+    {
+        [SerializeField] private Text _title;
+        [SerializeField] private AutosizeLayoutTextRect _text;
+        private Coroutine _routine = null;
+
+        private bool _movable = false;
+
+        private Action _onHide = () => { };
+
+        public override DescriptionType Type { get { return DescriptionType.Simple; } }
+
+        public void Init(string title, string text, RectTransform target,
+            Action onHide = null, bool moveable = false)
+        {
+            _title.text = title;
+            _text.Text = text;
+            _onHide = onHide;
+            _target = target.position;
+            _moveable = moveable;
+
+            Active();
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+            if (_onHide != null)
+                _onHide();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VolumetricFogAndMist
+{
+    public enum COMPUTE_DEPTH_SCOPE
+    {
+        OnlyTreeBillboards,
+        EverythingInLayer,
+        TreeBillboardsAndTransparentObjects
+    }
+}

@@ -1,0 +1,8 @@
+namespace VolumetricFogAndMist
+{
+    public enum FOG_VOID_TOPOLOGY
+    {
+        Sphere,
+        Box
+    }
+}

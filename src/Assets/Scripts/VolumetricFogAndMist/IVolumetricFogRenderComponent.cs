@@ -1,0 +1,9 @@
+namespace VolumetricFogAndMist
+{
+    internal interface IVolumetricFogRenderComponent
+    {
+        VolumetricFog fog { get; set; }
+
+        void DestroySelf();
+    }
+}

@@ -1,0 +1,9 @@
+namespace VolumetricFogAndMist
+{
+    public enum LIGHTING_MODEL
+    {
+        Classic,
+        Natural,
+        SingleLight
+    }
+}

@@ -1,0 +1,9 @@
+namespace VolumetricFogAndMist
+{
+    public enum SPSR_BEHAVIOUR
+    {
+        AutoDetectInEditor,
+        ForcedOn,
+        ForcedOff
+    }
+}

@@ -1,0 +1,8 @@
+namespace VolumetricFogAndMist
+{
+    public enum SUN_SHADOWS_BAKE_MODE
+    {
+        Realtime,
+        Discrete
+    }
+}

@@ -1,0 +1,8 @@
+namespace VolumetricFogAndMist
+{
+    public enum TRANSPARENT_MODE
+    {
+        None,
+        Blend
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ColliderBarrierOld : MonoBehaviour
+{
+	private void Start()
+    {
+		Destroy(gameObject);
+    }
+}

@@ -1,0 +1,14 @@
+using Boat.Signals;
+using FloatSystem;
+using MovementSystem;
+using Save;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Views;
+using UnityEngine;
+using Zenject;
+
+public class BoatView : MonoBehaviour
+{
+
+}

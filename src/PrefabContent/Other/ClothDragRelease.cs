@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Survival.Views.Other
+{
+    public class ClothDragRelease : MonoBehaviour
+    {
+      
+    }
+}

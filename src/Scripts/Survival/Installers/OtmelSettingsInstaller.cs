@@ -1,0 +1,128 @@
+using Acme.AbTest;
+using Acme.Joys;
+using Acme.Localization.Controllers;
+using Construct.Model;
+using Construct.Model.Coordinates;
+using DropContainers.Resource;
+using Other.ScriptableObject;
+using Quests;
+using Setting.ScriptableObject;
+using Survival;
+using Survival.Ai.Enemy.Models;
+using Survival.Ai.Vehicles;
+using Survival.Controllers;
+using Survival.Drag;
+using Survival.Models;
+using Survival.Activities.Pickup;
+using Survival.Activities.PickupContainer;
+using Survival.Activities.Station;
+using Survival.Scales.Statuses;
+using Survival.Ux;
+using Survival.Weapon.Models;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.Audio;
+using Zenject;
+
+namespace Installers
+{
+	[CreateAssetMenu(menuName = "Settings/Otmel Settings", fileName = "OtmelSettings")]
+	public class OtmelSettingsInstaller : ScriptableObjectInstaller<SurvivalSettingsInstaller>
+	{
+		[Inject] private AbTestManager _abTest;
+		
+		[Header("Player")]
+		[SerializeField] private JoysPlayerSettings _player;
+		[SerializeField] private MovementControllerSettings _motion;
+		[SerializeField] private StatusesSettings _statusesSettings;
+		[SerializeField] private StartIngridients _startIngredient;
+		[SerializeField] private PlayerLevels _playerLevels;
+		[SerializeField] private ExtendableBackpackSettings _backpackSettings;
+
+		[Header("Quests")]
+		[SerializeField] private QuestsDatabase[] _questsData;
+
+		[Header("Inventory")]
+		[SerializeField] private Items _items;
+		[SerializeField] private ArmsData _armsData;
+		[SerializeField] private Pickables _pickables;
+		[SerializeField] private ResourcesDataBase _resources;
+		[SerializeField] private Stations _stations;
+		
+		[Header("Buildings")] 
+		[SerializeField] private Construct.Model.Coordinates.Settings _construction;
+		[SerializeField] private Constructions _constructions;
+
+		[Header("Floating")]
+		[SerializeField] private ItemPrefabs _itemPrefabs;
+		[SerializeField] private ItemGenerator _generator;
+		[SerializeField] private DropContainers.Resource.DropContainers _dropContainers;
+		[SerializeField] private AudioMixer _mixer;
+		
+		[Header("Enemies")]
+		[SerializeField] private EnemyModels _enemyModels;
+		[SerializeField] private EnemyPrefab _modelsEnemy;
+		
+		[Header("Vehicles")]
+		[SerializeField] private ModelVehicles _modelVehicles;
+		
+		[Header("Weapons")]
+		[SerializeField] private WeaponModels _weaponModels;
+		
+		[Header("Raycaster")]
+		[SerializeField] private Survival.Activities.Pickup.Settings _pickupSettings;
+		[SerializeField] private Survival.Activities.Station.Settings _stationSettings;
+		[SerializeField] private Survival.Activities.PickupContainer.Settings _pickupContainerSettings;
+		
+		
+		[Header("----- Time -----")]
+		[SerializeField] private WorldTime _worldTime;
+
+		[Header("----- Graphics -----")]
+		[SerializeField] private GraphicsSetting _graphics;
+
+		[Header("----- Link -----")]
+		[SerializeField] private DescriptionBase _descriptionBase;
+		[Header("----- Christmas -----")]
+		[SerializeField] private ChristmasGifts _christmasGifts;
+
+		[Header("----- Other ------")]
+		[SerializeField] private EventParams _eventParams;
+
+		public override void InstallBindings()
+		{
+			Container.BindInstance(_enemyModels);
+			Container.BindInstance(_modelVehicles);
+			Container.BindInstance(_modelsEnemy);
+			Container.BindInstance(_playerLevels);
+			Container.BindInstance(_motion);
+			Container.BindInstance(_startIngredient);
+			Container.BindInstance(_abTest.GetGroupData(_questsData));
+			Container.BindInstance(_player);
+			Container.BindInstance(_backpackSettings);
+			Container.BindInstance(_construction);
+			Container.BindInstance(_constructions);
+			Container.BindInstance(_armsData);
+			Container.BindInstance(_pickables);
+			Container.BindInstance(_resources);
+			Container.BindInstance(_stations);
+			Container.BindInstance(_generator);
+			Container.BindInstance(_dropContainers);
+			Container.Bind<IPrefabProvider>().FromInstance(_itemPrefabs).AsSingle();
+			Container.BindInstance(_mixer);
+			Container.BindInstance(_pickupSettings);
+			Container.BindInstance(_pickupContainerSettings);
+			Container.BindInstance(_stationSettings);
+			Container.BindInstance(_worldTime);
+			Container.BindInstance(_graphics);
+			Container.BindInstance(_descriptionBase);
+			Container.BindInstance(_christmasGifts);
+			Container.BindInstance(_eventParams);
+			Container.BindInstance(_weaponModels);
+			foreach (var setting in _statusesSettings.Settings)
+			{
+				Container.BindInstance(new Status(setting));
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using Survival.Widgets.UI.Button;
+namespace Survival.Views.UIView
+{
+	public class UIVideoForDublons : UIItemsPurchasePopup
+	{
+	}
+}

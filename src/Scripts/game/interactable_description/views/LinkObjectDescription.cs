@@ -1,0 +1,85 @@
+using System;
+using Search;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using DarkTonic.MasterAudio;
+using Things.Models;
+using Things.Views;
+using Cysharp.Threading.Tasks;
+using InteractableDescription.Enums;
+using InteractableDescription.Signals;
+using Utils;
+using Zenject;
+
+namespace InteractableDescription.Views
+{
+    public class LinkObjectDescription : Test.BaseObjectDescription
+    {
+        #pragma warning disable CS0649
+
+        #pragma warning restore CS0649
+        
+        [Inject] private DescriptionClick _onClick;
+
+        private string              _name;
+        private BaseDescription     _obj;
+        private string              _icon;
+
+
+
+        public override ObjectDescriptionType Type => ObjectDescriptionType.Link;
+        public override string Name => _name;
+        public override string Icon => _icon;
+
+        private void Awake()
+        {
+            transform.SetParent(FindObjectOfType<Canvas>().transform, false);
+        }
+
+        public void Show(string name, BaseDescription obj)
+        {
+            _name   = name;
+            _obj    = obj;
+
+            _onClick.Fire(this);
+        }
+
+        protected override void Calculate()
+        {
+            float gapX = _target.rect.size.x / 2, gapY = _target.rect.size.y / 2;
+
+            Vector2 vectorT     = new Vector2(-gapX, -gapY);
+            Vector2 vectorD     = new Vector2(gapX, gapY);
+
+            _dotUD              = Vector3.Dot(vectorD.normalized, Vector3.right);
+            _dotUDFull          = _dotUD * 2;
+            _vectMin            = new Vector3(vectorT.x - _gapX, vectorT.y - _gapY, 0);
+            _vectMax            = new Vector3(vectorD.x + _gapX, vectorD.y + _gapY, 0);
+            float fGap          = _arrowGap * 2.0f;
+            _vector3Left        = new Vector3(_vectMax.x * 2.0f, 0, 0);            
+            _leftUp             = new Vector3(vectorT.x - _gapX, vectorD.y + _gapY);
+            _leftDown           = new Vector3(vectorT.x - _gapX, vectorT.y - _gapY);
+            Draw();
+            _onScaled.Invoke();
+        }
+
+        protected override void Draw()
+        {
+            Vector3 _center_norm    = _centerVect - this.transform.position;
+            float fDot_UD           = Vector3.Dot(_center_norm.normalized, Vector3.right);
+
+            _currentSide            = _center_norm.y > 0 ? _leftUp : _leftDown;
+            
+            float fFactor           = fDot_UD + _dotUD;
+            fFactor                 /= _dotUDFull;
+            _currentPosition        = _currentSide + _vector3Left * fFactor;
+            _currentPosition.x      = Mathf.Clamp(_currentPosition.x, _vectMin.x + _offsetX, _vectMax.x - _offsetX);
+            _target.position = _rectTransform.TransformPoint(_currentPosition);
+        }
+
+        public override void Dispose()
+        {
+            _obj.Hide();
+        }
+    }
+}

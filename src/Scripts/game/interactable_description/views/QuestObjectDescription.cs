@@ -1,0 +1,83 @@
+using System;
+using Search;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Things.Models;
+using Things.Views;
+using interactable_description.views;
+using Cysharp.Threading.Tasks;
+using DarkTonic.MasterAudio;
+using InteractableDescription.Enums;
+using InteractableDescription.Signals;
+using Utils;
+using Zenject;
+
+namespace InteractableDescription.Views
+{
+	public class QuestObjectDescription: Test.BaseObjectDescription, IPointerDownHandler
+	{
+        #pragma warning disable CS0649
+
+        #pragma warning restore CS0649
+
+        [Inject] private DescriptionClick _onClick;
+
+		private string _name;
+		private string _icon;
+
+
+
+		public override ObjectDescriptionType Type => ObjectDescriptionType.Quest;
+
+		public override string Name => _name;
+
+		public override string Icon => _icon;
+
+		public void SetName(string name)
+		{
+			_name = name;
+		}
+
+		public void OnPointerDown(PointerEventData eventData)
+		{
+			if(!IsVisible) Show();
+			else Dispose();
+		}
+
+        protected override void Calculate()
+        {
+            float gapX = _target.rect.size.x / 2, gapY = _target.rect.size.y / 2;
+
+            Vector2 vectorT     = new Vector2(-gapX, -gapY);
+            Vector2 vectorD     = new Vector2(gapX, gapY);
+
+            _dotRL              = Vector3.Dot(vectorD.normalized, Vector3.up);
+            _dotUD              = Vector3.Dot(vectorD.normalized, Vector3.right);
+            _dotRLFull          = _dotRL * 2;
+            _dotUDFull          = _dotUD * 2;
+            _vectMin            = new Vector3(vectorT.x - _gapX, vectorT.y - _gapY, 0);
+            _vectMax            = new Vector3(vectorD.x + _gapX, vectorD.y + _gapY, 0);
+            float fGap          = _arrowGap * 2.0f;
+            _vector3Up          = new Vector3(0, _vectMax.y * 2.0f, 0);
+            _vector3Left        = new Vector3(_vectMax.x * 2.0f, 0, 0);
+            _rightDown          = new Vector3(vectorD.x + _gapX, vectorT.y - _gapY);
+            _leftUp             = new Vector3(vectorT.x - _gapX, vectorD.y + _gapY);
+            _leftDown           = new Vector3(vectorT.x - _gapX, vectorT.y - _gapY);
+            Draw();
+            _onScaled.Invoke();
+        }
+
+        protected override void Draw()
+        {
+            Vector3 _center_norm    = _centerVect - this.transform.position;
+            float fDot_RL           = Vector3.Dot(_center_norm.normalized, Vector3.up);            
+            _currentSide            = _center_norm.x > 0 ? _rightDown : _leftDown;
+            
+            float fFactor           = fDot_RL + _dotRL;
+            fFactor                 /= _dotRLFull;
+            _currentPosition        = _currentSide + _vector3Up * fFactor;
+            _currentPosition.y      = Mathf.Clamp(_currentPosition.y, _vectMin.y + _offsetY, _vectMax.y - _offsetY);
+            _target.position = _rectTransform.TransformPoint(_currentPosition);
+        }
+	}
+}

@@ -1,0 +1,100 @@
+using System;
+using Search;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using InteractableDescription.Controllers;
+using InteractableDescription.Enums;
+using Survival;
+using Survival.Contexts;
+using Survival.Controllers;
+using Survival.Models.Things.Items.Tools;
+using Survival.Stations;
+using Survival.Widgets.UI.Button;
+using Things.Models;
+using Zenject;
+using Other.UISupport;
+using Cysharp.Threading.Tasks;
+
+
+using UnityEngine;
+using UnityEngine.UI;
+using UI.Windows;
+using Survival.Models.Things.Items.Tools;
+using Survival.Widgets.UI.Button;
+using Survival;
+using Things.Models;
+using Zenject;
+using Containers.Models;
+using InteractableDescription.Signals;
+using Other.UISupport;
+using Survival.Contexts;
+using Survival.Controllers;
+using UI.Components;
+using Survival.Windows.Popups.ChangeCount;
+
+namespace InteractableDescription.Views
+{
+    public class ToolsDescription : BaseDescription
+    {
+        [Inject] private SelectionManager _selectionManager;
+
+        [SerializeField] private Text _title    = default;
+        [SerializeField] private Text _text     = default;
+        [SerializeField] private Text _durability = default;
+        [SerializeField] private Text _distance = default;
+        [SerializeField] private Text _level    = default;
+        [SerializeField] private Image _icon     = default;
+        [SerializeField] private UISimpleButton _buttonClose = default;
+        [SerializeField] private UISimpleButton _buttonUpgrade = default;
+
+        public override DescriptionType Type => DescriptionType.Food;
+
+        private Action _onHide;
+
+        private void Start()
+        {
+            _buttonClose.Listen(Hide);
+            _buttonUpgrade.Listen(Use);
+        }
+
+        private void Use()
+        {
+            Debug.Log("<color=red>Улучшение предметов еще не описано!</color>");
+        }
+
+        private void UpdateCount()
+        {
+            Cell cell = _selectionManager.Selected;
+        }
+
+        private void Remove()
+        {
+            _selectionManager.OnRemove();
+            Hide();
+        }
+        
+        public void Init(string title, string text, string icon, string level, string distance, string durability, RectTransform target, Action onHide = null, bool moveable = false)
+        {
+            _title.text = title;
+            _text.text = text;
+            _durability.text = durability;
+            _level.text = level;
+            _distance.text = distance;
+
+            _icon.SetSprite(icon);
+            _onHide = onHide;
+
+            _target     = target.position;
+            _moveable   = moveable;
+            UpdateCount();
+            Active();
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+            _onHide?.Invoke();
+        }
+    }
+}

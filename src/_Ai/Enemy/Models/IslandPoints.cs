@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Survival.Islands.Data
+{
+    public class IslandPoints : MonoBehaviour
+    {
+        public Transform PlayerSpawn;
+
+        public Transform View;
+    }
+}

@@ -1,0 +1,17 @@
+namespace Survival.ShowFreeCoins
+{
+    using Windows;
+    using Windows.Panels;
+    using Zenject;
+
+    public class ShowFreeCoinsInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.BindInterfacesAndSelfTo<ShowFreeCoinsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ShowFreeCoinsManager.Transitions>().AsSingle();
+            Container.DeclareSignal<ShowFreeCoinsManager.Set>();
+            Container.DeclareSignal<ShowFreeCoinsManager.Hide>();
+        }
+    }
+}

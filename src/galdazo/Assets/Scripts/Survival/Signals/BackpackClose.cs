@@ -1,0 +1,7 @@
+using Survival.Controllers.Models;
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class BackpackClose : Signal<BackpackClose> { }
+}

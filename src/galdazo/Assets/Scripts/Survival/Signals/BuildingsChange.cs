@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class BuildingsChange : Signal<List<string>, BuildingsChange>
+    {
+    }
+}

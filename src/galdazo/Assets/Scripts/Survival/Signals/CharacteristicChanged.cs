@@ -1,0 +1,8 @@
+namespace Survival.Signals
+{
+    using Zenject;
+
+    public class CharacteristicChanged : Signal<string, CharacteristicChanged>
+    {
+    }
+}

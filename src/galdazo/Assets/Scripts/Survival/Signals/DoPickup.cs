@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    using Survival.Components;
+    using Zenject;
+
+    public class DoPickup : Signal<PickableComponent, DoPickup> { }
+}

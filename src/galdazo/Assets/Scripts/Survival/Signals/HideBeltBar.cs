@@ -1,0 +1,9 @@
+using Acme.Market.Advert;
+using Things.Models;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class HideBeltBar : Signal<bool, HideBeltBar> { }
+}

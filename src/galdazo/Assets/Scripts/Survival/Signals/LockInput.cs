@@ -1,0 +1,8 @@
+namespace Survival.Signals
+{
+    using Zenject;
+
+    public class LockInput : Signal<float, LockInput>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class OnInterfaceInitialized : Signal<OnInterfaceInitialized>
+    {
+
+    }
+}

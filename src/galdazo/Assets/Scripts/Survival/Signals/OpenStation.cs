@@ -1,0 +1,13 @@
+namespace Survival.Signals
+{
+    using Components;
+    using Zenject;
+
+    /// <summary>
+    /// Посылается при открытии Станции
+    /// </summary>
+    public class OpenStation : Signal<UIStationComponent, OpenStation>
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    using Islands.Data;
+    using Zenject;
+
+    public class PlayerOnIsland : Signal<bool, Index, PlayerOnIsland> { }
+}

@@ -1,0 +1,6 @@
+namespace Survival.Signals
+{
+    using Zenject;
+
+    public class PutInPlayer : Signal<PutInPlayer> { }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    using Zenject;
+
+    public class RemoveItem : Signal<string, int, RemoveItem>
+    { }
+}

@@ -1,0 +1,15 @@
+namespace Survival.Signals
+{
+    using Models;
+    using Zenject;
+
+    /// <summary>
+    /// Рецепт, выбран игроком
+    /// </summary>
+    public class StationRecipeSelect : Signal<StationRecipe, StationRecipeSelect> { }
+
+    /// <summary>
+    /// Очистить таймер
+    /// </summary> 
+    public class StationRecipeReset : Signal<StationRecipeReset> { }
+}
