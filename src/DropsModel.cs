@@ -1,5 +1,4 @@
 using Survival.Helpers;
-using Survival.Models.DataModels;
 using UnityEngine;
 
 namespace Survival.Islands.Data.Drop

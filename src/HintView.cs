@@ -1,7 +1,6 @@
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Localization.Controllers;
 using Acme.Localization.Interfaces;
-using Survival.Models.DataModels;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -6,7 +6,6 @@ using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Adrvertise;
 using DG.Tweening;
-using DefaultNamespace.Signals;
 using MainScreen;
 using UnityEngine;
 using UnityEngine.UI;

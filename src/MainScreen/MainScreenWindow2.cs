@@ -1,7 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
 using DefaultNamespace.MainScreen;
-using Survival.Localization;
 using Survival.Map;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

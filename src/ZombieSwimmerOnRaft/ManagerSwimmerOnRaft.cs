@@ -2,8 +2,6 @@ using System;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
-using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 using Survival.Ai.Vehicles;
 using Survival.Signals;
 using UnityEngine;

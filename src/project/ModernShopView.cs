@@ -52,7 +52,7 @@ namespace DefaultNamespace.ModernShop {
       rubric.SetRedMark(false);
     }
 
-    public void SetRubricLines(int index, bool lineUp, bool lineBottom) {
+    public void SetRubricLines(int index, bool lineUp, bool lineBottom = false) {
       _rubricButtons[index].SetLines(lineUp, lineBottom);
     }
 

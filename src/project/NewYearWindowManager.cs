@@ -10,7 +10,7 @@ using Containers.Controllers;
 using Containers.Models;
 using DefaultNamespace.NewYear.InfoPop;
 using ItemsPurchase;
-using ItemsPurchase.Signals;
+using static ItemsPurchase.Signals;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Windows;

@@ -3,7 +3,6 @@ using Acme.Gui.Abstractions;
 using Acme.Joys;
 using Acme.Gui.Controllers;
 using Acme.Interfaces;
-using Acme.StandartView;
 using DG.Tweening;
 using Other.UISupport;
 using Survival.Signals;

@@ -7,7 +7,6 @@ using Spreadsheets.Stepables;
 using Statistics.Models;
 using Statistics.Signals;
 using Acme.Helpers;
-using Acme.Sounds.Controllers;
 using Survival.Signals;
 using Survival.Windows;
 using UnityEngine;

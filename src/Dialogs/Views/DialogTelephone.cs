@@ -1,5 +1,4 @@
 using System;
-using Acme.Extensions;
 using Acme.Localization.Controllers;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Helpers;
-using Acme.Sounds.Signals;
 using Spreadsheets.Stepables;
-using Survival.Managers;
 using Survival.Signals;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;

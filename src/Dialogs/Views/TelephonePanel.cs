@@ -1,4 +1,3 @@
-using Acme.Extensions;
 using Acme.Localization.Controllers;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

@@ -5,14 +5,12 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Helpers;
 using Construct.Intereface;
 using Construct.Model;
-using Construct.Signals;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
 using Installers;
 using DropContainers;
 using Location = Construct.Model.Location;
-using Settings.Component;
 using Setting.ScriptableObject;
 using Statistics.Signals;
 using Survival.Components;
@@ -20,7 +18,6 @@ using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.Models;
 using Survival.Signals;
-using Vehicle;
 
 namespace Construct.Controllers
 {

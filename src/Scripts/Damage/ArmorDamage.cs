@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Containers;
 using Containers.Models;
 using Save;
-using SignalRegister;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;

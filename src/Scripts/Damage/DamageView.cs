@@ -1,6 +1,5 @@
 using DG.Tweening;
 using DropContainers;
-using DropContainers.Controllers;
 using Installers;
 using Markers.Models;
 using Markers.Signals;

@@ -1,6 +1,5 @@
 using Acme.Gui.Abstractions;
 using InteractableInterface.Signals;
-using Other.WidgetManager;
 using UnityEngine;
 using Zenject;
 using Acme.Gui.Interfaces;
@@ -8,13 +7,9 @@ using LoadLevelManager.Signals;
 using Markers.Models;
 using Markers.Signals;
 using Save;
-using SharedModels.UI;
 using Spreadsheets.Stepables;
 using Survival;
-using Survival.Effects.Controllers;
 using Survival.GlobalMap.Data;
-using Survival.Items.Models;
-using Survival.Items.Views;
 using Survival.Views.Panels;
 using Survival.Widgets.UI;
 

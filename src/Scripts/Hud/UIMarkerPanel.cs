@@ -3,7 +3,6 @@ using InteractableInterface.Models;
 using InteractableInterface.StandartView;
 using Other;
 using Other.UISupport;
-using Other.WidgetManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

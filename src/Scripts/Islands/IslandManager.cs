@@ -9,10 +9,7 @@ using Containers.Controllers;
 using DefaultNamespace;
 using DG.Tweening;
 using UnityEngine;
-using Sirenix.OdinInspector;		
 using Dialogs.Signals;
-using Doozy.Engine.Progress;
-using Doozy.Runtime.Signals;
 using Acme.Helpers;
 using Markers;
 using Markers.Models;
@@ -36,9 +33,6 @@ using Adrvertise;
 using Survival.Drawers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
-using Survival.Islands.OreDeposits;
-using Survival.Islands.RandomGenerateuids;
-using Survival.Statistics;
 using Survival.Views;
 using Survival.Windows;
 using Zenject;
@@ -304,7 +298,7 @@ namespace Survival.Islands
 
 			D.Plain("[Raft.IslandManager.StartMovingtToIsland] start move!").Red.Log();
 			_analytics.Event("travel.click", new Dictionary<string, object> {{"location", _model.GetDescription()}});
-			_craftBuilding.Fire(null, () => { }, () => { });
+			_craftBuilding.Fire(null, () => { }, () => { }, null);
 			
 			
 			_interstitialController.PreloadForIsland();

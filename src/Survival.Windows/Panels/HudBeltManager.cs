@@ -1,7 +1,6 @@
 using System;
 using Acme.Gui.Interfaces;
 using Containers.Controllers;
-using Containers.Views.Layouts;
 using Construct.Model;
 using LoadLevelManager.Signals;
 using Survival.Models;

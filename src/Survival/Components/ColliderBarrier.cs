@@ -1,4 +1,3 @@
-using Acme.Signals;
 using Survival;
 using Survival.Signals;
 using UnityEngine;

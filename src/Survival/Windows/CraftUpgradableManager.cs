@@ -4,7 +4,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using DefaultNamespace.Survival;
 using DefaultNamespace.Survival.StopTraining;
-using Interfaces;
 using Construct.Replace.Signals;
 using Quests;
 using Quests.Signals;

@@ -2,7 +2,6 @@ using Acme.Analytics;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Interfaces;
 using Survival.Helpers;
 using Survival.Interfaces;
 using Survival.Views;

@@ -1,3 +1,4 @@
+using Survival.Views;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;

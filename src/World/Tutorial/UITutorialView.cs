@@ -167,7 +167,7 @@ namespace Tutorial
                 _currentElement = _tutorial[index];
 
                 _currentElement.Activate();
-                _textMessage.Show.Fire("Tutorial." + _currentElement.Uid);
+                _textMessage.Show.Fire("Tutorial." + _currentElement.Uid, null);
             }
             else
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Boo.Lang;
 
 namespace Nordarex.SKYMASTER
 { 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Save;
-using Survival.Scales.Statuses.Status;
+using static Survival.Scales.Statuses.Status;
 using UnityEngine;
 
 namespace Survival.Models

@@ -4,7 +4,6 @@ using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using Acme.Gui.Signals.Transition;
 using Acme.Utils;
 using Adrvertise;
 using Dublons.Signals;

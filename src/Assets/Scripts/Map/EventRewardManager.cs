@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Acme.Analytics;
-using Acme.Events;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;

@@ -11,7 +11,6 @@ using Survival.Controllers;
 using UnityEngine;
 using LoadLevelManager;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Tutorial;
 using Zenject;
 using Screen = UnityEngine.Screen;
 using Survival.Windows;

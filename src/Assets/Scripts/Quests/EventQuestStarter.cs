@@ -7,7 +7,6 @@ using Quests.Signals;
 using Acme.Cloud.DataService.Interfaces;
 using System.Linq;
 using ModestTree;
-using Objects.Settings;
 using Survival.Signals;
 
 namespace Quests

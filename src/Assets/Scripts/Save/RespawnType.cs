@@ -10,6 +10,7 @@ namespace Save
         Free,
         Video,
         Dublon,
-        OneWay
+        OneWay,
+        System
     }
 }

@@ -1,4 +1,3 @@
-using ModularCharacterPlay;
 using Survival.Controllers;
 using UnityEngine;
 using UnityEngine.UI;

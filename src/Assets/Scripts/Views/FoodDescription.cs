@@ -10,7 +10,6 @@ using Acme.Helpers;
 using Acme.Localization.Controllers;
 using Survival.Scales.DataBase;
 using Things.Models;
-using Things.Unique;
 using InteractableDescription.Enums;
 
 namespace InteractableDescription.Views

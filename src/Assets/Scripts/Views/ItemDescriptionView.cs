@@ -20,7 +20,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Things.Models;
-using Things.Unique;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -110,7 +110,7 @@ namespace Survival.Activities
 
             if (!_current.Special)
             {
-                _pickables.Take(_current.Uid);
+                _pickables.Take(_current.Uid, true);
             }
             else
             {

@@ -6,7 +6,6 @@ using Survival.GlobalMap.MapView.MapGenerator;
 using Survival.GlobalMap.MapView.MapWindowInterface;
 using Survival.GlobalMap.MapView.MapWindowView;
 using Survival.GlobalMap.MapView.PopWindows;
-using Survival.Islands.MapView;
 using UnityEngine;
 using Zenject;
 

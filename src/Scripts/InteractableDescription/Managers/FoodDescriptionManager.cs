@@ -48,7 +48,7 @@ namespace InteractableDescription.Managers
                       itemDescription,
                       _itemsDb.Get(obj.Name).Icon,
                       (RectTransform)obj.transform,
-                      effectView);
+                      effectView, false);
             obj.Init(description.transform, description.Draw);
             _updateTree.Fire();
         }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using DefaultNamespace;
-using Doozy.Engine;
 using DropContainers;
 using Markers;
-using Sirenix.OdinInspector;
 using Survival.Islands.ResOnIsland.Model;
 using Survival.Models;
 using UnityEngine;

@@ -5,8 +5,6 @@ using Acme.Localization.Components;
 using Acme.Localization.Controllers;
 using Things.Models;
 using Other.UISupport;
-using Other.Managers;
-using Survival.Creatures;
 using Survival.MapEvents;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

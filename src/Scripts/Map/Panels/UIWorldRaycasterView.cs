@@ -1,5 +1,5 @@
 using Acme.Gui.Abstractions;
-using MapSignals;
+using static Survival.Map.MapSignals;
 using Survival.Widgets.UI.Button.Interfaces;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Containers.Models;
 using DG.Tweening;
-using DropContainers.Controllers;
 using Installers;
 using Save;
 using Things.Enums;

@@ -1,7 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
 using DG.Tweening;
-using Other.Update;
 using Survival.Drawers;
 using Survival.Signals;
 using Survival.Views;

@@ -2,7 +2,6 @@ using Acme.AbTest;
 using Acme.Joys;
 using Acme.Localization.Controllers;
 using Construct.Model;
-using Construct.Model.Coordinates;
 using DropContainers.Resource;
 using Other.ScriptableObject;
 using Quests;
@@ -13,11 +12,7 @@ using Survival.Ai.Vehicles;
 using Survival.Controllers;
 using Survival.Drag;
 using Survival.Models;
-using Survival.Activities.Pickup;
-using Survival.Activities.PickupContainer;
-using Survival.Activities.Station;
 using Survival.Scales.Statuses;
-using Survival.Ux;
 using Survival.Weapon.Models;
 using Things.Models;
 using UnityEngine;
@@ -27,7 +22,7 @@ using Zenject;
 namespace Installers
 {
 	[CreateAssetMenu(menuName = "Settings/Otmel Settings", fileName = "OtmelSettings")]
-	public class OtmelSettingsInstaller : ScriptableObjectInstaller<SurvivalSettingsInstaller>
+	public class OtmelSettingsInstaller : ScriptableObjectInstaller<OtmelSettingsInstaller>
 	{
 		[Inject] private AbTestManager _abTest;
 		

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Signals;
-using Acme.Public;
 using Plugins.NativeShare;
 using Survival.PhotoMode.Camera;
 using Survival.PhotoMode.Camera.Controllers;

@@ -5,7 +5,6 @@ using Containers.Models;
 using DG.Tweening;
 using InteractionObjects.LongUnlock;
 using Survival.Weapon.Models;
-using Survival.Widgets.Menu.Div;
 using Survival.Widgets.UI.Button;
 using Things.Enums;
 using Things.Models;

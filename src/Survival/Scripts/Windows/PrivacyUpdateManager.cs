@@ -3,7 +3,6 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using MainScreen;
-using Skaillz.DOTweenSystem.Signals;
 using Survival.Views.UIView;
 using UnityEngine;
 using Zenject;

@@ -2,7 +2,6 @@ using Acme.Gui.Abstractions;
 using Acme.Localization.Controllers;
 using Acme.Market;
 using DefaultNamespace.ModernShop;
-using Skaillz.IoCContainer.Attributes;
 using Survival.Views.UIView;
 using Things.Models;
 using Zenject;

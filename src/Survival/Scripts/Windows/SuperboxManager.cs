@@ -6,18 +6,13 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Market;
 using Acme.Utils;
-using Construct.Containers.Signals;
-using Construct.ObjectsLabels.Models;
-using Controllers.InputObserver.Signals;
 using DefaultNamespace;
 using Dublons.Signals;
-using Platform.Desktop;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 
 namespace Survival.Windows
 {
-    using Views;
 
     // ReSharper disable once ClassNeverInstantiated.Global
     public class SuperboxManager : AbstractWindowManager, IPopUp, IStepable, IOpen<SuperboxManager.SuperboxWindowValue>

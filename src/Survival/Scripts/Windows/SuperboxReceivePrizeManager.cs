@@ -6,13 +6,10 @@ using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Adrvertise;
 using DefaultNamespace.ModernShop;
-using DefaultNamespace.StandardInputs;
 using DropContainers;
 using DropContainers.Resource;
-using Statistics.Controllers;
 using Statistics.Models;
 using Survival.Views;
-using UI.Quests;
 
 namespace Survival.Windows
 {

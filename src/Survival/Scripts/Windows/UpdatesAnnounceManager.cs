@@ -7,7 +7,7 @@ using Acme.Localization.Controllers;
 using JetBrains.Annotations;
 using Other;
 using Survival.Components;
-using Survival.Map.SocialButton;
+using static Survival.Map.SocialButton;
 using Survival.Views;
 using UnityEngine;
 

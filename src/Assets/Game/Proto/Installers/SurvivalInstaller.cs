@@ -60,7 +60,6 @@ using Survival.SpecialOfferModul;
 using Survival.Views;
 using Survival.Views.HintStatus;
 using Survival.Views.Panels;
-using Survival.Ux;
 using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
@@ -271,7 +270,7 @@ namespace Installers
 			this.Container
 				.DeclareSignal<AddPurchasedItems>();
 			this.Container
-				.DeclareSignal<Consume>();
+				.DeclareSignal<Survival.Signals.Consume>();
 			this.Container
 				.DeclareSignal<HideBeltBar>();
 			this.Container

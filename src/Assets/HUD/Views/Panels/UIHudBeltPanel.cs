@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Abstractions;
-using Acme.Gui.Events.Data;
-using Acme.Gui.Group;
 using Acme.Localization.Controllers;
-using Acme.Localization.Views;
-using Acme.Sound;
 using Containers;
 using Containers.Models;
 using InteractableInterface.Signals;
@@ -14,10 +10,6 @@ using Survival.Weapon.Models;
 using UnityEngine;
 using Things.Enums;
 using Things.Models;
-using Survival.Emotions.Controller;
-using Survival.Emotions.Data;
-using Survival.Possibilities.Controllers;
-using Survival.Possibilities.Data;
 using Survival.Widgets;
 using Zenject;
 

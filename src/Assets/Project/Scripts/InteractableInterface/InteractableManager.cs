@@ -1,3 +1,4 @@
+using Survival.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;

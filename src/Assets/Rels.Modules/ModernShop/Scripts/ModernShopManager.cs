@@ -9,7 +9,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Acme.Market;
-using Acme.Merchant;
 using Advertising;
 using Advertising.Enums;
 using Containers.Models;

@@ -1,7 +1,6 @@
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Signals;
 using Installers;
-using Installers.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Acme.Analytics;
 using DropContainers;
-using Signals;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Ai.Enemy.Models;
 using Survival.Signals;

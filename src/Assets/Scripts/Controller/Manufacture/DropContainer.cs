@@ -1,10 +1,8 @@
 using Survival.Models;
 using Containers.Models;
 using System;
-using Survival.Controllers.Services;
 using Acme.Analytics;
 using Manufactures;
-using Survival.Scriptables.Api;
 using Spreadsheets.Stepables;
 
 namespace Manufactures

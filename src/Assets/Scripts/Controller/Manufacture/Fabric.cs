@@ -5,7 +5,6 @@ using Acme.Cloud.DataService.Interfaces;
 using Containers.Models;
 using Spreadsheets.Stepables;
 using Survival.Models;
-using Survival.Controllers.Services;
 using Things.Models;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using Survival.Models;
 using Containers.Models;
-using Survival.Controllers.Services;
 using UnityEngine;
-using Survival.Scriptables.SpaceShipPart;
 using Acme.Cloud.DataService.Interfaces;
 
 namespace Manufactures

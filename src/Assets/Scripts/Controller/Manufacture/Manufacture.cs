@@ -1,4 +1,3 @@
-using Survival.Controllers.Services;
 using Survival.Models;
 using Containers.Models;
 using System;

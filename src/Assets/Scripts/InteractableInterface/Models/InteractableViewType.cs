@@ -3,6 +3,8 @@ namespace InteractableInterface.Models
     public enum InteractableViewType
     {
         Square,
-        Circle
+        Circle,
+        Round,
+        Romb
     }
 }

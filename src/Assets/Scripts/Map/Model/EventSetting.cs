@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Things.Models;
-using Union.Json.Controllers;
-using Union.Json.Observers;
 using UnityEngine;
 using Zenject;
 

@@ -1,7 +1,6 @@
 using Observer;
 using Spreadsheets.Stepables;
 using Survival.Scales;
-using Survival.Scripts.DataBase.Characteristic;
 using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Things.Models;
 using Quests.Enums;
-using Quests.Models;
 
 namespace Quests
 {

@@ -1,3 +1,4 @@
+using Installers;
 using System;
 using System.Collections;
 using Acme.Gui.Signals;
@@ -232,7 +233,7 @@ namespace Survival.Activities
                 _routine = null;
             }
 
-            ArmsDrawer.Disable();
+            _arms.Disable();
             _hook.StopPress();
             _state = State.None;
             _isUse = false;
@@ -245,7 +246,7 @@ namespace Survival.Activities
             if (_state == State.Drop)
             {
                 PlayRandomInAudio();
-                if (!ArmsDrawer.Use(Type, () =>
+                if (!_arms.Use(Type, () =>
                 {
                     _hook.Drop();
                     _state = State.DropDone;

@@ -3,8 +3,6 @@ using System.Linq;
 
 namespace Survival.Models
 {
-    using Scales.Interfaces;
-    using Scales.Statuses;
 
     [System.Serializable]
     public class PlayerStatus

@@ -1,5 +1,5 @@
 using System;
-using Containers.Models.Storage;
+using static Containers.Models.Storage;
 
 namespace Survival.Models
 {

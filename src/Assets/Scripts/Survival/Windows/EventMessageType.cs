@@ -7,6 +7,8 @@ namespace Survival.Windows
         Finish,
         Timer,
         Status,
-        Alert
+        Alert,
+        Append,
+        Skip
     }
 }

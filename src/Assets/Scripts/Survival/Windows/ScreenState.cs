@@ -9,6 +9,12 @@ namespace Survival.Windows
         Swimming,
         Station,
         Opening,
-        Map
+        Map,
+        Nothing,
+        HUD,
+        Active,
+        General,
+        Play,
+        Portal
     }
 }

@@ -15,6 +15,10 @@ namespace Things.Enums
         Boots,
         Water,
         Region,
-        LongrangedWeapon
+        LongrangedWeapon,
+        None,
+        Resource,
+        Item,
+        Ammo
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Acme.Extensions;
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using Containers;

@@ -5,7 +5,6 @@ using Acme.Localization;
 using Acme.Localization.Components;
 using Containers;
 using DefaultNamespace;
-using Global;
 using ModestTree;
 using Other.UISupport;
 using Survival.Widgets;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
-using Acme.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Localization.Controllers;
 using Advertising.Enums;

@@ -5,7 +5,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Signals;
 using Construct.Replace.Signals;
-using Survival.Enums;
 using Survival.Interfaces;
 using Survival.Signals;
 using Survival.Views;

@@ -2,7 +2,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Gui.Interfaces;
 using System;
-using Survival.Enums;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.UIView;

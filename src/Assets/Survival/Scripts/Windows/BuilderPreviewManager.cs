@@ -1,8 +1,6 @@
 using Construct;
-using Construct.Enums;
 using Construct.Model;
 using Construct.Replace.Signals;
-using Construct.Models;
 using Construct.Controllers;
 using LoadLevelManager.Signals;
 using Survival.Widgets;
@@ -137,7 +135,7 @@ namespace Survival.Windows
             }
             if (_construction.Kind == Construction.ConstructionKind.HighStructure)
             {
-                dir = _construction.Prefab().GetComponent<BoxCollider>().size.y * _construction.Scale - 0.5f;
+                dir = _construction.Prefab(0).GetComponent<BoxCollider>().size.y * _construction.Scale - 0.5f;
                 foundation = Physics.Raycast(new Vector3(_position.x, _position.y + 0.5f, _position.z), Vector3.up, dir, LayerMask.GetMask("Foundation"));
             }
 

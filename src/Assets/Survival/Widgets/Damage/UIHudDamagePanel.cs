@@ -1,8 +1,4 @@
 using Acme.Gui.Abstractions;
-using Acme.Gui.Events.Data;
-using Surviva.Experience;
-using Surviva.Damage.Interfaces;
-using Surviva.Damage.Models;
 using UnityEngine;
 using Zenject;
 

@@ -1,6 +1,3 @@
-using Boat.Signals;
-using FloatSystem;
-using MovementSystem;
 using Save;
 using Survival.Controllers;
 using Survival.Signals;

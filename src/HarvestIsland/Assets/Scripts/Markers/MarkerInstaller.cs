@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FloatSystem;
 using Markers.Models;
 using Markers.Signals;
 using UnityEngine;

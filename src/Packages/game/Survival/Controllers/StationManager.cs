@@ -5,7 +5,7 @@ using Acme.Analytics;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Containers.Controllers;
-using Containers.Models.Storage;
+using static Containers.Models.Storage;
 using Construct.Replace.Signals;
 using Markers.Models;
 using Markers.Signals;

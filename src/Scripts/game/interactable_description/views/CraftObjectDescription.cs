@@ -1,4 +1,3 @@
-using Search;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Things.Models;

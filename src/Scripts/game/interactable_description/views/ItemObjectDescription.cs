@@ -1,5 +1,4 @@
 using System;
-using Search;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Things.Models;

@@ -1,12 +1,7 @@
 using System;
-using Search;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Things.Models;
-using Things.Views;
-using interactable_description.views;
-using Cysharp.Threading.Tasks;
-using DarkTonic.MasterAudio;
 using InteractableDescription.Enums;
 using InteractableDescription.Signals;
 using Utils;

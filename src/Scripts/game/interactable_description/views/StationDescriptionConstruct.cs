@@ -1,29 +1,20 @@
 using System;
-using Search;
 using UnityEngine;
 using UnityEngine.UI;
-using InteractableDescription.Controllers;
 using InteractableDescription.Enums;
 using Survival;
-using Survival.Contexts;
 using Survival.Controllers;
-using Survival.Models.Things.Items.Tools;
-using Survival.Stations;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using Zenject;
 using Other.UISupport;
-using Cysharp.Threading.Tasks;
 
 
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Windows;
 using Zenject;
-using Survival.Windows.BackpackManager;
-using Survival.Windows.CharacterMenu;
+using static Survival.Windows.BackpackManager;
 using Survival.Controllers;
-using Survival.Utils;
 using Survival.Widgets.UI.Button;
 using Containers.Models;
 using InteractableDescription.Signals;

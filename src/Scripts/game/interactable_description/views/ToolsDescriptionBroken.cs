@@ -1,25 +1,17 @@
 using System;
-using Search;
 using UnityEngine;
 using UnityEngine.UI;
-using InteractableDescription.Controllers;
 using InteractableDescription.Enums;
 using Survival;
-using Survival.Contexts;
 using Survival.Controllers;
-using Survival.Models.Things.Items.Tools;
-using Survival.Stations;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using Zenject;
 using Other.UISupport;
-using Cysharp.Threading.Tasks;
 
 
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Windows;
-using Survival.Models.Things.Items.Tools;
 using Survival.Widgets.UI.Button;
 using Survival;
 using Things.Models;
@@ -27,10 +19,7 @@ using Zenject;
 using Containers.Models;
 using InteractableDescription.Signals;
 using Other.UISupport;
-using Survival.Contexts;
 using Survival.Controllers;
-using UI.Components;
-using Survival.Windows.Popups.ChangeCount;
 using Survival.Widgets.UI.Button;
 
 namespace InteractableDescription.Views

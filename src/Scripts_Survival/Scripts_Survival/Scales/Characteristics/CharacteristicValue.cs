@@ -1,7 +1,6 @@
 using System;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
-using Survival.Skill.DataBase;
 using UnityEngine;
 
 

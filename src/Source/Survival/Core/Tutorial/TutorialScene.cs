@@ -1,5 +1,4 @@
 using Acme.Analytics;
-using CameraScripts;
 using DG.Tweening;
 using Survival.Signals;
 using Survival.Controllers;

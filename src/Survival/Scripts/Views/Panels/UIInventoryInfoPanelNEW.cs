@@ -5,7 +5,6 @@ using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UI.Controll;
-using Survival.Widgets.UI.ProgressBars;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -13,9 +12,7 @@ using Things;
 using Survival.Views.HintStatus;
 using Zenject;
 using Acme.Localization.Controllers;
-using Survival.Controllers.HintTutorial;
 using Acme.Helpers;
-using Localization;
 
 namespace Survival.Views.Panels
 {

@@ -1,13 +1,8 @@
 using Acme.Gui.Abstractions;
 using Acme.Localization;
 using Acme.Localization.Controllers;
-using Acme.Sound;
-using Acme.Snd;
-using Navigation;
 using Other.UISupport;
-using Scenes;
 using Things;
-using Things.Accounts;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Acme.Helpers;
-using NewQuestSystem;
-using Survival.Navigation.Architecture;
-using Survival.Views.ShopItems;
-using Survival.Views.UIView.NewWindowsAndPopups.Logic;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Acme.Helpers;
 using System.Linq;
 using Acme.Localization.Controllers;
-using Survival.Widgets.UI.Slots;
 using Survival.Widgets;
 using Survival.Windows;
 using Things;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Survival.Widgets;
-using Survival.Widgets.UI.Slots;
 using Things.Models;
 
 namespace Survival.Views.UIView

@@ -4,7 +4,6 @@ using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using Acme.Localization.Controllers;
-using Localization;
 using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;

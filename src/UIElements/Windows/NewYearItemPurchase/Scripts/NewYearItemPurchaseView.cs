@@ -1,4 +1,3 @@
-using DefaultNamespace.UI.Windows.UpgradableResult.Scripts;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 

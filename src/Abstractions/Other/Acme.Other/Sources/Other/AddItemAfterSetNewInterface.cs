@@ -1,5 +1,5 @@
 using DefaultNamespace.ModernShop;
-using Survival.Controllers.InventoryObserver;
+using static Survival.Controllers.InventoryObserver;
 using Zenject;
 
 namespace Other

@@ -1,3 +1,4 @@
+using Survival.Windows.Panels;
 using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;

@@ -1,5 +1,4 @@
 using Survival.Ai.Enemy.Interfaces;
-using Survival.Models.Ai.Enemy;
 using JetBrains.Annotations;
 using UnityEngine;
 using Zenject;

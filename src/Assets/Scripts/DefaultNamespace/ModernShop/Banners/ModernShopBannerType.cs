@@ -2,6 +2,7 @@ namespace DefaultNamespace.ModernShop.Banners
 {
     public enum ModernShopBannerType
     {
-        Premium
+        Premium,
+        Advertise
     }
 }

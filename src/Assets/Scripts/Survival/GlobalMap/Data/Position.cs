@@ -5,6 +5,7 @@ namespace Survival.GlobalMap.Data
         Anchor,
         Island,
         ToIsland,
-        ToAnchor
+        ToAnchor,
+        Ocean
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using ResourceLoader.Utils;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using Acme.Helpers;
 using Containers.Controllers;
-using ResourceLoader.Utils;
 using Things.Models;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Acme.Gui.Abstractions;
 using DefaultNamespace.ModernShop.ShopInCraft;
 using Things.Models;
 using Containers.Controllers;
-using ResourceLoader.Utils;
 using Acme.Helpers;
 using UnityEngine;
 

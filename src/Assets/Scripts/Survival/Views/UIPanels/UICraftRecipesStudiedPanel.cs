@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Acme.Extentions;
 using Acme.Gui.Abstractions;
 using Acme.Localization.Controllers;
 using Acme.Utils;

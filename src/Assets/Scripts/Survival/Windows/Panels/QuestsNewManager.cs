@@ -299,7 +299,7 @@ namespace Survival.Windows.Panels
 
         private void Make(string stationName, string uid)
         {
-            if (_playerPositionManager.PlayerPosition.State != PlayerPositionState.Run)
+            if (_playerPositionManager.PlayerPosition.State != Survival.GlobalMap.Data.Position.ToAnchor && _playerPositionManager.PlayerPosition.State != Survival.GlobalMap.Data.Position.ToIsland)
                 return;
 
             if (_items.List.Find(i => i.Uid.Uid == uid) == null)

@@ -12,8 +12,6 @@ using DG.Tweening;
 using Observer;
 using Observer.Interfaces;
 using Other;
-using Other.Utility;
-using Refactoring.Converters;
 using Survival.GlobalMap;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;

@@ -5,7 +5,6 @@ using Installers;
 using Survival.Windows;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using UniRx;
 using UnityEngine;
 using Zenject;
 

@@ -3,7 +3,6 @@ using InteractableDescription.Views;
 using Other.UISupport;
 using UnityEngine;
 using UnityEngine.UI;
-using Source.Scripts.System.Assembles.Models;
 
 public class UIUpgradableResultSlot : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Survival.Models;
-using Survival.Utils;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Cysharp.Threading.Tasks;
 
-using Controllers;
 using Other.UISupport;
 
 namespace InteractableDescription.Views.Helpers

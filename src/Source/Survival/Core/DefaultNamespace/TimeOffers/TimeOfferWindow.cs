@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using DefaultNamespace.ModernShop;
-using HumanResource.Grid;
 using Survival.Views.HintStatus;
 using JetBrains.Annotations;
 using Survival.Views.UIView;

@@ -5,7 +5,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Adrvertise;
-using DefaultNamespace.Survival.Analytics;
 using LoadLevelManager;
 using Save.Models;
 using Statistics;

@@ -3,7 +3,6 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
-using Survival._Project.Scripts.Survival.Windows;
 using Survival.Views.UIView;
 using Things.Models;
 using Zenject;

@@ -11,7 +11,6 @@ using Acme.Cloud.DataService.Interfaces;
 using Adrvertise;
 using Survival.Controllers;
 using Construct.Controllers;
-using Survival.Scenes;
 using Other;
 using Containers.Controllers;
 using Survival.Widgets;
@@ -23,7 +22,6 @@ using DefaultNamespace;
 using Save;
 using Survival.Windows.Panels;
 using Survival.Models;
-using Survival.Scales.Definitions;
 using Things.Models;
 using UnityEngine.SceneManagement;
 

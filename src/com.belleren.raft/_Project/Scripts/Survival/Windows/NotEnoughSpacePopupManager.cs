@@ -11,9 +11,6 @@ using Survival.Signals;
 using Survival.Views.UIView;
 using UnityEngine.SceneManagement;
 using Zenject;
-using Buildings.Views;
-using Buildings.Models;
-using Buildings.SetGame;
 using DefaultNamespace;
 
 namespace Survival.Windows

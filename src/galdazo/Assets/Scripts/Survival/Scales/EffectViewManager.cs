@@ -2,8 +2,6 @@ namespace Survival.Scales
 {
     using System;
     using System.Collections.Generic;
-    using DataBase;
-    using UI;
     using UnityEngine.UI;
 
     public class EffectViewManager

@@ -1,11 +1,7 @@
 namespace Survival.Scales
 {
     using Acme.Gui.Signals;
-    using DataBase;
-    using Interfaces;
     using Save;
-    using SignalExtensions;
-    using Signals;
     using System;
 
     public class EffectsManager : IDisposable

@@ -1,7 +1,5 @@
 namespace Survival.ShowFreeCoins
 {
-    using Windows;
-    using Windows.Panels;
     using Zenject;
 
     public class ShowFreeCoinsInstaller : MonoInstaller

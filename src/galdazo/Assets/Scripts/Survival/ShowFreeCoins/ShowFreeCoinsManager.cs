@@ -6,8 +6,6 @@ namespace Survival.ShowFreeCoins
     using Acme.Market;
     using System.Linq;
     using UnityEngine;
-    using Windows;
-    using Windows.Panels;
     using Zenject;
 
     public class ShowFreeCoinsManager : IHud, IPanel

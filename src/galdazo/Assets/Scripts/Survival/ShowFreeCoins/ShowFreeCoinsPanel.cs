@@ -4,7 +4,6 @@ namespace Survival.ShowFreeCoins
     using System;
     using UnityEngine;
     using UnityEngine.UI;
-    using Widgets.UI.Button;
     using Zenject;
 
     public class ShowFreeCoinsPanel : AbstractPanel

@@ -1,6 +1,6 @@
 namespace Survival.Signals
 {
-    using Survival.Controllers.InventoryObserver;
+    using static Survival.Controllers.InventoryObserver;
     using System;
     using Zenject;
 

@@ -1,4 +1,3 @@
-using Survival.Controllers.Models;
 using Zenject;
 
 namespace Survival.Signals

@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Acme.Market.Advert;
     using UnityEngine;
     using Zenject;
 

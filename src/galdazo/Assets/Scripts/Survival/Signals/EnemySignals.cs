@@ -2,8 +2,6 @@ namespace Survival.Signals
 {
     using Zenject;
     using UnityEngine;
-    using Acme.Market.Advert;
-    using Interfaces;
     using DefaultNamespace.Survival.Ai.Enemy;
     using Survival.Ai.Enemy.Interfaces;
 

@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Windows;
     using Zenject;
 
     public class EventMessage : Signal<string, EventMessageType, EventMessage>

@@ -1,4 +1,3 @@
-using Acme.Market.Advert;
 using Things.Models;
 using UnityEngine;
 using Zenject;

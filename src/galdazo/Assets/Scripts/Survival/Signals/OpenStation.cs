@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Components;
     using Zenject;
 
     /// <summary>

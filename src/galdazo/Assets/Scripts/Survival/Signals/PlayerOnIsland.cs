@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Islands.Data;
     using Zenject;
 
     public class PlayerOnIsland : Signal<bool, Index, PlayerOnIsland> { }

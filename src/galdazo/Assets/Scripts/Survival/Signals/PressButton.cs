@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Windows.Panels;
     using Zenject;
 
     public class PressButton : Signal<HudControlsManager.TypeButtons, PressButton>

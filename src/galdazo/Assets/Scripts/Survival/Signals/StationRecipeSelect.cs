@@ -1,6 +1,5 @@
 namespace Survival.Signals
 {
-    using Models;
     using Zenject;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Survival.Signals
 {
     using Zenject;
     using UnityEngine;
-    using Interfaces;
 
     public class TestSpawnPickable : Signal<string, TestSpawnPickable>
     { }

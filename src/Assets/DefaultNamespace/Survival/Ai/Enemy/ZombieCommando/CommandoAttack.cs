@@ -5,7 +5,6 @@ using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
 using ModestTree;
 using Survival.Ai.Enemy.Interfaces;
-using Survival.Models.Enums;
 using Survival.Signals;
 using Survival.Views;
 using System;

@@ -5,7 +5,6 @@ using Survival.Views.UIView;
 using Acme.Market;
 using Acme.Localization.Controllers;
 using Acme.Cloud.DataService.Interfaces;
-using Survival.Controllers.Services;
 using Acme.Gui.Abstractions;
 using Spreadsheets.Stepables;
 using Acme.Gui.Signals;

@@ -6,7 +6,6 @@ using Quests.Enums;
 using Survival.Components;
 using Survival.Components.Tags;
 using Survival.Controllers;
-using Survival.Dublons;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Windows;

@@ -6,7 +6,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
-using Acme.Translate;
 using DefaultNamespace;
 using DefaultNamespace.Survival.GameOver;
 using Dublons.Signals;

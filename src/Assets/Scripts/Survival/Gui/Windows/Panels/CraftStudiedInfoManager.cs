@@ -15,7 +15,7 @@ using Containers.Models;
 using DefaultNamespace;
 using Dublons.Signals;
 using ItemsPurchase;
-using ItemsPurchase.Signals;
+using static ItemsPurchase.Signals;
 using Spreadsheets.Stepables;
 using Survival.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
@@ -356,7 +356,7 @@ namespace Survival.Windows.Panels
             {
                 _onBackFull.Fire();
                 _findConstructionPlace.Fire(cell.Thing.Uid.Uid);
-                _craftBuilding.Fire(cell, OnBuildSucces, OnBuildCancel);
+                _craftBuilding.Fire(cell, OnBuildSucces, OnBuildCancel, null);
                 _replaceSignals.CraftBuilding.Fire();
             }
             else
@@ -418,7 +418,7 @@ namespace Survival.Windows.Panels
 
         private void CheckStatusStorage(string uid)
         {
-            var data = new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.maxLimit, 20);
+            var data = new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.maxLimit, 20, 0);
             if (uid.Equals("FoodStorage"))
             {
                 _characteristicsManager.Change("Hunger", data);

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Acme.Gui.Button;
-using Acme.Gui.Events;
-using Acme.Gui.Events.Data;
 using Acme.Localization.Controllers;
 using Acme.Helpers;
 using InteractableDescription.Views;

@@ -1,5 +1,4 @@
 using Acme.Gui.Abstractions;
-using Acme.Gui.Events.Data;
 using Acme.Gui.Interfaces;
 using Other.UISupport;
 using UnityEngine;

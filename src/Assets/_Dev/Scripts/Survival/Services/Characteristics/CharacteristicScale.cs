@@ -95,7 +95,7 @@ namespace Survival.Scales.Characteristics
 
             switch (type)
             {
-                case EffectType.set:
+                case EffectType.to:
                     int sign = Math.Sign(goal - Value);
                     int max = Math.Max(goal, Value);
                     int min = Math.Min(goal, Value);

@@ -9,8 +9,6 @@ using Survival.Signals;
 using Survival.Weapon.Models;
 using Things.Enums;
 using Things.Models;
-using Things.Signals;
-using UniRx;
 using UnityEngine;
 using DropContainers;
 using System.Linq;
@@ -84,7 +82,7 @@ namespace Survival.Activities
                 {
                     _range = 1.0f;
                 }
-                UseWeapon(_useItem, DestroyBuildings, () =>
+                _arms.UseWeapon(_useItem, DestroyBuildings, () =>
                 {
                     UpdateAudioData("BigAxe");
                     PlayRandomInAudio();

@@ -8,7 +8,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
-using ItemsPurchase.Signals;
+using static ItemsPurchase.Signals;
 using ItemsPurchase;
 using Containers.Controllers;
 using Survival.Views.UIPanels;

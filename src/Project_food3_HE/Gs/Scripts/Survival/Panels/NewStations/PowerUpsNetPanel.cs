@@ -1,5 +1,4 @@
 using Acme.Localization.Controllers;
-using Acme.UIContent;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,5 +1,4 @@
 using Acme.Helpers;
-using Acme.UIContent;
 using Other.UISupport;
 using UnityEngine;
 using UnityEngine.UI;

@@ -11,7 +11,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Things.Models;
-using Things.Views;
 using UnityEngine;
 using Zenject;
 

@@ -5,14 +5,11 @@ using InteractableInterface.Interfaces;
 using InteractableInterface.Signals;
 using Survival.Models;
 using Survival.Widgets;
-using Survival.Widgets.Abstracts;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
-using Things.Abstracts;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityTools.Extension;
 using Zenject;
 
 namespace Survival.Views.Panels

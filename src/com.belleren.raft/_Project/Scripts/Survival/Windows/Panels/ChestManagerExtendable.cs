@@ -1,3 +1,4 @@
+using Acme.Gui.Controllers;
 using System;
 using Containers;
 using Containers.Controllers;
@@ -5,13 +6,11 @@ using Survival.Views.UIPanels;
 using Survival.Widgets;
 using UnityEngine;
 using Zenject;
-using Gui.Installers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Abstractions;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Drag;
-using Signals.Dublons;
 using Dublons.Signals;
 using Survival.Windows;
 using Acme.Gui.Signals;

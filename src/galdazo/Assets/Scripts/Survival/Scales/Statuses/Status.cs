@@ -1,8 +1,6 @@
 namespace Survival.Scales.Statuses
 {
     using System;
-    using Interfaces;
-    using Signals;
     using UnityEngine;
     using Zenject;
 

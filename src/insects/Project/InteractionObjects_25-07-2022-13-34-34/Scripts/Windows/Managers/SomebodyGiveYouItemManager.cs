@@ -10,7 +10,7 @@ namespace InteractionObjects.Windows.Managers
     using Containers.Models;
     using InteractableInterface.Signals;
     using ItemsPurchase;
-    using ItemsPurchase.Signals;
+    using static ItemsPurchase.Signals;
     using JetBrains.Annotations;
     using Survival;
     using Survival.Controllers;

@@ -7,7 +7,6 @@ namespace InteractionObjects.LongUnlock
     using JetBrains.Annotations;
     using Survival.Widgets;
     using Survival.Widgets.UI.Button;
-    using UI.Window.Components;
     using UnityEngine;
     using UnityEngine.UI;
     using Zenject;

@@ -11,7 +11,7 @@ namespace InteractionObjects.Windows.Managers
     using InteractableInterface.Signals;
     using InteractionObjects.Windows.View;
     using ItemsPurchase;
-    using ItemsPurchase.Signals;
+    using static ItemsPurchase.Signals;
     using JetBrains.Annotations;
     using Survival;
     using Survival.Controllers;

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Construct.Controllers;
-using Construct.GridUtils;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
 using ModestTree;
-using Sirenix.OdinInspector;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Signals;
 using Survival.Views;
@@ -117,7 +115,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
                 {
                     _isAttack = false;
                     _countTime = 0;
-                    _enemyActionDone.Fire(_uid);
+                    _enemyActionDone.Fire(_uid, TypeEndAction.Done);
                 }
             }
         }

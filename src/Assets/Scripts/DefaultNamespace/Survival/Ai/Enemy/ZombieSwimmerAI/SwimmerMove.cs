@@ -3,7 +3,6 @@ using System.Linq;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using DG.Tweening;
-using Sirenix.Utilities;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -312,7 +311,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         {
             _moveToPlayer = false;
             transform.DOLookAt(_target + Vector3.up * 0.3f, 0.5f);
-            _enemyActionDone.Fire(_uid);
+            _enemyActionDone.Fire(_uid, TypeEndAction.Done);
         }
 
         public Vector3 GetNearObject()

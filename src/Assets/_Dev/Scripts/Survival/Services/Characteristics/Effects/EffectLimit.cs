@@ -95,7 +95,7 @@ namespace Survival.Scales.Effects
 
             foreach (var e in endings)
             {
-                if (e.End != EndType.Signal)
+                if (e.End != EndType.signal)
                 {
                     Debug.LogErrorFormat("[{0}] нужно реализовать варианты окончания эффекта, кроме сигнала!\n", GetType());
                     continue;

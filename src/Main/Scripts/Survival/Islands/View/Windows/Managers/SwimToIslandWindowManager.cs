@@ -6,7 +6,7 @@ using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using DropContainers.Resource;
 using ItemsPurchase;
-using ItemsPurchase.Signals;
+using static ItemsPurchase.Signals;
 using Survival.Ai.Enemy;
 using Survival.Islands.Data;
 using Survival.Islands.View.Windows.View;

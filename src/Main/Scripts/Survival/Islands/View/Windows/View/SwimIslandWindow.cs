@@ -5,7 +5,6 @@ using Acme.Gui;
 using Acme.Localization.Controllers;
 using Dublons.Signals;
 using InteractableInterface.Signals;
-using InteractionTreesController;
 using Plugins.Extensions.Acme.Utils;
 using Survival.Controllers;
 using Survival.Widgets.UI.Button;

@@ -8,7 +8,6 @@ using Save;
 using Survival.Models;
 using Survival.Scales.Interfaces;
 using Survival.Views.UIPanels;
-using Survival.Widgets.Abstracts;
 using Survival.Widgets.Enums;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

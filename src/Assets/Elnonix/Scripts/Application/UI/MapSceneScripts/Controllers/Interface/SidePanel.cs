@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Acme.Gui.Abstractions;
-using Survival.Scriptables.Api;
 using Other;
 
 namespace Survival.Map

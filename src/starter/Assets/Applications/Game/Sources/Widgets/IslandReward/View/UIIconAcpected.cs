@@ -1,5 +1,4 @@
 using Acme.Helpers;
-using Survival.Widgets.UI.Animation;
 using UnityEngine;
 using UnityEngine.UI;
 

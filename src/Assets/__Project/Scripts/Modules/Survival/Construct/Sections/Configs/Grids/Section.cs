@@ -1,5 +1,4 @@
 using System;
-using Construct.Model.Pattern;
 using UnityEngine;
 
 namespace Construct.Model

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Play
+{
+    // Does Unity's part: the project context, the scenes (their installers and the objects they look up),
+    // the frame loop and the typed commands.
+    public class GameHost
+    {
+        private readonly TextWriter _output;
+
+        public GameHost(TextWriter output)
+        {
+            _output = output;
+        }
+
+        public bool Quit { get; private set; }
+
+        public void Boot(string firstScene = "Splash")
+        {
+            SceneManager.ScenesInBuild = Scenes.Names;
+            SceneManager.SceneBuilder = Scenes.Build;
+            Scenes.CreateProjectContext();
+            SceneManager.LoadScene(firstScene);
+        }
+
+        public void Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var argument = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "":
+                    break;
+                case "wait":
+                    Wait(float.Parse(argument, CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    Click(argument);
+                    break;
+                case "screen":
+                    Screen();
+                    break;
+                case "quit":
+                    Quit = true;
+                    break;
+                default:
+                    _output.WriteLine("unknown command: " + parts[0] + " (click <name>, wait <seconds>, screen, quit)");
+                    break;
+            }
+        }
+
+        public void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds && !Quit; t += Time.fixedDeltaTime)
+            {
+                PlayerLoop.RunFrame();
+                Quit |= Application.IsQuitRequested;
+            }
+        }
+
+        public bool Click(string name)
+        {
+            var target = Find(name);
+            if (target == null)
+            {
+                _output.WriteLine("nothing active named " + name);
+                return false;
+            }
+
+            var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target) };
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            PlayerLoop.RunFrame();
+            return true;
+        }
+
+        public void Screen()
+        {
+            _output.WriteLine("== scene " + SceneManager.GetActiveScene().name);
+            foreach (var line in ScreenLines())
+            {
+                _output.WriteLine(line);
+            }
+        }
+
+        public IEnumerable<string> ScreenLines()
+        {
+            foreach (var go in PlayerLoop.AllObjects(false).Where(IsUi))
+            {
+                var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMP_Text>()?.text;
+                yield return string.IsNullOrEmpty(text) ? Path(go) : Path(go) + ": " + text.Replace("\n", " / ");
+            }
+        }
+
+        private static bool IsUi(GameObject go)
+        {
+            return go.GetComponent<Graphic>() != null || go.GetComponent<TMP_Text>() != null
+                || go.GetComponents<MonoBehaviour>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler);
+        }
+
+        private static GameObject Find(string name)
+        {
+            var active = PlayerLoop.AllObjects(false).ToList();
+            return active.FirstOrDefault(go => go.name == name && IsUi(go))
+                ?? active.FirstOrDefault(go => go.name == name || go.name == name + "(Clone)")
+                ?? active.FirstOrDefault(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static Vector2 ScreenPoint(GameObject go)
+        {
+            if (go.transform is RectTransform rect)
+            {
+                return rect.position;
+            }
+
+            var camera = Camera.main;
+            return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+        }
+
+        private static string Path(GameObject go)
+        {
+            var path = go.name;
+            for (var t = go.transform.parent; t != null; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+
+            return path;
+        }
+    }
+}

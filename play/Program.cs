@@ -1,0 +1,25 @@
+using System;
+
+namespace Play
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var host = new GameHost(Console.Out);
+            host.Boot();
+            string line;
+            while (!host.Quit && (line = Console.ReadLine()) != null)
+            {
+                host.Execute(line);
+            }
+
+            while (!host.Quit)
+            {
+                host.Execute("wait 1");
+            }
+
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+namespace Play
+{
+    // The scenes of the build (Splash 0, Game 1, Map 2, GameOver 3): each is its installers plus the scene objects
+    // that they look up in the hierarchy. Types are looked up by name, so that a scene whose files are still left
+    // out of the build says so instead of breaking the start.
+    public static class Scenes
+    {
+        public static readonly string[] Names = { "Splash", "Game", "Map", "GameOver" };
+
+        private static readonly string[] ProjectInstallers =
+        {
+            "Survival.Models.SettingsPrefs", "Installers.ProjectInstaller", "Installers.StatisticInstaller",
+            "SubscriptionInstaller", "Installers.LocalPushSettingsInstaller"
+        };
+
+        private static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
+        {
+            ["Splash"] = new[] { "Installers.SplashInstaller" },
+            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings" },
+            ["Game"] = new[] { "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller" },
+            ["GameOver"] = new[] { "Installers.GameOverInstaller", "Installers.GameOverSettingsInstaller" },
+        };
+
+        private static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
+        {
+            ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" },
+            ["Map"] = new string[0],
+            ["Game"] = new string[0],
+            ["GameOver"] = new string[0],
+        };
+
+        public static void CreateProjectContext()
+        {
+            ProjectContext.Create(ProjectInstallers.Select(Find).Where(t => t != null).Select(Create).Cast<IInstaller>().ToList());
+        }
+
+        public static void Build(string name)
+        {
+            var missing = SceneInstallers[name].Concat(SceneObjects[name]).Where(n => Find(n) == null).ToList();
+            if (missing.Count > 0)
+            {
+                Debug.LogError("Scene " + name + " cannot start: not in the build yet: " + string.Join(", ", missing));
+                return;
+            }
+
+            var objects = SceneObjects[name].Select(n =>
+            {
+                var type = Find(n);
+                var go = new GameObject(type.Name);
+                go.SetActive(false);
+                go.AddComponent(type);
+                return go;
+            }).ToList();
+
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            var installers = SceneInstallers[name].Select(n => Find(n)).ToList();
+            context.Installers = installers.Where(t => typeof(MonoInstaller).IsAssignableFrom(t))
+                .Select(t => (MonoInstaller)context.gameObject.AddComponent(t)).ToList();
+            context.ScriptableObjectInstallers = installers.Where(t => typeof(ScriptableObjectInstaller).IsAssignableFrom(t))
+                .Select(t => (ScriptableObjectInstaller)ScriptableObject.CreateInstance(t)).ToList();
+            context.Run();
+            objects.ForEach(go => go.SetActive(true));
+        }
+
+        private static object Create(Type type)
+        {
+            return typeof(ScriptableObject).IsAssignableFrom(type)
+                ? (object)ScriptableObject.CreateInstance(type)
+                : typeof(Component).IsAssignableFrom(type)
+                    ? new GameObject(type.Name).AddComponent(type)
+                    : Activator.CreateInstance(type);
+        }
+
+        private static Type Find(string name)
+        {
+            return typeof(Installers.BaseMonoInstaller).Assembly.GetType(name);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Acme.Gui.Interfaces
+{
+    public interface IOpen<T>
+    {
+        void Open(T value);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Acme.Gui
+{
+    // The canvas of the HUD: the panels and the game's controls are made under it (UiControllerFactory).
+    public class UIHudController : MonoBehaviour
+    {
+    }
+}

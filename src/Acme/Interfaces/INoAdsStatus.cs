@@ -1,0 +1,11 @@
+namespace Acme.Interfaces
+{
+    public interface INoAdsStatus
+    {
+        void On();
+
+        void Off();
+
+        void Toggle();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Acme.Localization.Interfaces
+{
+    public interface ILocalization
+    {
+        string Get(string key);
+    }
+}

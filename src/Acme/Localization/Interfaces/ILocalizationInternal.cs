@@ -1,0 +1,7 @@
+namespace Acme.Localization.Interfaces
+{
+    public interface ILocalizationInternal
+    {
+        string Get(string key);
+    }
+}

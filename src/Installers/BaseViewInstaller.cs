@@ -1,0 +1,34 @@
+using Acme.Gui;
+using UnityEngine;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Installers
+{
+    public abstract class BaseViewInstaller : ScriptableObjectInstaller
+    {
+        protected void BindInterfaceWindow<T>(T prefab)
+            where T : Object
+        {
+            if (prefab is MonoBehaviour)
+            {
+                (prefab as MonoBehaviour).gameObject.SetActive(false);
+            }
+
+            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiInterfaceFactory<T>>();
+            Container.Bind<T>().FromFactory<UiInterfaceFactory<T>>().AsSingle();
+        }
+
+        protected void BindControllWindow<T>(T prefab)
+            where T : Object
+        {
+            if (prefab is MonoBehaviour)
+            {
+                (prefab as MonoBehaviour).gameObject.SetActive(false);
+            }
+
+            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiControllerFactory<T>>();
+            Container.Bind<T>().FromFactory<UiControllerFactory<T>>().AsSingle();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spreadsheets.Stepables
+{
+    public interface IFixedStepable
+    {
+        bool IsPaused { get; }
+
+        void FixedStep();
+    }
+}

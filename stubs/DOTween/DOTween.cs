@@ -1,0 +1,80 @@
+// Stand-in for DG.Tweening.DOTween (DOTween): the static entry (Sequence, To, Kill, KillAll, timeScale) and the
+// manager that advances every live tween once a frame.
+using System.Collections.Generic;
+using DG.Tweening.Core;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        public static float timeScale = 1f;
+
+        public static Sequence Sequence()
+        {
+            return new Sequence();
+        }
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return new ValueTweener<float>(() => getter(), x => setter(x), endValue, duration, (a, b, t) => a + (b - a) * t,
+                (a, b) => a + b);
+        }
+
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            return TweenManager.ForEach(t => Equals(t._target, targetOrId) || Equals(t._id, targetOrId),
+                t => t.KillNow(complete));
+        }
+
+        public static int KillAll(bool complete = false)
+        {
+            return TweenManager.ForEach(t => true, t => t.KillNow(complete));
+        }
+    }
+
+    internal static class TweenManager
+    {
+        private static readonly List<Tween> _tweens = new List<Tween>();
+        internal static void Add(Tween tween)
+        {
+            _tweens.Add(tween);
+            PlayerLoop.OnUpdate -= Update;
+            PlayerLoop.OnUpdate += Update;
+        }
+
+        internal static int ForEach(System.Predicate<Tween> match, System.Action<Tween> action)
+        {
+            int count = 0;
+            foreach (Tween tween in _tweens.ToArray())
+            {
+                if (tween._active && tween._parent == null && match(tween))
+                {
+                    action(tween);
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        private static void Update()
+        {
+            float scaled = Time.deltaTime * DOTween.timeScale;
+            float unscaled = Time.unscaledDeltaTime * DOTween.timeScale;
+            foreach (Tween tween in _tweens.ToArray())
+            {
+                if (!tween._active || tween._parent != null)
+                {
+                    continue;
+                }
+                if (tween.TargetGone())
+                {
+                    tween.Deactivate();
+                    continue;
+                }
+                tween.Advance(tween._independentUpdate ? unscaled : scaled);
+            }
+            _tweens.RemoveAll(t => !t._active || t._parent != null);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for DG.Tweening.TweenExtensions (DOTween): controls of a live tween (Kill, Complete, Pause, Play) and its state.
+namespace DG.Tweening
+{
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            t?.KillNow(complete);
+        }
+
+        public static void Complete(this Tween t)
+        {
+            t?.CompleteNow();
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t._active)
+            {
+                t._playing = false;
+            }
+            return t;
+        }
+
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t != null && t._active && !t._playing)
+            {
+                t._playing = true;
+                t._playFired = false;
+            }
+            return t;
+        }
+
+        public static void TogglePause(this Tween t)
+        {
+            if (t != null && t._playing)
+            {
+                t.Pause();
+            }
+            else
+            {
+                t.Play();
+            }
+        }
+
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t._active;
+        }
+
+        public static bool IsPlaying(this Tween t)
+        {
+            return t != null && t._active && t._playing && !t._complete;
+        }
+    }
+}

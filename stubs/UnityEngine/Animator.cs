@@ -1,0 +1,166 @@
+// Stand-in for UnityEngine.Animator and its data (Unity engine): parameters keep their values; Play starts a
+// state that lasts one second (scaled by speed) and then returns to the entry state, so waits on it end.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0,
+        CullUpdateTransforms = 1,
+        CullCompletely = 2
+    }
+
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0,
+        AnimatePhysics = 1,
+        UnscaledTime = 2
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+    }
+
+    public class Avatar : Object
+    {
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string _name;
+
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public float speed { get; internal set; }
+        public float speedMultiplier => 1f;
+        public bool loop => false;
+        public int shortNameHash => Animator.StringToHash(_name ?? "");
+        public int fullPathHash => Animator.StringToHash("Base Layer." + _name);
+        public int nameHash => fullPathHash;
+        public int tagHash => 0;
+        public bool IsName(string name) => name == _name || name == "Base Layer." + _name;
+        public bool IsTag(string tag) => false;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+        public float weight { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<int, object> _params = new Dictionary<int, object>();
+        private string _state = "";
+        private float _stateTime;
+        private float _stateLength = 1f;
+
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
+        public Avatar avatar { get; set; }
+        public bool applyRootMotion { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+        public bool isInitialized => true;
+        public int layerCount => 1;
+        public bool hasBoundPlayables => runtimeAnimatorController != null;
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint h = 2166136261;
+                foreach (char c in name ?? "") h = (h ^ c) * 16777619;
+                return (int)h;
+            }
+        }
+
+        private T Get<T>(int id) => _params.TryGetValue(id, out object v) && v is T t ? t : default;
+
+        public void SetTrigger(string name) => _params[StringToHash(name)] = true;
+        public void SetTrigger(int id) => _params[id] = true;
+        public void ResetTrigger(string name) => _params[StringToHash(name)] = false;
+        public void ResetTrigger(int id) => _params[id] = false;
+        public void SetBool(string name, bool value) => _params[StringToHash(name)] = value;
+        public void SetBool(int id, bool value) => _params[id] = value;
+        public bool GetBool(string name) => Get<bool>(StringToHash(name));
+        public bool GetBool(int id) => Get<bool>(id);
+        public void SetInteger(string name, int value) => _params[StringToHash(name)] = value;
+        public void SetInteger(int id, int value) => _params[id] = value;
+        public int GetInteger(string name) => Get<int>(StringToHash(name));
+        public int GetInteger(int id) => Get<int>(id);
+        public void SetFloat(string name, float value) => _params[StringToHash(name)] = value;
+        public void SetFloat(int id, float value) => _params[id] = value;
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
+        public float GetFloat(string name) => Get<float>(StringToHash(name));
+        public float GetFloat(int id) => Get<float>(id);
+        public float GetLayerWeight(int layerIndex) => 1f;
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            _state = stateName ?? "";
+            _stateLength = 1f;
+            foreach (AnimationClip c in runtimeAnimatorController?.animationClips ?? new AnimationClip[0])
+            {
+                if (c != null && c.name == _state) _stateLength = Math.Max(0.01f, c.length);
+            }
+
+            _stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * _stateLength;
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateNameHash.ToString(), layer, normalizedTime);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1) => Play(stateName, layer);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1) => Play(stateName, layer);
+
+        public void Rebind()
+        {
+            _params.Clear();
+            _state = "";
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { _name = _state, length = _stateLength, speed = speed, normalizedTime = _stateTime / _stateLength };
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _name = "", length = 1f };
+        public bool IsInTransition(int layerIndex) => false;
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            if (_state.Length == 0) return new AnimatorClipInfo[0];
+            return new[] { new AnimatorClipInfo { clip = new AnimationClip { name = _state, length = _stateLength }, weight = 1f } };
+        }
+
+        public void Update(float deltaTime)
+        {
+            if (_state.Length == 0) return;
+            _stateTime += deltaTime * speed;
+            if (_stateTime >= _stateLength) _state = "";
+        }
+
+        private void Update() => Update(Time.deltaTime);
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity engine): the base of every UI component.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public bool IsDestroyed()
+        {
+            return this == null;
+        }
+    }
+}

@@ -1,0 +1,290 @@
+// Stand-in only: blank placeholders for the assets that Unity would load (DESIGN.md "Assets").
+// A new game component (AddComponent) or ScriptableObject gets its null serialized Unity-object fields filled,
+// 3 levels deep: a component field takes a component of its type already on the same object, else it (and a
+// GameObject field) becomes a new child object named after the field; it is a prefab asset instead (outside the
+// scene: no Awake/Update, not found by Find*, Instantiate makes live copies) when the field's name says
+// prefab/pref/template, when the owner is an installer/context/factory or a ScriptableObject, or inside an asset.
+// A ScriptableObject field gets a blank instance (read from Resources/<TypeName>.json if present), art a blank
+// instance. Null strings, arrays, lists and [Serializable] classes become empty values as Unity leaves them.
+// Resources/<TypeName>.json, when present, is first read into a new component (JsonUtility rules; Unity-object
+// values are names or inline objects; "$children": ["path/of/child", ...] adds empty children).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        private const int MaxDepth = 3;
+        [ThreadStatic] private static int _depth;
+        [ThreadStatic] private static GameObject _owner;
+        [ThreadStatic] private static bool _ownerIsAssetHolder;
+
+        internal static int SwapDepth(int depth)
+        {
+            int old = _depth;
+            _depth = depth;
+            return old;
+        }
+
+        internal static IEnumerable<Type> SafeTypes(Assembly asm)
+        {
+            try
+            {
+                return asm.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+
+        private static bool IsEngine(Type t) => t.Assembly == typeof(Object).Assembly;
+
+        internal static string ResourcePath(string name) => Path.Combine(AppContext.BaseDirectory, "Resources", name + ".json");
+
+        internal static void Setup(Component c)
+        {
+            if (IsEngine(c.GetType())) return;
+            ApplyJson(c, c.GetType().Name);
+            Fill(c);
+        }
+
+        internal static void ApplyJson(object target, string name)
+        {
+            string path = ResourcePath(name);
+            if (File.Exists(path)) Populate(target, File.ReadAllText(path));
+        }
+
+        internal static void Populate(object target, string json)
+        {
+            GameObject prevOwner = _owner;
+            bool prevHolder = _ownerIsAssetHolder;
+            SetOwner(target);
+            try
+            {
+                JObject o = JObject.Parse(json);
+                if (o["$children"] is JArray kids && target is Component comp)
+                {
+                    foreach (JToken k in kids) EnsurePath(comp.transform, (string)k);
+                }
+
+                o.Remove("$children");
+                JsonConvert.PopulateObject(o.ToString(), target, JsonUtility.Settings);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning($"Placeholders: cannot read JSON into {target.GetType().Name}: {e.Message}");
+            }
+            finally
+            {
+                _owner = prevOwner;
+                _ownerIsAssetHolder = prevHolder;
+            }
+        }
+
+        private static void SetOwner(object target)
+        {
+            _owner = (target as Component)?.gameObject;
+            _ownerIsAssetHolder = _owner == null || IsHolder(target.GetType());
+        }
+
+        private static bool IsHolder(Type t)
+        {
+            for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                if (t.Name.Contains("Installer") || t.Name.EndsWith("Context") || t.Name.Contains("Factory")) return true;
+            }
+
+            return false;
+        }
+
+        private static void EnsurePath(Transform root, string path)
+        {
+            Transform t = root;
+            foreach (string part in (path ?? "").Split('/').Where(p => p.Length > 0))
+            {
+                t = t.Find(part) ?? Attach(NewObject(part, t.gameObject, t is RectTransform), t.gameObject).transform;
+            }
+        }
+
+        internal static void Fill(object target)
+        {
+            if (_depth > MaxDepth) return;
+            GameObject prevOwner = _owner;
+            bool prevHolder = _ownerIsAssetHolder;
+            SetOwner(target);
+            try
+            {
+                FillFields(target, 0);
+            }
+            finally
+            {
+                _owner = prevOwner;
+                _ownerIsAssetHolder = prevHolder;
+            }
+        }
+
+        private static void FillFields(object obj, int nest)
+        {
+            if (nest > 6) return;
+            foreach (FieldInfo f in JsonUtility.SerializedFields(obj.GetType()))
+            {
+                Type t = f.FieldType;
+                object v = f.GetValue(obj);
+                if (typeof(Object).IsAssignableFrom(t))
+                {
+                    if (ReferenceEquals(v, null)) f.SetValue(obj, Sibling(obj, t, f.Name) ?? Create(t, f.Name, IsPrefabName(f.Name)));
+                }
+                else if (t == typeof(string))
+                {
+                    if (v == null) f.SetValue(obj, "");
+                }
+                else if (t.IsArray)
+                {
+                    if (v == null) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+                    else FillItems((IEnumerable)v, nest);
+                }
+                else if (typeof(IList).IsAssignableFrom(t) && t.IsGenericType)
+                {
+                    if (v == null) f.SetValue(obj, Activator.CreateInstance(t));
+                    else FillItems((IEnumerable)v, nest);
+                }
+                else if (IsSerializableClass(t))
+                {
+                    if (v == null)
+                    {
+                        v = New(t);
+                        f.SetValue(obj, v);
+                    }
+
+                    if (v != null && !IsEngine(t)) FillFields(v, nest + 1);
+                }
+            }
+        }
+
+        private static Component Sibling(object target, Type t, string name)
+        {
+            if (_owner == null || _ownerIsAssetHolder || IsPrefabName(name) || !typeof(Component).IsAssignableFrom(t) || typeof(Transform).IsAssignableFrom(t)) return null;
+            foreach (Component c in _owner._components)
+            {
+                if (c != target && t.IsInstanceOfType(c)) return c;
+            }
+
+            return null;
+        }
+
+        private static void FillItems(IEnumerable items, int nest)
+        {
+            foreach (object item in items)
+            {
+                if (item != null && !(item is Object) && IsSerializableClass(item.GetType()) && !IsEngine(item.GetType())) FillFields(item, nest + 1);
+            }
+        }
+
+        internal static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true && !t.ContainsGenericParameters;
+        }
+
+        private static object New(Type t)
+        {
+            try
+            {
+                return Activator.CreateInstance(t, true);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static bool IsPrefabName(string n)
+        {
+            string l = n.ToLowerInvariant();
+            return l.Contains("prefab") || l.EndsWith("pref") || l.Contains("template");
+        }
+
+        internal static Object Named(Type type, string name) => Create(type, name, IsPrefabName(name));
+
+        internal static ScriptableObject NewScriptableObject(Type type)
+        {
+            if (type.IsAbstract) return null;
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = type.Name;
+            PlayerLoop._scriptableObjects.Add(so);
+            return so;
+        }
+
+        internal static Type Concrete(Type t)
+        {
+            if (!t.IsAbstract) return t;
+            if (t == typeof(Collider)) return typeof(BoxCollider);
+            if (t == typeof(Renderer)) return typeof(MeshRenderer);
+            if (t == typeof(Texture)) return typeof(Texture2D);
+            return null;
+        }
+
+        internal static Object Create(Type type, string name, bool prefab)
+        {
+            if (_depth >= MaxDepth) return null;
+            _depth++;
+            try
+            {
+                if (typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    ScriptableObject so = ScriptableObject.Create(type, true);
+                    return so;
+                }
+
+                if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+                {
+                    Type concrete = type == typeof(GameObject) ? type : Concrete(type);
+                    if (concrete == null) return null;
+                    GameObject holder = prefab || _ownerIsAssetHolder ? null : _owner;
+                    bool rect = concrete == typeof(RectTransform) || holder?.transform is RectTransform;
+                    GameObject go = Attach(NewObject(name, holder, rect), holder);
+                    if (concrete == typeof(GameObject)) return go;
+                    if (typeof(Transform).IsAssignableFrom(concrete)) return go.transform;
+                    return PlayerLoop.AddComponent(go, concrete, true);
+                }
+
+                Type t = Concrete(type);
+                if (t == null) return null;
+                var made = (Object)Activator.CreateInstance(t, true);
+                made.name = name;
+                return made;
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning($"Placeholders: no blank {type.Name} for '{name}': {e.Message}");
+                return null;
+            }
+            finally
+            {
+                _depth--;
+            }
+        }
+
+        private static GameObject NewObject(string name, GameObject holder, bool rect)
+        {
+            return new GameObject(name, true, rect ? new[] { typeof(RectTransform) } : null);
+        }
+
+        private static GameObject Attach(GameObject go, GameObject holder)
+        {
+            if (holder == null) return go;
+            go._isAsset = holder._isAsset;
+            go._transform._parent = holder._transform;
+            holder._transform._children.Add(go._transform);
+            return go;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine.Canvas (Unity UI module): the root of a UI tree; keeps its camera and sorting order.
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        private Camera _worldCamera;
+        [SerializeField] private int _sortingOrder;
+        [SerializeField] private bool _overrideSorting;
+        [SerializeField] private float _scaleFactor = 1f;
+
+        public Camera worldCamera
+        {
+            get { return _worldCamera; }
+            set { _worldCamera = value; }
+        }
+
+        public int sortingOrder
+        {
+            get { return _sortingOrder; }
+            set { _sortingOrder = value; }
+        }
+
+        public bool overrideSorting
+        {
+            get { return _overrideSorting; }
+            set { _overrideSorting = value; }
+        }
+
+        public float scaleFactor
+        {
+            get { return _scaleFactor; }
+            set { _scaleFactor = value; }
+        }
+    }
+}

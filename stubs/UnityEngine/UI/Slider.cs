@@ -1,0 +1,91 @@
+// Stand-in for UnityEngine.UI.Slider (Unity UI): value clamped to [minValue, maxValue] (rounded when wholeNumbers); a change fires onValueChanged.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private float _minValue;
+        [SerializeField] private float _maxValue = 1f;
+        [SerializeField] private bool _wholeNumbers;
+        [SerializeField] private float _value;
+        [SerializeField] private SliderEvent _onValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return _onValueChanged; }
+            set { _onValueChanged = value; }
+        }
+
+        public float minValue
+        {
+            get { return _minValue; }
+            set
+            {
+                _minValue = value;
+                Set(_value, true);
+            }
+        }
+
+        public float maxValue
+        {
+            get { return _maxValue; }
+            set
+            {
+                _maxValue = value;
+                Set(_value, true);
+            }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return _wholeNumbers; }
+            set
+            {
+                _wholeNumbers = value;
+                Set(_value, true);
+            }
+        }
+
+        public virtual float value
+        {
+            get { return _wholeNumbers ? Mathf.Round(_value) : _value; }
+            set { Set(value, true); }
+        }
+
+        public float normalizedValue
+        {
+            get { return Mathf.Approximately(_minValue, _maxValue) ? 0f : Mathf.InverseLerp(_minValue, _maxValue, value); }
+            set { this.value = Mathf.Lerp(_minValue, _maxValue, value); }
+        }
+
+        public virtual void SetValueWithoutNotify(float input)
+        {
+            Set(input, false);
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            var newValue = Mathf.Clamp(input, _minValue, _maxValue);
+            if (_wholeNumbers)
+            {
+                newValue = Mathf.Round(newValue);
+            }
+            if (_value == newValue)
+            {
+                return;
+            }
+            _value = newValue;
+            if (sendCallback)
+            {
+                _onValueChanged.Invoke(newValue);
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Video.VideoClip (Unity engine): a clip asset with its length and frame rate (a blank clip lasts 1 s).
+namespace UnityEngine.Video
+{
+    public sealed class VideoClip : Object
+    {
+        [SerializeField] private double _length = 1.0;
+        [SerializeField] private double _frameRate = 50.0;
+
+        public double length
+        {
+            get { return _length; }
+        }
+
+        public double frameRate
+        {
+            get { return _frameRate; }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.IO;
+using Play;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Starts the game through the same code as play/, on an empty save folder of its own.
+    public static class TestGame
+    {
+        public static GameHost Start(string scene = "Splash", string saveDir = null)
+        {
+            PlayerLoop.Reset();
+            Application.SetPersistentDataPath(saveDir ?? Directory.CreateTempSubdirectory("raft").FullName);
+            Output = new StringWriter();
+            var host = new GameHost(Output);
+            host.Boot(scene);
+            return host;
+        }
+
+        public static StringWriter Output { get; private set; }
+
+        public static T Resolve<T>() => ProjectContext.Instance.Container.Resolve<T>();
+    }
+}
