@@ -23,17 +23,34 @@ namespace Play
         private static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Installers.SplashInstaller" },
-            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings" },
-            ["Game"] = new[] { "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller" },
+            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller" },
+            ["Game"] = new[]
+            {
+                "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller",
+                "Survival.PhotoMode.Installers.PhotoModeInstaller", "Survival.GlobalMap.MapView.MapWindowInstaller",
+                "Dialogs.Installers.DialogInstaller", "Stories.Installers.StoriesInstaller",
+                "InteractableDescription.Installer.DescriptionInstaller", "InteractableDescription.Installer.DescriptionPrefabInstaller",
+                "InteractableInterface.Installer.InteractableInterfaceInstaller", "InteractableTutorial.Installer.InteractableTutorialInstaller",
+                "InteractionObjects.InteractionObjectsInstaller", "ItemsPurchase.ItemsPurchaseInstaller", "Dublons.DublonsInstaller",
+                "Construct.Replace.Installers.ReplaceInstaller", "Survival.ShowFreeCoins.ShowFreeCoinsInstaller",
+                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller"
+            },
             ["GameOver"] = new[] { "Installers.GameOverInstaller", "Installers.GameOverSettingsInstaller" },
         };
 
+        // Every scene also has a main camera.
         private static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" },
-            ["Map"] = new string[0],
-            ["Game"] = new string[0],
-            ["GameOver"] = new string[0],
+            ["Map"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.MyVideoPlayer", "Other.AudioPlayer" },
+            ["Game"] = new[]
+            {
+                "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.AudioPlayer", "Survival.Views.Movement",
+                "Survival.Drawers.ArmsDrawer", "Survival.Player3d.Player3dView", "Survival.Widgets.BuilderPreview", "Other.Sun",
+                "Survival.PhotoMode.Camera.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "Other.WaterMove",
+                "Survival.Widgets.UI.Controll.UIGameWorldRaycast", "DefaultNamespace.Tutorial.TutorialScene"
+            },
+            ["GameOver"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController" },
         };
 
         public static void CreateProjectContext()
@@ -58,6 +75,11 @@ namespace Play
                 go.AddComponent(type);
                 return go;
             }).ToList();
+
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.SetActive(false);
+            camera.AddComponent<Camera>();
+            objects.Add(camera);
 
             var context = new GameObject("SceneContext").AddComponent<SceneContext>();
             var installers = SceneInstallers[name].Select(n => Find(n)).ToList();

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): Newtonsoft.Json over Unity's rules (public and
 // [SerializeField] fields, no properties); Unity object references are written and read by name.
 using System;
+using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -117,7 +118,9 @@ namespace UnityEngine
                 JsonObjectContract c = base.CreateObjectContract(objectType);
                 if (c.DefaultCreator == null && !objectType.IsAbstract && !objectType.IsInterface && !objectType.IsValueType)
                 {
-                    c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                    bool plain = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                    c.OverrideCreator = null;
+                    c.DefaultCreator = () => plain ? Activator.CreateInstance(objectType, true) : FormatterServices.GetUninitializedObject(objectType);
                 }
 
                 return c;

@@ -103,6 +103,36 @@ namespace Survival.Views
             _anchorSwim.Show(show);
         }
 
+        public void Listen(JoysPlayer joys, Action<int> onAction, Action onBackpack, Action onCrafting, Action onMap,
+            Action onReplace, Action onSettings, Action exitGame)
+        {
+            LookTouchpad = _joystickLook.GetComponent<UITouchpad>();
+            if (LookTouchpad == null)
+                LookTouchpad = _joystickLook.AddComponent<UITouchpad>();
+            MoveTouchpad = _joystickMove.GetComponent<UIStick>();
+            if (MoveTouchpad == null)
+                MoveTouchpad = _joystickMove.AddComponent<UIStick>();
+            LookTouchpad.Listen(joys.Yaw.Set, joys.Pitch.Set);
+            MoveTouchpad.Listen(joys.Sideways.Set, joys.Straight.Set);
+
+            for (var i = 0; i < _actionButtons.Length; i++)
+            {
+                var button = _actionButtons[i].GetComponent<UISimpleButton>();
+                if (button == null)
+                    button = _actionButtons[i].gameObject.AddComponent<UISimpleButton>();
+                button.Listen(onAction, i);
+                if (_interactables[i] == null)
+                    _interactables[i] = _actionButtons[i].gameObject.AddComponent<InteractableComponent>();
+            }
+
+            _backpackButton.Listen(onBackpack);
+            _craftingButton.Listen(onCrafting);
+            _mapButton.Listen(onMap);
+            _replaceButton.Listen(onReplace);
+            _settingsButton.Listen(onSettings);
+            _exitGame = exitGame;
+        }
+
         public override void Unlisten()
         {
             LookTouchpad.StopMove();

@@ -29,7 +29,8 @@ namespace InteractableDescription
             foreach (BaseDescription description in descriptions)
             {
                 description.gameObject.SetActive(false);
-                _descriptions.Add(description.Type, new List<BaseDescription> { description });
+                if (!_descriptions.ContainsKey(description.Type)) _descriptions.Add(description.Type, new List<BaseDescription>());
+                _descriptions[description.Type].Add(description);
             }
         }
 

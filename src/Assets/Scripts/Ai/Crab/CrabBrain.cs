@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Survival.Ai.Crab
 {
-    public class CrabBrain : IEnemyController
+    public class CrabBrain : IEnemyController, IMoveController, INavigatorController, IAlive
     {
         private GameObject _gameObject;
         private AnimatorManager _animator;

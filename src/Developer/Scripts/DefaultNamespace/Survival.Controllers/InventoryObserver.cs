@@ -355,10 +355,10 @@ namespace Survival.Controllers
             var forService = new ItemsExchange(_toMail.Keys.ToList(), _toMail.Values.ToList()); 
             _modernShopManager.AddItems(forService);
             var val = new PurchasePopupManager.PurchasePopupValue(
-                showBuyButton: false,
-                showOnlyInventory: true,
-                chestForShowLevel: "lootbox_02",
-                openInboxAvailable: true
+                isMoney: false,
+                isBigIcon: true,
+                icon: "lootbox_02",
+                isSuperbox: false
             );
             _transitions.PurchasePopup.Fire(val);
         }

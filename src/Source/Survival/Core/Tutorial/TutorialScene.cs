@@ -3,7 +3,6 @@ using DG.Tweening;
 using Survival.Signals;
 using Survival.Controllers;
 using Quests.Signals;
-using Signal = Quests.Signals.Signal;
 using LoadLevelManager.Signals;
 using Zenject;
 using System.Linq;

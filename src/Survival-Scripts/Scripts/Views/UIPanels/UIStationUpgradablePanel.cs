@@ -9,6 +9,7 @@ using Survival.Views.Panels;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels.NewStations;
+using Things.Models;
 using UnityEngine;
 
 namespace Survival.Views.UIPanels {

@@ -8,7 +8,7 @@ using Zenject;
 
 namespace Survival.Ai.Components.Behaviour
 {
-    public class RangeAttacker : AttackerBase
+    public class RangeAttacker : AttackerBase, IAttacker, IEnable
     {
         [SerializeField] private float _damageMin = 1;
         [SerializeField] private float _damageMax = 1;

@@ -105,10 +105,10 @@ namespace Survival.Views.Panels
 				_slots[counter]
 					.Activate();
 				_slots[counter]
-					.Set(thingType: item.Item,
-					     surplus: item.Amount,
-					     inactive: false,
-					     quantity: container.Count(_uid: item.Thing));
+					.Set(item: item.Item,
+					     count: item.Amount,
+					     withGrayBackground: false,
+					     current: container.Count(item.Thing));
 				counter++;
 			}
 		}

@@ -39,10 +39,10 @@ namespace Survival.Views.Panels
 		{
 			_header.text = header;
 			_description.text = desc;
-			_resultSlot.Set(thingType: recipe.Result.Item,
-			                surplus: 0,
-			                quantity: -1,
-			                inactive: false);
+			_resultSlot.Set(item: recipe.Result.Item,
+			                count: 0,
+			                current: -1,
+			                withGrayBackground: false);
 			_recipe = recipe;
 		}
 

@@ -203,12 +203,12 @@ namespace Survival.Views.UIPanels
 				available = Builder.IsBuildInMainGame(thingType.Uid);
 			}
 
-			recipeSlot.Set(name: name,
+			recipeSlot.Set(header: name,
 			               icon: recipe.Icon,
-			               available: available,
-			               isTurnOff: false,
-			               isDone: true,
-			               resultIcon: recipe.Result.Item);
+			               isAvailable: available,
+			               isPremiumRecipe: false,
+			               isPremiumEnable: true,
+			               item: recipe.Result.Item);
 
 			if(SaveGameManager.SandboxEnabled)
 			{
@@ -229,15 +229,15 @@ namespace Survival.Views.UIPanels
 					isDoing = timer != long.MaxValue && !isDone;
 				}
 
-				recipeSlot.Set(active: isDone,
-				               doing: isDoing,
-				               progress: !isDone);
+				recipeSlot.Set(isNotAvailable: isDone,
+				               studying: isDoing,
+				               isHide: !isDone);
 			}
 			else
 			{
-				recipeSlot.Set(active: true,
-				               doing: false,
-				               progress: true);
+				recipeSlot.Set(isNotAvailable: true,
+				               studying: false,
+				               isHide: true);
 			}
 
 			if(_redMarkManager.IsSingle(item: recipe) &&

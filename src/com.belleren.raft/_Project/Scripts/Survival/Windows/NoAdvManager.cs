@@ -7,8 +7,6 @@ using Zenject;
 using Acme.Localization.Controllers;
 using Save.Models;
 using Save;
-using TutorialPanel = Quests.TutorialPanel;
-using Tutorial = Quests.Tutorial;
 using EventQuestStarter = Quests.EventQuestStarter;
 
 namespace Survival.Windows

@@ -1,5 +1,6 @@
 namespace Survival.Signals
 {
+    using Survival.Windows.Panels;
     using Zenject;
 
     public class PressButton : Signal<HudControlsManager.TypeButtons, PressButton>

@@ -1,4 +1,5 @@
 using Acme.Helpers;
+using DG.Tweening;
 using Survival.Views;
 using UnityEngine;
 using Zenject;
@@ -17,6 +18,15 @@ namespace Survival.Widgets
             gameObject.Deactivate();
         }
         #endregion
+
+        // Shows the flash at the given strength (added to what is left of the last one), then fades it out.
+        public void Act(float amount) {
+            if (_widget == null) gameObject.Activate(); // the first activation runs Awake, which hides the flash
+            gameObject.Activate();
+            _sequence?.Kill();
+            _widget.alpha = Mathf.Clamp01(_widget.alpha + amount);
+            _sequence = DOTween.Sequence().Append(_widget.DOFade(0f, 1f)).OnComplete(() => gameObject.Deactivate());
+        }
     }
 
     public class UIZoneDamage : MonoBehaviour

@@ -1,0 +1,11 @@
+namespace Acme.Market
+{
+    public enum IAPsType
+    {
+        Payment,
+        Advertise,
+        Free,
+        FreeThing,
+        SuperBox
+    }
+}

@@ -1,0 +1,9 @@
+namespace Advertising.Enums
+{
+    public enum AdvertiseType
+    {
+        Interstitital,
+        Video,
+        Banner
+    }
+}

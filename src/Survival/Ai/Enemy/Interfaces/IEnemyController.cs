@@ -1,0 +1,11 @@
+namespace Survival.Ai.Enemy.Interfaces
+{
+    public interface IEnemyController
+    {
+        bool Pause { set; }
+
+        bool Damage(float damage);
+
+        void Destroy();
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using Acme.Gui.Interfaces;
+using Survival.Controllers;
+using UnityEngine;
+
+namespace Survival.Windows.Panels
+{
+    // The bobber of the fishing rod on the HUD (UIFishingBobber): it shows when a fish bites; a tap on it, or on the
+    // action button, tells the rod whether the fish was caught (OnClickAction) and, every frame, whether a tap
+    // now would catch it (OnCatchAction). Until the first catch the bite is an easy one.
+    public class HudFishingBobber : IHud
+    {
+        private readonly UIFishingBobber _view;
+
+        private bool _caught;
+
+        public Action<bool> OnClickAction;
+        public Action<bool> OnCatchAction;
+
+        public HudFishingBobber(UIFishingBobber view)
+        {
+            _view = view;
+        }
+
+        public string Uid => "FishingBobber";
+
+        public void Attach(Transform parent)
+        {
+            _view.Attach(parent);
+            _view.Deactivate();
+        }
+
+        public void Detach()
+        {
+            _view.Detach();
+        }
+
+        public void Listen()
+        {
+            _view.Listen(OnClick, OnCatch);
+        }
+
+        public void Unlisten()
+        {
+            _view.Unlisten();
+        }
+
+        public void OnFishing()
+        {
+            _view.Activate();
+            if (_caught)
+            {
+                _view.StartAnimate();
+            }
+            else
+            {
+                _view.FirstFishingAnimate();
+            }
+        }
+
+        public void Act()
+        {
+            if (_view.gameObject.activeSelf)
+            {
+                _view.OnClick();
+            }
+        }
+
+        public void Deactivate()
+        {
+            _view.Deactivate();
+        }
+
+        private void OnClick(bool result)
+        {
+            _caught |= result;
+            OnClickAction?.Invoke(result);
+        }
+
+        private void OnCatch(bool result)
+        {
+            OnCatchAction?.Invoke(result);
+        }
+    }
+}

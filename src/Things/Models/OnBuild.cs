@@ -1,0 +1,10 @@
+using System;
+
+namespace Things.Models
+{
+    [Serializable]
+    public class OnBuild
+    {
+        public string Element;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Things.Models
+{
+    [CreateAssetMenu(menuName = "Survival/ResourcesDataBase", fileName = "ResourcesDataBase")]
+    public class ResourcesDataBase : ScriptableObject
+    {
+    }
+}
