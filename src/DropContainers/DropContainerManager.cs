@@ -54,7 +54,7 @@ namespace DropContainers
         // The container that the player opened last; the loot windows work on it.
         public Container Current { get; private set; }
 
-        public DropContainerComponent CurrentComponent { get; private set; }
+        private DropContainerComponent CurrentComponent { get; set; }
 
         public void Initialize()
         {
@@ -103,7 +103,7 @@ namespace DropContainers
             return Register(component, prize, probabilityPrize);
         }
 
-        public Container Get(DropContainerComponent component)
+        private Container Get(DropContainerComponent component)
         {
             return component != null && _containers.TryGetValue(component, out var container)
                 ? container
@@ -166,7 +166,6 @@ namespace DropContainers
             {
                 Uid = uid,
                 Name = string.IsNullOrEmpty(component.Uid) ? uid : component.Uid,
-                Type = type,
                 ItemsToDrop = storage,
                 ProbalityMainPrize = probabilityPrize
             };

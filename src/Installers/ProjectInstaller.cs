@@ -4,8 +4,15 @@ using Acme.Cloud.DataService;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Acme.Localization.Signals;
+using Acme.Market;
+using Acme.Utils;
+using Adrvertise;
+using Advertising;
 using LoadLevelManager;
 using LoadLevelManager.Signals;
+using Other;
+using Survival.Signals;
+using UnityEngine;
 using Zenject;
 
 namespace Installers
@@ -22,10 +29,31 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AbTestManager>().AsSingle();
             Container.DeclareSignal<UnloadLevel>();
             Container.BindInterfacesAndSelfTo<LevelManager>().AsSingle();
+            Container.BindInstance(AddChild<Loading>()).AsSingle();
+            Container.BindInstance(AddChild<GameTimer>()).AsSingle();
+            Container.BindInterfacesAndSelfTo<MarketController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
 
             Container.DeclareSignal<Pause>();
             Container.DeclareSignal<PauseSettings>();
             Container.DeclareSignal<SharkAttacked>();
+            Container.DeclareSignal<EndGameTimer>();
+            Container.DeclareSignal<OnGetPremium>();
+            Container.DeclareSignal<OnPickupDropContainer>();
+            Container.DeclareSignal<ConstructionCreate>();
+            Container.DeclareSignal<ConstructionDestroy>();
+            Container.DeclareSignal<RemoveDropContainer>();
+            Container.DeclareSignal<DestroyDropContainer>();
+            Container.DeclareSignal<RateUs.Signals.Show>();
+        }
+
+        private T AddChild<T>()
+            where T : Component
+        {
+            var child = new GameObject(typeof(T).Name);
+            child.transform.SetParent(transform);
+            return child.AddComponent<T>();
         }
     }
 }

@@ -7,7 +7,6 @@ namespace DropContainers.Models
     {
         public string Uid;
         public string Name;
-        public TypeDropContainers Type;
         public IStorage ItemsToDrop;
         public int ProbalityMainPrize;
     }

@@ -12,8 +12,8 @@ namespace InteractableDescription.Test
     // OnHide is called when the popup hides; Dispose hides it.
     public abstract class BaseObjectDescription : MonoBehaviour
     {
-        [Inject] private DescriptionClick _descriptionClick;
-        [Inject] private DescriptionHide _descriptionHide;
+        [InjectOptional] private DescriptionClick _descriptionClick;
+        [InjectOptional] private DescriptionHide _descriptionHide;
 
         [SerializeField] protected float _gapX;
         [SerializeField] protected float _gapY;

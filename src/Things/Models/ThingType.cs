@@ -24,11 +24,6 @@ namespace Things.Models
             return !ReferenceEquals(other, null) && _uid == other._uid;
         }
 
-        public bool Is(string other)
-        {
-            return _uid == other;
-        }
-
         public override string ToString()
         {
             return _uid;

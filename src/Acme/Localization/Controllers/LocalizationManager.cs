@@ -70,9 +70,9 @@ namespace Acme.Localization.Controllers
             return Find(Join(sheet, key), _language, false);
         }
 
-        public string Get(string sheet, string key, bool reportMissing)
+        public string Get(string uid, string domain, bool warn)
         {
-            return Find(Join(sheet, key), _language, reportMissing);
+            return Find(Join(uid, domain), _language, warn);
         }
 
         public string Get(string sheet, string key, Language language)

@@ -10,7 +10,7 @@ namespace Survival.Models
         [SerializeField]
         private int[] _healthByLevel;
 
-        public int GetAmountRegeneration(int level)
+        public int GetAmountRegeneration(int level = -1)
         {
             if (level < 0)
             {

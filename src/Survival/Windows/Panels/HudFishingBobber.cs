@@ -13,6 +13,7 @@ namespace Survival.Windows.Panels
         private readonly UIFishingBobber _view;
 
         private bool _caught;
+        private bool _fishing;
 
         public Action<bool> OnClickAction;
         public Action<bool> OnCatchAction;
@@ -27,7 +28,6 @@ namespace Survival.Windows.Panels
         public void Attach(Transform parent)
         {
             _view.Attach(parent);
-            _view.Deactivate();
         }
 
         public void Detach()
@@ -35,8 +35,14 @@ namespace Survival.Windows.Panels
             _view.Detach();
         }
 
+        // The bobber is on screen (and awake) with the HUD; it hides until a fish bites.
         public void Listen()
         {
+            if (!_fishing)
+            {
+                _view.Deactivate();
+            }
+
             _view.Listen(OnClick, OnCatch);
         }
 
@@ -47,6 +53,7 @@ namespace Survival.Windows.Panels
 
         public void OnFishing()
         {
+            _fishing = true;
             _view.Activate();
             if (_caught)
             {
@@ -68,11 +75,13 @@ namespace Survival.Windows.Panels
 
         public void Deactivate()
         {
+            _fishing = false;
             _view.Deactivate();
         }
 
         private void OnClick(bool result)
         {
+            _fishing = false;
             _caught |= result;
             OnClickAction?.Invoke(result);
         }

@@ -35,8 +35,8 @@ namespace Survival.Views.Panels
 			foreach (var cell in _belt._cells)
 			{
 				var interactable = cell.gameObject.AddComponent<InteractableComponentBelt>();
-				var lCell = _beltStorage.Cells[index];
-				interactable.SetComponentUid(lCell.Thing == null ? index.ToString() : lCell.Thing.Uid.Uid);
+				var lCell = _beltStorage?.Cells[index];
+				interactable.SetComponentUid(lCell?.Thing == null ? index.ToString() : lCell.Thing.Uid.Uid);
 				interactable.Listen(OnSelect);
 				
 				_di.Inject(interactable);
@@ -75,6 +75,7 @@ namespace Survival.Views.Panels
 		public void OnHideBeltBar(bool state)
 		{
 			Debug.Log("UIHudBeltPanel.OnHideBeltBar==========>   " + gameObject.name);
+			gameObject.SetActive(!state);
 		}
 
 		public void Refresh()

@@ -37,6 +37,7 @@ namespace DefaultNamespace.TimeOffers
             _modernShop = modernShop;
             _statisticsAdd = statisticsAdd;
             _di = di;
+            Load();
         }
 
         private void OnEvent(string name, int value)

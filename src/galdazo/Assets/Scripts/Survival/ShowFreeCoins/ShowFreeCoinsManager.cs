@@ -5,6 +5,7 @@ namespace Survival.ShowFreeCoins
     using Acme.Gui.Signals;
     using Acme.Market;
     using System.Linq;
+    using Survival.Windows;
     using UnityEngine;
     using Zenject;
 

@@ -1,5 +1,6 @@
 namespace Survival.Signals
 {
+    using Survival.Windows;
     using Zenject;
 
     public class EventMessage : Signal<string, EventMessageType, EventMessage>
