@@ -29,7 +29,7 @@ namespace DefaultNamespace.ModernShop {
 
     [Inject] private DiContainer _di;
     [Inject] private Acme.Localization.Controllers.LocalizationManager _localization;
-    [Inject] private Survival.Controllers.PlayerManager _player;
+    [Inject] private global::Survival.Controllers.PlayerManager _player;
 
     private readonly List<RubricButton> _rubricButtons = new List<RubricButton>();
 

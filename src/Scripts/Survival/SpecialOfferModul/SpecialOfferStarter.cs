@@ -14,7 +14,6 @@ using Statistics;
 using Survival.Signals;
 using Survival.Windows.Panels;
 using UnityEngine;
-using Extensions = Plugins.Extensions.FirebaseModule.Extensions;
 
 namespace Survival.SpecialOfferModul
 {

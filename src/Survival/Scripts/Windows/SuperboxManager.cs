@@ -1,3 +1,4 @@
+using Survival.Views;
 using System;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Abstractions;

@@ -1,3 +1,4 @@
+using Containers.Controllers;
 using Acme.Utils;
 using DamageSystem;
 using Installers;

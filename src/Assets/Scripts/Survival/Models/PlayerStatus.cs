@@ -1,3 +1,5 @@
+using Survival.Scales.Statuses;
+using Survival.Scales.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 

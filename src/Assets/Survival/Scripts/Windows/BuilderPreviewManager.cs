@@ -5,7 +5,6 @@ using Construct.Controllers;
 using LoadLevelManager.Signals;
 using Survival.Widgets;
 using UnityEngine;
-using Player = Survival.Widgets.Player;
 
 namespace Survival.Windows
 {

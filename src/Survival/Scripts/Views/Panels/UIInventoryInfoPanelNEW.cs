@@ -7,7 +7,6 @@ using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UI.Controll;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using Things;
 using Survival.Views.HintStatus;
 using Zenject;

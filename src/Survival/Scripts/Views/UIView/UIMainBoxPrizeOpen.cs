@@ -5,7 +5,6 @@ using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Survival.Views.UIView
 {

@@ -1,3 +1,4 @@
+using Survival.Scales.DataBase;
 namespace Survival.Scales
 {
     using System;

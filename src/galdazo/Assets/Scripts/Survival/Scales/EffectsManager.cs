@@ -1,3 +1,6 @@
+using Survival.Signals;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
 namespace Survival.Scales
 {
     using Acme.Gui.Signals;

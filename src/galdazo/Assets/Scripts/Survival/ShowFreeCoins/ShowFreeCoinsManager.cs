@@ -1,3 +1,4 @@
+using Survival.Windows.Panels;
 namespace Survival.ShowFreeCoins
 {
     using Acme.Gui.Controllers;

@@ -1,3 +1,4 @@
+using Survival.Widgets.UI.Button;
 namespace Survival.ShowFreeCoins
 {
     using Acme.Gui.Abstractions;

@@ -1,3 +1,4 @@
+using Survival.Components;
 namespace Survival.Signals
 {
     using Zenject;

@@ -1,3 +1,4 @@
+using Survival.Islands.Data;
 namespace Survival.Signals
 {
     using Zenject;

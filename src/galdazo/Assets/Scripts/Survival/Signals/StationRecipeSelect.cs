@@ -1,3 +1,4 @@
+using Survival.Models;
 namespace Survival.Signals
 {
     using Zenject;

@@ -1,3 +1,4 @@
+using Survival.Scales.Interfaces;
 namespace Survival.Scales.Statuses
 {
     using System;
