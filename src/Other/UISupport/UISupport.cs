@@ -38,7 +38,7 @@ namespace Other.UISupport
             }
         }
 
-        public static Tween DoAlpha(this CanvasGroup group, float alpha, float duration)
+        public static Tweener DoAlpha(this CanvasGroup group, float alpha, float duration)
         {
             return group.DOFade(alpha, duration);
         }

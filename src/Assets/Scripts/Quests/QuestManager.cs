@@ -26,6 +26,7 @@ using Statistics.Signals;
 using Survival.GlobalMap;
 using Survival.Signals;
 using Survival.Views.PrimitiveView.Models;
+using Survival.Windows;
 using static Survival.Windows.SuperboxManager;
 using System;
 using System.Collections.Generic;

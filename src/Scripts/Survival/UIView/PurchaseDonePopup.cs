@@ -41,7 +41,7 @@ namespace Survival.Views.UIView
 
         public void Set(string icon, int count, bool money, string itemName = "")
         {
-            Other.UISupport.UISupport.SetSprite(_icon, icon);
+            global::Other.UISupport.UISupport.SetSprite(_icon, icon);
             _moneyBlock.SetActive(money);
             _itemBlock.SetActive(!money);
             if (money)

@@ -32,8 +32,8 @@ namespace Survival.Controllers
             }
             var healthValue = characteristic.Value;
             var diffOfHealthNewAndOld = newMax - healthValue;
-            var data = new ChangesData(DataBase.EffectType.increment, 0, diffOfHealthNewAndOld);
-            var addMaxLimitData = new ChangesData(DataBase.EffectType.maxLimit, offset, 0);
+            var data = new ChangesData(global::Survival.Scales.DataBase.EffectType.increment, 0, diffOfHealthNewAndOld);
+            var addMaxLimitData = new ChangesData(global::Survival.Scales.DataBase.EffectType.maxLimit, offset, 0);
             _characteristicsManager.Change(key, addMaxLimitData);
             if (!show)
             {

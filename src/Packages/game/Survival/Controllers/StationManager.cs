@@ -289,7 +289,7 @@ namespace Survival.Controllers {
 					_statusStations.Remove(instance.Name);
 				}
 
-				var dataLimit = new ChangesData(DataBase.EffectType.maxLimit, valueStatus, 0, string.Empty);
+				var dataLimit = new ChangesData(global::Survival.Scales.DataBase.EffectType.maxLimit, valueStatus, 0, string.Empty);
 				if (instance.Name.Equals("FoodStorage")) {
 					_characteristicsManager.Change("Hunger", dataLimit);
 				}

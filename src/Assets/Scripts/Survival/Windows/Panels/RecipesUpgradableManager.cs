@@ -106,7 +106,7 @@ namespace Survival.Windows.Panels
             {
                 _recipes = new List<StationRecipe>();
                 
-                List<int> availableToDiscoverRegions = _mapManager.GetAvailableToDiscoverRegions();
+                List<int> availableToDiscoverRegions = _mapManager.GetAvailableToDiscoverRegions().ToList();
                 foreach (int region in availableToDiscoverRegions)
                 {
                     foreach (StationRecipe recipe in value.Recipes)

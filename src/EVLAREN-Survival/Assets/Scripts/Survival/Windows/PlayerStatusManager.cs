@@ -57,7 +57,7 @@ namespace Survival.Windows
         {
             if (Save.SaveGameManager.SandboxEnabled) return;
 
-            var data = new ChangesData(DataBase.EffectType.down, int.MinValue, amount, kind);
+            var data = new ChangesData(global::Survival.Scales.DataBase.EffectType.down, int.MinValue, amount, kind);
             _characteristicsManager.Change("Health", data);
         }
 

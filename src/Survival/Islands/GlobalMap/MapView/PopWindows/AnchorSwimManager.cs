@@ -84,7 +84,7 @@ namespace Survival.GlobalMap.MapView.PopWindows
 				return;
 			}
 			
-			var data = new ChangesData(DataBase.EffectType.increment,0, -requirement.Food, string.Empty);
+			var data = new ChangesData(global::Survival.Scales.DataBase.EffectType.increment,0, -requirement.Food, string.Empty);
 			_characteristicsManager.Change(_playerStatus.Hunger.Uid, data);
 			data.Value = -requirement.Water;
 			_characteristicsManager.Change(_playerStatus.Thirst.Uid, data);

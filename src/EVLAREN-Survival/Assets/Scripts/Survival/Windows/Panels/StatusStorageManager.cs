@@ -228,7 +228,7 @@ namespace Survival.Windows.Panels
             }
             else
             {
-                var data = new ChangesData(DataBase.EffectType.maxLimit, 20, 0, string.Empty);
+                var data = new ChangesData(global::Survival.Scales.DataBase.EffectType.maxLimit, 20, 0, string.Empty);
                 _characteristicsManager.Change(_currentStatus, data);
             }
         }
