@@ -17,13 +17,13 @@ namespace Play
         private static readonly string[] ProjectInstallers =
         {
             "Survival.Models.SettingsPrefs", "Installers.ProjectInstaller", "Installers.StatisticInstaller",
-            "SubscriptionInstaller", "Installers.LocalPushSettingsInstaller"
+            "Installers.LocalPushSettingsInstaller"
         };
 
         private static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Installers.SplashInstaller" },
-            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller" },
+            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller", "Installers.OtmelSettingsInstaller" },
             ["Game"] = new[]
             {
                 "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller",
@@ -33,7 +33,7 @@ namespace Play
                 "InteractableInterface.Installer.InteractableInterfaceInstaller", "InteractableTutorial.Installer.InteractableTutorialInstaller",
                 "InteractionObjects.InteractionObjectsInstaller", "ItemsPurchase.ItemsPurchaseInstaller", "Dublons.DublonsInstaller",
                 "Construct.Replace.Installers.ReplaceInstaller", "Survival.ShowFreeCoins.ShowFreeCoinsInstaller",
-                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller"
+                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller", "SubscriptionInstaller"
             },
             ["GameOver"] = new[] { "Installers.GameOverInstaller", "Installers.GameOverSettingsInstaller" },
         };
@@ -86,7 +86,7 @@ namespace Play
             context.Installers = installers.Where(t => typeof(MonoInstaller).IsAssignableFrom(t))
                 .Select(t => (MonoInstaller)context.gameObject.AddComponent(t)).ToList();
             context.ScriptableObjectInstallers = installers.Where(t => typeof(ScriptableObjectInstaller).IsAssignableFrom(t))
-                .Select(t => (ScriptableObjectInstaller)ScriptableObject.CreateInstance(t)).ToList();
+                .Select(t => (ScriptableObjectInstaller)Resources.Load(t.Name, t)).ToList();
             context.Run();
             objects.ForEach(go => go.SetActive(true));
         }
@@ -94,7 +94,7 @@ namespace Play
         private static object Create(Type type)
         {
             return typeof(ScriptableObject).IsAssignableFrom(type)
-                ? (object)ScriptableObject.CreateInstance(type)
+                ? (object)Resources.Load(type.Name, type)
                 : typeof(Component).IsAssignableFrom(type)
                     ? new GameObject(type.Name).AddComponent(type)
                     : Activator.CreateInstance(type);

@@ -11,6 +11,7 @@ using Advertising;
 using LoadLevelManager;
 using LoadLevelManager.Signals;
 using Other;
+using Survival.Controllers;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -27,6 +28,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<LocalizationManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AnalyticsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AbTestManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PlayerManager>().AsSingle();
             Container.DeclareSignal<UnloadLevel>();
             Container.BindInterfacesAndSelfTo<LevelManager>().AsSingle();
             Container.BindInstance(AddChild<Loading>()).AsSingle();

@@ -51,6 +51,11 @@ namespace Zenject
             }
         }
 
+        protected bool IsListening(Delegate listener)
+        {
+            return _listeners.Contains(listener);
+        }
+
         protected Delegate[] Listeners()
         {
             return _listeners.ToArray();
@@ -63,6 +68,8 @@ namespace Zenject
         public void Listen(Action listener) => AddListener(listener);
 
         public void Unlisten(Action listener) => RemoveListener(listener);
+
+        public bool Contains(Action listener) => IsListening(listener);
 
         public void Fire()
         {
@@ -79,6 +86,8 @@ namespace Zenject
         public void Listen(Action<TParam1> listener) => AddListener(listener);
 
         public void Unlisten(Action<TParam1> listener) => RemoveListener(listener);
+
+        public bool Contains(Action<TParam1> listener) => IsListening(listener);
 
         public void Fire(TParam1 p1)
         {

@@ -54,7 +54,7 @@ namespace Markers.Models
         }
 
         public Marker(string uid, string icon, Vector3 position, float drawDistance,Color iconColor, Color circleColor, bool isPulse = false, bool less = false,
-            bool isAlwaysVisible = false, Action onClick = null, bool withFinger = false)
+            bool isAlwaysVisible = false, Action onClick = null, bool withFinger = false, bool clickable = true, bool requiredDistance = true)
         {
             Uid = uid;
             

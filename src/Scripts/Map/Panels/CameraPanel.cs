@@ -48,6 +48,12 @@ namespace Survival.Map
             DisableScroll();
         }
 
+        public void EnableScroll()
+        {
+            PanView.Listen(_player.Yaw.Set, _player.Pitch.Set);
+            ActiveZoomButton(false);
+        }
+
         public void DisableScroll()
         {
             PanView.StopMove();

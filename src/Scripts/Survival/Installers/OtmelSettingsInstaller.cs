@@ -90,6 +90,8 @@ namespace Installers
 			Container.BindInstance(_modelVehicles);
 			Container.BindInstance(_modelsEnemy);
 			Container.BindInstance(_playerLevels);
+			Container.BindInstance(_items);
+			Container.BindInstance(_statusesSettings);
 			Container.BindInstance(_motion);
 			Container.BindInstance(_startIngredient);
 			Container.BindInstance(_abTest.GetGroupData(_questsData));

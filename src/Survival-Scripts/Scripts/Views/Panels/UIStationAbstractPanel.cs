@@ -1,3 +1,5 @@
+using Acme.Helpers;
+using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using Containers;
@@ -142,6 +144,18 @@ namespace Survival.Views.Panels
                 _noInternet.SetActive(false);
                 _speedUp.gameObject.SetActive(show);
             }
+        }
+
+        protected static void Deactivate(UISimpleButton button, bool instantly)
+        {
+            button.Unlisten();
+            if (instantly)
+            {
+                GameObjectHelpers.Deactivate(button);
+                return;
+            }
+
+            button.transform.DOScale(Vector3.zero, 0.3f).OnComplete(() => GameObjectHelpers.Deactivate(button));
         }
 
         public virtual void Refresh(IStorage storage)

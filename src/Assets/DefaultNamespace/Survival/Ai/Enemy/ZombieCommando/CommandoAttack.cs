@@ -150,6 +150,11 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
       return true;
     }
 
+    public ConstructionInstance GetNearObject()
+    {
+      return null;
+    }
+
     void KillExtraObjects()
     {
       Collider[] colliders = Physics.OverlapSphere(transform.position, .35f);

@@ -84,6 +84,11 @@ namespace Survival.Views.Panels
 			_dublonsCount.text = amount.ToString();
 		}
 
+		public void Deactivate(int index, bool instantly = false)
+		{
+			Deactivate(_videoButtons[index], instantly);
+		}
+
 		public bool IsVideoButtonEnable(int index)
 		{
 			return _videoButtons[index].gameObject.activeSelf;

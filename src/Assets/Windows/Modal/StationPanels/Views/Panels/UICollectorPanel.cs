@@ -60,6 +60,12 @@ namespace Survival.Views.Panels
 			}
 		}
 
+		public void Deactivate(int index, bool instantly = false)
+		{
+			_available[index] = true;
+			Deactivate(_videos[index], instantly);
+		}
+
 		public void ShowButtonsOpenCells(bool show, bool noInternet)
 		{
 			for (int i = 0; i < _videos.Length; i++)
