@@ -23,7 +23,7 @@ namespace Play
         private static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Installers.SplashInstaller" },
-            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller", "Installers.OtmelSettingsInstaller" },
+            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller", "Installers.OtmelSettingsInstaller", "Installers.PrefabsInstaller", "Dublons.DublonsInstaller" },
             ["Game"] = new[]
             {
                 "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller",
@@ -35,20 +35,20 @@ namespace Play
                 "Construct.Replace.Installers.ReplaceInstaller", "Survival.ShowFreeCoins.ShowFreeCoinsInstaller",
                 "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller", "SubscriptionInstaller"
             },
-            ["GameOver"] = new[] { "Installers.GameOverInstaller", "Installers.GameOverSettingsInstaller" },
+            ["GameOver"] = new[] { "Installers.GameOverInstaller", "Installers.GameOverSettingsInstaller", "Dublons.DublonsInstaller" },
         };
 
         // Every scene also has a main camera.
         private static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" },
-            ["Map"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.MyVideoPlayer", "Other.AudioPlayer" },
+            ["Map"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.MyVideoPlayer", "Other.AudioPlayer", "Survival.Map.Dummy" },
             ["Game"] = new[]
             {
                 "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.AudioPlayer", "Survival.Views.Movement",
                 "Survival.Drawers.ArmsDrawer", "Survival.Player3d.Player3dView", "Survival.Widgets.BuilderPreview", "Other.Sun",
                 "Survival.PhotoMode.Camera.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "Other.WaterMove",
-                "Survival.Widgets.UI.Controll.UIGameWorldRaycast", "DefaultNamespace.Tutorial.TutorialScene"
+                "Survival.Widgets.UI.Controll.UIGameWorldRaycast", "DefaultNamespace.Tutorial.TutorialScene", "Survival.Components.PoolManager"
             },
             ["GameOver"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController" },
         };
@@ -76,10 +76,9 @@ namespace Play
                 return go;
             }).ToList();
 
+            // The camera is live before the installers run, as in Unity (they read Camera.main).
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.SetActive(false);
             camera.AddComponent<Camera>();
-            objects.Add(camera);
 
             var context = new GameObject("SceneContext").AddComponent<SceneContext>();
             var installers = SceneInstallers[name].Select(n => Find(n)).ToList();

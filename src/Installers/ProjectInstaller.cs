@@ -11,6 +11,7 @@ using Advertising;
 using LoadLevelManager;
 using LoadLevelManager.Signals;
 using Other;
+using Push.Local;
 using Survival.Controllers;
 using Survival.Signals;
 using UnityEngine;
@@ -36,6 +37,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MarketController>().AsSingle();
             Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PushManager>().AsSingle();
 
             Container.DeclareSignal<Pause>();
             Container.DeclareSignal<PauseSettings>();

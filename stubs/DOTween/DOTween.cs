@@ -1,35 +1,20 @@
-// Stand-in for DG.Tweening.DOTween (DOTween): the static entry (Sequence, To, Kill, KillAll, timeScale) and the
-// manager that advances every live tween once a frame.
+// Stand-in for DG.Tweening.DOTween (DOTween): the static entry (Sequence, Kill) and the manager that advances every
+// live tween once a frame.
 using System.Collections.Generic;
-using DG.Tweening.Core;
 using UnityEngine;
 
 namespace DG.Tweening
 {
     public static class DOTween
     {
-        public static float timeScale = 1f;
-
         public static Sequence Sequence()
         {
             return new Sequence();
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            return new ValueTweener<float>(() => getter(), x => setter(x), endValue, duration, (a, b, t) => a + (b - a) * t,
-                (a, b) => a + b);
-        }
-
         public static int Kill(object targetOrId, bool complete = false)
         {
-            return TweenManager.ForEach(t => Equals(t._target, targetOrId) || Equals(t._id, targetOrId),
-                t => t.KillNow(complete));
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            return TweenManager.ForEach(t => true, t => t.KillNow(complete));
+            return TweenManager.ForEach(t => Equals(t._target, targetOrId) || targetOrId == null, t => t.KillNow(complete));
         }
     }
 
@@ -59,8 +44,8 @@ namespace DG.Tweening
 
         private static void Update()
         {
-            float scaled = Time.deltaTime * DOTween.timeScale;
-            float unscaled = Time.unscaledDeltaTime * DOTween.timeScale;
+            float scaled = Time.deltaTime;
+            float unscaled = Time.unscaledDeltaTime;
             foreach (Tween tween in _tweens.ToArray())
             {
                 if (!tween._active || tween._parent != null)

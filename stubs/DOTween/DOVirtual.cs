@@ -1,4 +1,4 @@
-// Stand-in for DG.Tweening.DOVirtual (DOTween): tweens with no target, a delayed call and a virtual float.
+// Stand-in for DG.Tweening.DOVirtual (DOTween): a tween with no target, the delayed call.
 namespace DG.Tweening
 {
     public static class DOVirtual
@@ -6,12 +6,6 @@ namespace DG.Tweening
         public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
         {
             return DOTween.Sequence().AppendInterval(delay).OnStepComplete(callback).SetUpdate(ignoreTimeScale);
-        }
-
-        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
-        {
-            float value = from;
-            return DOTween.To(() => value, x => value = x, to, duration).OnUpdate(() => onVirtualUpdate(value));
         }
     }
 }

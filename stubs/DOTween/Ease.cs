@@ -1,4 +1,4 @@
-// Stand-in for DG.Tweening.Ease, LoopType, RotateMode and AxisConstraint (DOTween): the enums that the game names,
+// Stand-in for DG.Tweening.Ease, RotateMode and AxisConstraint (DOTween): the enums that the game names,
 // with a small evaluator for every ease curve.
 using System;
 using UnityEngine;
@@ -43,13 +43,6 @@ namespace DG.Tweening
         InFlash,
         OutFlash,
         InOutFlash
-    }
-
-    public enum LoopType
-    {
-        Restart,
-        Yoyo,
-        Incremental
     }
 
     public enum RotateMode

@@ -7,7 +7,6 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly List<Item> _items = new List<Item>();
-        private float _lastInsert;
         private float _lastLocal = -1f;
 
         internal Sequence()
@@ -15,7 +14,8 @@ namespace DG.Tweening
             _ease = Ease.Linear;
         }
 
-        internal void Add(float position, Tween tween, TweenCallback callback)
+        // Appends at the end of the timeline.
+        internal void Add(Tween tween, TweenCallback callback)
         {
             if (tween != null)
             {
@@ -29,44 +29,20 @@ namespace DG.Tweening
                     tween._loops = 1;
                 }
             }
-            int index = _items.Count;
-            while (index > 0 && _items[index - 1].Position > position)
+            _items.Add(new Item { Position = _duration, Tween = tween, Callback = callback });
+            if (tween != null)
             {
-                index--;
-            }
-            _items.Insert(index, new Item { Position = position, Tween = tween, Callback = callback });
-            _lastInsert = position;
-            float end = position + (tween == null ? 0f : tween._delay + tween.Span);
-            if (end > _duration)
-            {
-                _duration = end;
+                _duration += tween.Span;
             }
         }
-
-        internal void Prepend(Tween tween)
-        {
-            if (tween == null || tween._parent != null || !tween._active)
-            {
-                return;
-            }
-            float shift = tween._delay + tween.Span;
-            foreach (Item item in _items)
-            {
-                item.Position += shift;
-            }
-            _duration += shift;
-            Add(0f, tween, null);
-        }
-
-        internal float LastInsert => _lastInsert;
 
         internal override void Startup()
         {
         }
 
-        internal override void Apply(int loop, float position)
+        internal override void Apply(float position)
         {
-            float local = _duration * EasedFraction(loop, position);
+            float local = _duration * EasedFraction(position);
             bool forward = local >= _lastLocal;
             float fired = local;
             for (int i = 0; i < _items.Count; i++)
@@ -82,7 +58,7 @@ namespace DG.Tweening
                 }
                 else
                 {
-                    Move(item.Tween, local - item.Position - item.Tween._delay);
+                    Move(item.Tween, local - item.Position);
                 }
                 if (!_active)
                 {
@@ -114,10 +90,6 @@ namespace DG.Tweening
 
         internal override void OnLoopRestart()
         {
-            if (_loopType == LoopType.Yoyo)
-            {
-                return;
-            }
             for (int i = _items.Count - 1; i >= 0; i--)
             {
                 Tween tween = _items[i].Tween;

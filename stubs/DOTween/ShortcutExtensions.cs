@@ -108,11 +108,6 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
-        public static int DOComplete(this Component target, bool withCallbacks = false)
-        {
-            return TweenManager.ForEach(t => Equals(t._target, target), t => t.CompleteNow());
-        }
-
         public static int DOPause(this Component target)
         {
             return TweenManager.ForEach(t => Equals(t._target, target) && t._playing, t => t.Pause());

@@ -1,5 +1,5 @@
-// Stand-in for DG.Tweening.Tween (DOTween): the base of tweeners and sequences. It keeps the settings (delay, loops,
-// ease, update mode, callbacks) and moves its time forward frame by frame, firing the callbacks at their moments.
+// Stand-in for DG.Tweening.Tween (DOTween): the base of tweeners and sequences. It keeps the settings (loops, ease,
+// update mode, callbacks) and moves its time forward frame by frame, firing the callbacks at their moments.
 using System;
 using UnityEngine;
 
@@ -10,30 +10,20 @@ namespace DG.Tweening
         internal const float Epsilon = 1e-5f;
 
         internal object _target;
-        internal object _id;
         internal float _duration;
-        internal float _delay;
         internal int _loops = 1;
-        internal LoopType _loopType = LoopType.Restart;
         internal Ease _ease = Ease.OutQuad;
         internal AnimationCurve _curve;
-        internal bool _autoKill = true;
         internal bool _independentUpdate;
         internal bool _relative;
         internal Sequence _parent;
-        internal TweenCallback _onStart;
-        internal TweenCallback _onPlay;
-        internal TweenCallback _onUpdate;
         internal TweenCallback _onStepComplete;
         internal TweenCallback _onComplete;
-        internal TweenCallback _onKill;
 
         internal bool _active = true;
         internal bool _playing = true;
         internal bool _started;
-        internal bool _playFired;
         internal bool _complete;
-        internal float _delayElapsed;
         internal float _elapsed;
         internal int _loop;
 
@@ -50,7 +40,7 @@ namespace DG.Tweening
 
         internal abstract void Startup();
 
-        internal abstract void Apply(int loop, float position);
+        internal abstract void Apply(float position);
 
         internal abstract bool TargetGone();
 
@@ -58,13 +48,9 @@ namespace DG.Tweening
         {
         }
 
-        internal float EasedFraction(int loop, float position)
+        internal float EasedFraction(float position)
         {
             float t = _duration > 0f ? position / _duration : 1f;
-            if (_loopType == LoopType.Yoyo && loop % 2 == 1)
-            {
-                t = 1f - t;
-            }
             return EaseCurves.Evaluate(_ease, _curve, t);
         }
 
@@ -74,28 +60,9 @@ namespace DG.Tweening
             {
                 return;
             }
-            if (_delayElapsed < _delay)
-            {
-                _delayElapsed += deltaTime;
-                if (_delayElapsed < _delay - Epsilon)
-                {
-                    return;
-                }
-                deltaTime = Math.Max(0f, _delayElapsed - _delay);
-                _delayElapsed = _delay;
-            }
             if (!EnsureStarted())
             {
                 return;
-            }
-            if (!_playFired)
-            {
-                _playFired = true;
-                Fire(_onPlay);
-                if (!_active)
-                {
-                    return;
-                }
             }
             Goto(_elapsed + deltaTime);
         }
@@ -106,7 +73,6 @@ namespace DG.Tweening
             {
                 _started = true;
                 Startup();
-                Fire(_onStart);
             }
             return _active;
         }
@@ -135,7 +101,7 @@ namespace DG.Tweening
             }
             while (_loop < loop)
             {
-                Apply(_loop, _duration);
+                Apply(_duration);
                 Fire(_onStepComplete);
                 if (!_active)
                 {
@@ -146,8 +112,7 @@ namespace DG.Tweening
             }
             _loop = loop;
             _elapsed = to;
-            Apply(loop, position);
-            Fire(_onUpdate);
+            Apply(position);
             if (!_active)
             {
                 return;
@@ -167,7 +132,7 @@ namespace DG.Tweening
             {
                 Fire(_onComplete);
             }
-            if (_active && _parent == null && _autoKill)
+            if (_active && _parent == null)
             {
                 KillNow(false);
             }
@@ -179,7 +144,6 @@ namespace DG.Tweening
             {
                 return;
             }
-            _delayElapsed = _delay;
             Goto(Total);
         }
 
@@ -198,7 +162,6 @@ namespace DG.Tweening
                 }
             }
             Deactivate();
-            Fire(_onKill);
         }
 
         internal virtual void Deactivate()

@@ -1,4 +1,4 @@
-// Stand-in for DG.Tweening.TweenExtensions (DOTween): controls of a live tween (Kill, Complete, Pause, Play) and its state.
+// Stand-in for DG.Tweening.TweenExtensions (DOTween): controls of a live tween (Kill, Pause, Play) and its state.
 namespace DG.Tweening
 {
     public static class TweenExtensions
@@ -6,11 +6,6 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false)
         {
             t?.KillNow(complete);
-        }
-
-        public static void Complete(this Tween t)
-        {
-            t?.CompleteNow();
         }
 
         public static T Pause<T>(this T t) where T : Tween
@@ -27,7 +22,6 @@ namespace DG.Tweening
             if (t != null && t._active && !t._playing)
             {
                 t._playing = true;
-                t._playFired = false;
             }
             return t;
         }
@@ -47,11 +41,6 @@ namespace DG.Tweening
         public static bool IsActive(this Tween t)
         {
             return t != null && t._active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t != null && t._active && t._playing && !t._complete;
         }
     }
 }

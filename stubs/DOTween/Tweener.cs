@@ -1,5 +1,5 @@
-// Stand-in for DG.Tweening.Tweener (DOTween): a tween that moves one value from its start (read when it starts,
-// after the delay) to its end, through a getter and a setter.
+// Stand-in for DG.Tweening.Tweener (DOTween): a tween that moves one value from its start (read when it starts) to
+// its end, through a getter and a setter.
 using System;
 using UnityEngine;
 
@@ -9,13 +9,9 @@ namespace DG.Tweening
     {
         internal abstract void SetValue(float amount);
 
-        internal override void Apply(int loop, float position)
+        internal override void Apply(float position)
         {
-            float amount = EasedFraction(loop, position);
-            if (_loopType == LoopType.Incremental)
-            {
-                amount += loop;
-            }
+            float amount = EasedFraction(position);
             if (!TargetGone())
             {
                 SetValue(amount);

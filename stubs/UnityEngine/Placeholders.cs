@@ -7,7 +7,9 @@
 // A ScriptableObject field gets a blank instance (read from Resources/<TypeName>.json if present), art a blank
 // instance. Null strings, arrays, lists and [Serializable] classes become empty values as Unity leaves them.
 // Resources/<TypeName>.json, when present, is first read into a new component (JsonUtility rules; Unity-object
-// values are names or inline objects; "$children": ["path/of/child", ...] adds empty children).
+// values are names or inline objects; "$children": ["path/of/child", ...] adds empty children;
+// "path/of/child:Text" gives the last one that component, "" being the object itself; an abstract type named by a
+// string is its subclass of that name).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -107,11 +109,15 @@ namespace UnityEngine
 
         private static void EnsurePath(Transform root, string path)
         {
+            string[] spec = (path ?? "").Split(':');
             Transform t = root;
-            foreach (string part in (path ?? "").Split('/').Where(p => p.Length > 0))
+            foreach (string part in spec[0].Split('/').Where(p => p.Length > 0))
             {
                 t = t.Find(part) ?? Attach(NewObject(part, t.gameObject, t is RectTransform), t.gameObject).transform;
             }
+
+            Type component = spec.Length > 1 ? ComponentType(spec[1]) : null;
+            if (component != null && t.GetComponent(component) == null) PlayerLoop.AddComponent(t.gameObject, component, true);
         }
 
         internal static void Fill(object target)
@@ -212,7 +218,14 @@ namespace UnityEngine
             return l.Contains("prefab") || l.EndsWith("pref") || l.Contains("template");
         }
 
-        internal static Object Named(Type type, string name) => Create(type, name, IsPrefabName(name));
+        // An abstract type given by name is the subclass of that name (a prefab of a concrete view).
+        internal static Object Named(Type type, string name) => Create(type.IsAbstract ? ComponentType(name, type) ?? type : type, name, IsPrefabName(name));
+
+        private static Type ComponentType(string name, Type baseType = null)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes)
+                .FirstOrDefault(c => c.Name == name && typeof(Component).IsAssignableFrom(c) && (baseType == null || baseType.IsAssignableFrom(c)));
+        }
 
         internal static ScriptableObject NewScriptableObject(Type type)
         {

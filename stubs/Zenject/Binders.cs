@@ -26,20 +26,9 @@ namespace Zenject
         {
         }
 
-        public NonLazyBinder WhenInjectedInto(params Type[] targets)
-        {
-            BindInfo.Condition = c => c.ObjectType != null && targets.Any(t => t.IsAssignableFrom(c.ObjectType));
-            return this;
-        }
-
         public NonLazyBinder WhenInjectedInto<T>()
         {
-            return WhenInjectedInto(typeof(T));
-        }
-
-        public NonLazyBinder WhenNotInjectedInto<T>()
-        {
-            BindInfo.Condition = c => c.ObjectType == null || !typeof(T).IsAssignableFrom(c.ObjectType);
+            BindInfo.Condition = c => c.ObjectType != null && typeof(T).IsAssignableFrom(c.ObjectType);
             return this;
         }
     }
@@ -74,12 +63,6 @@ namespace Zenject
             BindInfo.Scope = ScopeTypes.Cached;
             return this;
         }
-
-        public ArgConditionCopyNonLazyBinder AsTransient()
-        {
-            BindInfo.Scope = ScopeTypes.Transient;
-            return this;
-        }
     }
 
     public class ScopeConditionCopyNonLazyBinder : ConditionCopyNonLazyBinder
@@ -93,30 +76,12 @@ namespace Zenject
             BindInfo.Scope = ScopeTypes.Singleton;
             return this;
         }
-
-        public ConditionCopyNonLazyBinder AsCached()
-        {
-            BindInfo.Scope = ScopeTypes.Cached;
-            return this;
-        }
-
-        public ConditionCopyNonLazyBinder AsTransient()
-        {
-            BindInfo.Scope = ScopeTypes.Transient;
-            return this;
-        }
     }
 
     public class IdScopeConditionCopyNonLazyBinder : ScopeConditionCopyNonLazyBinder
     {
         internal IdScopeConditionCopyNonLazyBinder(BindInfo bindInfo) : base(bindInfo)
         {
-        }
-
-        public ScopeConditionCopyNonLazyBinder WithId(object identifier)
-        {
-            BindInfo.Identifier = identifier;
-            return this;
         }
     }
 
@@ -143,17 +108,6 @@ namespace Zenject
             return this;
         }
 
-        public ScopeArgConditionCopyNonLazyBinder FromNewComponentOnNewGameObject()
-        {
-            BindInfo.Provider = (context, type) => BindInfo.Container.NewComponentOnNewGameObject(type, BindInfo.Arguments);
-            return this;
-        }
-
-        public ScopeArgConditionCopyNonLazyBinder FromResolve()
-        {
-            return FromResolve(null);
-        }
-
         public ScopeArgConditionCopyNonLazyBinder FromResolve(object subIdentifier)
         {
             BindInfo.Provider = (context, type) =>
@@ -171,7 +125,12 @@ namespace Zenject
 
         protected ScopeArgConditionCopyNonLazyBinder FromInstanceBase(object instance)
         {
-            BindInfo.Container.QueueForInject(instance);
+            // Zenject does not inject a FromInstance object; a MonoBehaviour is injected as a scene object would be.
+            if (instance is UnityEngine.MonoBehaviour)
+            {
+                BindInfo.Container.QueueForInject(instance);
+            }
+
             BindInfo.Provider = (context, type) =>
             {
                 BindInfo.Container.LazyInject(instance);
@@ -226,12 +185,6 @@ namespace Zenject
     {
         internal ConcreteBinderGeneric(BindInfo bindInfo) : base(bindInfo)
         {
-        }
-
-        public FromBinderGeneric<TContract> ToSelf()
-        {
-            BindInfo.ToType = null;
-            return this;
         }
 
         public FromBinderGeneric<TConcrete> To<TConcrete>()

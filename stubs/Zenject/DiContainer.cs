@@ -1,5 +1,5 @@
 // Stand-in for Zenject.DiContainer (Zenject 5): bindings with parent containers, resolving (single, by id, lists,
-// conditions), constructor/field/property/method injection, instantiating classes, prefabs and components, and the
+// conditions), constructor/field/property/method injection, instantiating classes and prefabs, and the
 // queue of instances and scene objects that still wait for their injection.
 using System;
 using System.Collections;
@@ -33,8 +33,6 @@ namespace Zenject
             _parent = parentContainer;
         }
 
-        public IEnumerable<DiContainer> ParentContainers => _parent == null ? new DiContainer[0] : new[] { _parent };
-
         public Transform DefaultParent { get; set; }
 
         // The root objects that FromComponentInHierarchy searches; a context narrows it to its scene or its own object.
@@ -67,19 +65,8 @@ namespace Zenject
         public SignalBinderWithId DeclareSignal<TSignal>()
             where TSignal : ISignalBase
         {
-            BindInfo info = AddBinding(typeof(TSignal));
-            info.Scope = ScopeTypes.Cached;
-            return new SignalBinderWithId(info);
-        }
-
-        public bool HasBinding<TContract>()
-        {
-            return HasBinding(new InjectContext(this, typeof(TContract)));
-        }
-
-        public bool HasBinding(InjectContext context)
-        {
-            return FindMatches(context).Any();
+            AddBinding(typeof(TSignal)).Scope = ScopeTypes.Cached;
+            return new SignalBinderWithId();
         }
 
         private FromBinderNonGeneric BindInterfacesTo(Type type, bool andSelf)
@@ -119,40 +106,9 @@ namespace Zenject
             return (TContract)Resolve(new InjectContext(this, typeof(TContract)));
         }
 
-        public object Resolve(Type contractType)
-        {
-            return Resolve(new InjectContext(this, contractType));
-        }
-
         public TContract ResolveId<TContract>(object identifier)
         {
             return (TContract)Resolve(new InjectContext(this, typeof(TContract), identifier));
-        }
-
-        public object ResolveId(Type contractType, object identifier)
-        {
-            return Resolve(new InjectContext(this, contractType, identifier));
-        }
-
-        public TContract TryResolve<TContract>()
-            where TContract : class
-        {
-            return (TContract)Resolve(new InjectContext(this, typeof(TContract), null, true));
-        }
-
-        public object TryResolve(Type contractType)
-        {
-            return Resolve(new InjectContext(this, contractType, null, true));
-        }
-
-        public List<TContract> ResolveAll<TContract>()
-        {
-            return (List<TContract>)Resolve(new InjectContext(this, typeof(List<TContract>)));
-        }
-
-        public IList ResolveAll(Type contractType)
-        {
-            return (IList)Resolve(new InjectContext(this, typeof(List<>).MakeGenericType(contractType)));
         }
 
         public object Resolve(InjectContext context)
@@ -334,26 +290,6 @@ namespace Zenject
 
         // ---- Instantiating and injecting ----
 
-        public T Instantiate<T>()
-        {
-            return (T)InstantiateInternal(typeof(T), null, null, null);
-        }
-
-        public T Instantiate<T>(IEnumerable<object> extraArgs)
-        {
-            return (T)InstantiateInternal(typeof(T), extraArgs, null, null);
-        }
-
-        public object Instantiate(Type concreteType)
-        {
-            return InstantiateInternal(concreteType, null, null, null);
-        }
-
-        public object Instantiate(Type concreteType, IEnumerable<object> extraArgs)
-        {
-            return InstantiateInternal(concreteType, extraArgs, null, null);
-        }
-
         public GameObject InstantiatePrefab(Object prefab)
         {
             return InstantiatePrefab(prefab, null);
@@ -362,30 +298,6 @@ namespace Zenject
         public GameObject InstantiatePrefab(Object prefab, Transform parentTransform)
         {
             return InstantiatePrefab(prefab, parentTransform, null, null);
-        }
-
-        public T InstantiatePrefabForComponent<T>(Object prefab)
-        {
-            return InstantiatePrefabForComponent<T>(prefab, null);
-        }
-
-        public T InstantiatePrefabForComponent<T>(Object prefab, Transform parentTransform)
-        {
-            return (T)(object)ComponentOf(InstantiatePrefab(prefab, parentTransform), typeof(T), prefab);
-        }
-
-        public T InstantiateComponent<T>(GameObject gameObject)
-            where T : Component
-        {
-            return InstantiateComponent<T>(gameObject, null);
-        }
-
-        public T InstantiateComponent<T>(GameObject gameObject, IEnumerable<object> extraArgs)
-            where T : Component
-        {
-            var component = gameObject.AddComponent<T>();
-            Inject(component, extraArgs);
-            return component;
         }
 
         public void Inject(object injectable)
@@ -449,7 +361,8 @@ namespace Zenject
             {
                 foreach (Type contract in info.ContractTypes)
                 {
-                    GetInstance(info, contract, new InjectContext(this, contract, info.Identifier));
+                    // As in Zenject, a root is resolved optionally: FromComponentInHierarchy may match nothing.
+                    GetInstance(info, contract, new InjectContext(this, contract, info.Identifier, true));
                 }
             }
         }
@@ -479,7 +392,7 @@ namespace Zenject
             if (typeof(Component).IsAssignableFrom(type))
             {
                 throw new ZenjectException("'" + TypeNames.Pretty(type) + "' is a component and cannot be created with new; bind it "
-                    + "FromComponentInHierarchy, FromComponentInNewPrefab or FromNewComponentOnNewGameObject."
+                    + "FromComponentInHierarchy or FromComponentInNewPrefab."
                     + (parent == null ? "" : "\nObject graph:\n" + parent.GetObjectGraphString()));
             }
 
@@ -633,21 +546,6 @@ namespace Zenject
         internal Component ComponentFromNewPrefab(Object prefab, Type type, List<object> args)
         {
             return ComponentOf(InstantiatePrefab(prefab, null, type, args), type, prefab);
-        }
-
-        internal Component NewComponentOnNewGameObject(Type type, List<object> args)
-        {
-            var gameObject = new GameObject(type.Name);
-            gameObject.SetActive(false);
-            if (DefaultParent != null)
-            {
-                gameObject.transform.SetParent(DefaultParent, false);
-            }
-
-            Component component = gameObject.AddComponent(type);
-            Inject(component, args.ToList());
-            gameObject.SetActive(true);
-            return component;
         }
 
         // The extra arguments, if any, go to the first component of type argsTarget.

@@ -7,10 +7,6 @@ namespace Zenject
 {
     public class InjectContext
     {
-        public InjectContext()
-        {
-        }
-
         public InjectContext(DiContainer container, Type memberType) : this(container, memberType, null)
         {
         }
@@ -52,16 +48,6 @@ namespace Zenject
                     yield return c;
                 }
             }
-        }
-
-        public InjectContext CreateSubContext(Type memberType, object identifier)
-        {
-            return new InjectContext(Container, memberType, identifier)
-            {
-                ParentContext = this,
-                ObjectType = ObjectType,
-                ObjectInstance = ObjectInstance
-            };
         }
 
         public string GetObjectGraphString()

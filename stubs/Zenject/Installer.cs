@@ -25,9 +25,5 @@ namespace Zenject
     public abstract class Installer<TDerived> : Installer
         where TDerived : Installer<TDerived>
     {
-        public static void Install(DiContainer container)
-        {
-            container.Instantiate<TDerived>().InstallBindings();
-        }
     }
 }

@@ -11,8 +11,6 @@ namespace Zenject
         private static ProjectContext _instance;
         private DiContainer _container;
 
-        public static bool HasInstance => _instance != null;
-
         public static ProjectContext Instance => _instance != null ? _instance : Create(Enumerable.Empty<IInstaller>());
 
         public override DiContainer Container => _container;

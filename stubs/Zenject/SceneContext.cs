@@ -12,8 +12,6 @@ namespace Zenject
 
         public override DiContainer Container => _container;
 
-        public bool HasResolved { get; private set; }
-
         public void Run()
         {
             if (_container != null)
@@ -24,7 +22,6 @@ namespace Zenject
             _container = new DiContainer(ProjectContext.Instance.Container);
             _container.RootObjects = () => PlayerLoop.Roots.Where(go => go != null && !PlayerLoop.IsDontDestroyOnLoad(go)).ToList();
             RunContainer<SceneKernel>(_container, _container.RootObjects());
-            HasResolved = true;
         }
     }
 }

@@ -1,18 +1,10 @@
-// Stand-in for Zenject.SignalBinderWithId (Zenject 5): what DeclareSignal returns; WithId declares a named signal.
+// Stand-in for Zenject.SignalBinderWithId (Zenject 5): what DeclareSignal returns.
 namespace Zenject
 {
     public class SignalBinderWithId
     {
-        private readonly BindInfo _bindInfo;
-
-        internal SignalBinderWithId(BindInfo bindInfo)
+        internal SignalBinderWithId()
         {
-            _bindInfo = bindInfo;
-        }
-
-        public void WithId(object identifier)
-        {
-            _bindInfo.Identifier = identifier;
         }
     }
 }

@@ -1,3 +1,4 @@
+using Acme.Gui.Interfaces;
 using UnityEngine;
 using Zenject;
 
@@ -21,6 +22,12 @@ namespace Acme.Gui
                 var copy = Object.Instantiate(prefab);
                 _container.Inject(copy);
                 return copy;
+            }
+
+            if (component is IWindowPrefab || component is IPanel)
+            {
+                // Views wait hidden until their manager shows or attaches them, as BindInterfaceWindow leaves them.
+                component.gameObject.SetActive(false);
             }
 
             var instance = _container.InstantiatePrefab(component.gameObject, parent);

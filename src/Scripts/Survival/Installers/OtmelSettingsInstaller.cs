@@ -83,6 +83,34 @@ namespace Installers
 
 		[Header("----- Other ------")]
 		[SerializeField] private EventParams _eventParams;
+		[SerializeField] private HealthRegenerationSettings _healthRegeneration;
+		[SerializeField] private Survival.Controllers.Windows.ProcessesSettings _processes;
+		[SerializeField] private Survival.Scales.DataBase.CharacteristicsData _characteristics;
+		[SerializeField] private Survival.Scales.DataBase.EffectsData _effects;
+		[SerializeField] private PickableSpawner.Settings _pickableSpawner;
+		[SerializeField] private FloatingItemsManager.Settings _floatingItems;
+		[SerializeField] private Survival.Islands.Data.Enemies.Managers _enemyManagers;
+		[SerializeField] private Boxes.BoxSettings _boxes;
+		[SerializeField] private Acme.Market.IAPsDataBase _iaps;
+		[SerializeField] private Acme.Market.GoodsDataBase _goods;
+		[SerializeField] private Other.SocialButtonSettings _socialButtons;
+		[SerializeField] private DefaultNamespace.ModernShop.ModernShopData _modernShop;
+		[SerializeField] private DefaultNamespace.NewYear.NewYearSettings _newYear;
+		[SerializeField] private DefaultNamespace.TimeOffers.TimeOffersData _timeOffers;
+		[SerializeField] private DefaultNamespace.TimeOffers.TimeOffersGraphics _timeOffersGraphics;
+		[SerializeField] private InteractionObjects.LongUnlock.LongUnlockData _longUnlock;
+
+		[Header("----- Islands ------")]
+		[SerializeField] private Survival.Islands.Data.IslandPrefabs _islandPrefabs;
+		[SerializeField] private Survival.Islands.Data.IslandMarkerData _islandMarkers;
+		[SerializeField] private Survival.Islands.Data.IslandRequired _islandRequired;
+		[SerializeField] private Survival.Islands.IslandDrop.IslandDropData _islandDrop;
+		[SerializeField] private Survival.Islands.ResOnIsland.Model.ResOnIslandData _resOnIsland;
+		[SerializeField] private Survival.Islands.ResOnIsland.Model.ResOnIslandPrefabs _resOnIslandPrefabs;
+		[SerializeField] private Survival.Islands.Data.Drop.DropPrefabs _dropPrefabs;
+		[SerializeField] private Survival.Islands.Data.TrashPrefabs _trashPrefabs;
+		[SerializeField] private Survival.Islands.Data.Enemies.EnemiesOnIslands _enemiesOnIslands;
+		[SerializeField] private Survival.Islands.Data.IslandsEnvironmentObjects _islandsEnvironment;
 
 		public override void InstallBindings()
 		{
@@ -116,6 +144,32 @@ namespace Installers
 			Container.BindInstance(_christmasGifts);
 			Container.BindInstance(_eventParams);
 			Container.BindInstance(_weaponModels);
+			Container.BindInstance(_healthRegeneration);
+			Container.BindInstance(_processes);
+			Container.BindInstance(_characteristics);
+			Container.BindInstance(_effects);
+			Container.BindInstance(_pickableSpawner);
+			Container.BindInstance(_floatingItems);
+			Container.BindInstance(_enemyManagers);
+			Container.BindInstance(_boxes);
+			Container.BindInstance(_iaps);
+			Container.BindInstance(_goods);
+			Container.BindInstance(_socialButtons);
+			Container.BindInstance(_modernShop);
+			Container.BindInstance(_newYear);
+			Container.BindInstance(_timeOffers);
+			Container.BindInstance(_timeOffersGraphics);
+			Container.BindInstance(_longUnlock);
+			Container.BindInstance(_islandPrefabs);
+			Container.BindInstance(_islandMarkers);
+			Container.BindInstance(_islandRequired);
+			Container.BindInstance(_islandDrop);
+			Container.BindInstance(_resOnIsland);
+			Container.BindInstance(_resOnIslandPrefabs);
+			Container.BindInstance(_dropPrefabs);
+			Container.BindInstance(_trashPrefabs);
+			Container.BindInstance(_enemiesOnIslands);
+			Container.BindInstance(_islandsEnvironment);
 			foreach (var setting in _statusesSettings.Settings)
 			{
 				Container.BindInstance(new Status(setting));

@@ -6,6 +6,9 @@ using Acme.Gui.Signals;
 using Construct.Controllers;
 using Construct.Model;
 using Construct.Replace;
+using Containers;
+using Containers.Controllers;
+using Containers.Models;
 using DamageSystem;
 using DamageSystem.HelthBar;
 using DefaultNamespace;
@@ -432,6 +435,7 @@ namespace Installers
 				.BindInterfacesAndSelfTo<WindowsController>()
 				.AsSingle();
 			
+			this.Container.Bind<Survival.Components.PoolManager>().FromComponentInHierarchy().AsSingle();
 			this.Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle();
 			this.Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle();
 			this.Container.BindInterfacesAndSelfTo<FloatingItemsManager>().AsSingle().NonLazy();
@@ -441,7 +445,6 @@ namespace Installers
 				.FromComponentInHierarchy()
 				.AsSingle();
 
-			this.Container.BindInterfacesAndSelfTo<RaftManager>().AsSingle();
 			
 			this.Container.BindInterfacesAndSelfTo<TutorialManager>().AsSingle().WithArguments(new TutorialManager.Settings(_startQuest));
 			this.Container.BindInterfacesAndSelfTo<RegionQuestLineManager>().AsSingle();	
@@ -458,6 +461,15 @@ namespace Installers
 		
 		private void InstallInventory()
 		{
+			this.Container.Bind<ContainersFactory>().AsSingle();
+			this.BindStorage("Belt", 5, "belt");
+			this.BindStorage("Backpack", 15, "backpack");
+			this.BindStorage("Equipment", 15, "equipment");
+			this.Container.Bind<CellContainer>().FromMethod(c => c.Container.Resolve<ContainersFactory>().Cell(c.Container.ResolveId<IStorage>("belt"))).AsSingle();
+			this.Container.Bind<StackContainer>().FromMethod(c => c.Container.Resolve<ContainersFactory>().SuperStack(
+				new Storage.Settings {Uid = "Backpack", Size = 15}, new Storage.Settings {Uid = "Belt", Size = 5})).AsSingle();
+			this.Container.Bind<IActivityOld>().To<Survival.Activities.Consume>().AsSingle();
+			
 			this.Container
 				.BindInterfacesAndSelfTo<Caster>()
 				.AsSingle();
@@ -537,6 +549,14 @@ namespace Installers
 			this.Container
 				.BindInterfacesAndSelfTo<SelectionManager>()
 				.AsSingle();
+		}
+
+		private void BindStorage(string uid, int size, string id)
+		{
+			this.Container.Bind<IStorage>().WithId(id)
+				.FromMethod(c => c.Container.Resolve<ContainersFactory>().Container(new Storage.Settings {Uid = uid, Size = size})).AsSingle();
+			this.Container.Bind<StackContainer>().WithId(uid)
+				.FromMethod(c => c.Container.Resolve<ContainersFactory>().Stack(new Storage.Settings {Uid = uid, Size = size})).AsSingle();
 		}
 
 		private void InstallPlayer()
@@ -1062,6 +1082,10 @@ namespace Installers
 			this.Container
 				.BindInterfacesAndSelfTo<ShopInCraftManager>()
 				.AsSingle();
+			
+			this.Container.Bind<ModernShop.Other.BlockingTimers>().AsSingle();
+			this.Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
+			this.Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
 			
 			this.Container
 				.BindInterfacesAndSelfTo<SuperboxManager>()

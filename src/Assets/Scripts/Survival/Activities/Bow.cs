@@ -18,7 +18,7 @@ namespace Survival.Activities
         public Bow(
             ArmsData armsData, AudioPlayer audioPlayer, WeaponModels weaponModels,
             DamageManager damageManager, ArmsDrawer arms, GameTimer gameTimer,
-            EndGameTimer endGameTimer, StackContainer belt, Signal longrangeHit, StackContainer backpack
+            EndGameTimer endGameTimer, [Inject(Id = "Belt")] StackContainer belt, Signal longrangeHit, [Inject(Id = "Backpack")] StackContainer backpack
         ) : base(
             armsData, audioPlayer, weaponModels, damageManager, arms,
             gameTimer, endGameTimer, belt, longrangeHit, backpack

@@ -3,6 +3,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using MainScreen;
+using ModernShop.Other;
 using Plugins.Extensions.Acme.Market.Controllers;
 using DefaultNamespace;
 using DefaultNamespace.ModernShop;
@@ -74,6 +75,7 @@ namespace Installers
          Container.BindInterfacesAndSelfTo<RegularIAPsManager.Transitions>().AsSingle();
          Container.BindInterfacesAndSelfTo<ModernShopManager>().AsSingle();
          Container.BindInterfacesAndSelfTo<ModernShopManager.Transitions>().AsSingle();
+         Container.Bind<BlockingTimers>().AsSingle();
          Container.BindInterfacesAndSelfTo<PurchasePopupManager>().AsSingle();
          Container.BindInterfacesAndSelfTo<RedMarkerForModernShopManager>().AsSingle().NonLazy();
          Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();

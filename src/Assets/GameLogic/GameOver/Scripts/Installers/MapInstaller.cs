@@ -1,4 +1,5 @@
 using Survival.Windows.Panels;
+using ModernShop.Other;
 using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
@@ -13,6 +14,9 @@ using DefaultNamespace.ModernShop.Mail;
 using Setting.Models;
 using Spreadsheets.Stepables;
 using Survival.Map;
+using Survival.MapEvents;
+using Plugins.Extensions.CrossPromoModule.CrossPromoWindow;
+using UnityEngine.Playables;
 using Survival.Signals;
 using Survival.Views.HintStatus;
 using Survival.Windows;
@@ -33,6 +37,7 @@ namespace Installers
 			InstallMainScreen();
 			InstallSignals();
 			InstallHelpers();
+			InstallLocationMap();
 			EnterTo<MainScreenWindowManager2>();
 		}
 
@@ -43,7 +48,6 @@ namespace Installers
 			BindInterfaceWindow(_mainScreenWindow);
 			Container.Bind<Other.MyVideoPlayer>().FromComponentInHierarchy().AsSingle();
 			Container.BindInterfacesAndSelfTo<SidePanelManager>().AsSingle();
-			Container.Bind<SidePanel>().FromComponentInNewPrefab(_sidePanel).AsSingle();
 			Container.BindInterfacesAndSelfTo<PrivacyUpdateManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<PrivacyUpdateManager.Transitions>().AsSingle();
 			BindInterfaceWindow(_premiumWindow);
@@ -59,6 +63,8 @@ namespace Installers
 			Container.DeclareSignal<OnBack>();
 			Container.DeclareSignal<OnBackFull>();
 			Container.DeclareSignal<TestAdvSwitch>();
+			Container.DeclareSignal<Survival.ShowFreeCoins.ShowFreeCoinsManager.Set>();
+			Container.DeclareSignal<Survival.ShowFreeCoins.ShowFreeCoinsManager.Hide>();
 		}
 
 		private void InstallHelpers()
@@ -92,6 +98,37 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AdvertiseShow>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseShow.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
+            Container.Bind<BlockingTimers>().AsSingle();
+            Container.Bind<Survival.Scales.Interfaces.ICharacteristicManager>().To<Survival.Scales.CharacteristicsManagerMock>().AsSingle();
+		}
+
+		private void InstallLocationMap()
+		{
+			Container.DeclareSignal<MapSignals.LookAt>();
+			Container.DeclareSignal<MapSignals.ZoomIn>();
+			Container.DeclareSignal<MapSignals.ZoomOut>();
+			Container.DeclareSignal<MapSignals.Misclick>();
+			Container.DeclareSignal<AddItem>();
+			Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<MapManager.Transitions>().AsSingle();
+			Container.BindInterfacesAndSelfTo<MarkerManager>().AsSingle();
+			Container.Bind<LocationFactory>().AsSingle();
+			Container.Bind<ILocation>().WithId("Raft").To<RaftLocationController>().AsCached();
+			Container.Bind<ILocation>().WithId("House").To<HouseLocationController>().AsCached();
+			Container.Bind<ILocation>().WithId("Temple").To<TempleLocationController>().AsCached();
+			Container.Bind<ILocation>().WithId("BoatIsland").To<BoatLocationController>().AsCached();
+			Container.Bind<ILocation>().WithId("Islands").To<IslandsLocationController>().AsCached();
+			Container.BindInterfacesAndSelfTo<MapCameraManager>().AsSingle();
+			Container.Bind<Dummy>().FromComponentInHierarchy().AsSingle();
+			Container.Bind<PlayableDirector>().FromComponentInHierarchy().AsSingle();
+			Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
+			Container.Bind<CrossPromoWindowStarter>().AsSingle();
+			Container.BindInterfacesAndSelfTo<EventPanelManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<EventPanelManager.Transitions>().AsSingle();
+			Container.Bind<MapEventsManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<EventRewardManager>().AsSingle();
+			Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
 		}
 
 		private void EnterTo<T>() where T : IWindowManager

@@ -46,6 +46,9 @@ namespace Installers
       [Header("Inventory")] 
       [SerializeField] private Items                    _items;
       
+      [SerializeField] private Acme.Market.IAPsDataBase _iaps;
+      [SerializeField] private Acme.Market.GoodsDataBase _goods;
+
       [Header("Statuses")]
       [SerializeField] private StatusesSettings       _statusesSettings;
        
@@ -62,6 +65,9 @@ namespace Installers
       {
          Container.BindInstance(_audioMixer);
          Container.BindInstance(_levels);
+         Container.BindInstance(_items);
+         Container.BindInstance(_iaps);
+         Container.BindInstance(_goods);
          BindWindow(_statistics);
          BindWindow(_respawn);
          BindWindow(_bank);

@@ -105,15 +105,15 @@ namespace Survival.Views.Panels
         private void SetRegenerateValue(PlayerStatus status)
         {
             if(_valueRestoreThirst == null)
-                _valueRestoreThirst = _restoreThirst.GetComponentInChildren<Text>();
+                _valueRestoreThirst = _restoreThirst.GetComponentInChildren<Text>(true);
             _valueRestoreThirst.text = "+" + status.Thirst.Regenerate;
             
             if(_valueRestoreHunger == null)
-                _valueRestoreHunger = _restoreHunger.GetComponentInChildren<Text>();
+                _valueRestoreHunger = _restoreHunger.GetComponentInChildren<Text>(true);
             _valueRestoreHunger.text = "+" + status.Hunger.Regenerate;
             
             if(_valueRestoreHealth == null)
-                _valueRestoreHealth = _restoreHealth.GetComponentInChildren<Text>();
+                _valueRestoreHealth = _restoreHealth.GetComponentInChildren<Text>(true);
             _valueRestoreHealth.text = "+" + status.Health.Regenerate;
         }
 
