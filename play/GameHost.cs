@@ -77,11 +77,36 @@ namespace Play
             }
 
             var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target) };
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            var collider = target.GetComponent<Collider>();
+            var receivers = new List<GameObject> { target };
+            if (collider != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
+            {
+                // A tap on a world object is a tap on the screen where it stands: the ray from there hits its collider.
+                Physics.TapTarget = collider;
+                var hits = new List<RaycastResult>();
+                EventSystem.current.RaycastAll(data, hits);
+                receivers = hits.Count > 0 ? new List<GameObject> { hits[0].gameObject } : ScreenHandlers();
+            }
+
+            foreach (var receiver in receivers)
+            {
+                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerClickHandler);
+            }
+
             PlayerLoop.RunFrame();
+            Physics.TapTarget = null;
             return true;
+        }
+
+        // The pointer handlers that take taps anywhere on the screen (not a UI element, not a world object).
+        private static List<GameObject> ScreenHandlers()
+        {
+            return PlayerLoop.AllObjects(false)
+                .Where(go => !(go.transform is RectTransform) && go.GetComponent<Collider>() == null
+                             && go.GetComponents<MonoBehaviour>().Any(c => c is IPointerClickHandler))
+                .ToList();
         }
 
         public void Screen()

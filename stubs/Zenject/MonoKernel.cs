@@ -1,6 +1,6 @@
 // Stand-in for Zenject's MonoKernel, SceneKernel and ProjectKernel (Zenject 5) with the managers they own: on the
-// context's object, it calls Initialize on the container's own IInitializables, then each frame Tick/LateTick/FixedTick
-// from Unity's Update/LateUpdate/FixedUpdate, and on OnDestroy Dispose then LateDispose (in reverse binding order).
+// context's object, it calls Initialize on the container's own IInitializables (a scene's at Start), then each frame
+// Tick/LateTick/FixedTick from Unity's Update/LateUpdate/FixedUpdate, and on OnDestroy Dispose then LateDispose (in reverse binding order).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,7 @@ namespace Zenject
         private List<IFixedTickable> _fixedTickables = new List<IFixedTickable>();
         private List<IDisposable> _disposables = new List<IDisposable>();
         private List<ILateDisposable> _lateDisposables = new List<ILateDisposable>();
+        private List<IInitializable> _initializables;
         private bool _initialized;
         private bool _disposed;
 
@@ -28,7 +29,27 @@ namespace Zenject
             _disposables = container.ResolveLocal<IDisposable>(self);
             _lateDisposables = container.ResolveLocal<ILateDisposable>(self);
             _initialized = true;
-            foreach (IInitializable initializable in initializables)
+            _initializables = initializables;
+            if (!(this is SceneKernel))
+            {
+                RunInitializables();
+            }
+        }
+
+        // As in Zenject, a scene's IInitializables run at its kernel's Start, once the scene's objects are awake.
+        public void Start()
+        {
+            if (this is SceneKernel)
+            {
+                RunInitializables();
+            }
+        }
+
+        private void RunInitializables()
+        {
+            List<IInitializable> initializables = _initializables;
+            _initializables = null;
+            foreach (IInitializable initializable in initializables ?? new List<IInitializable>())
             {
                 if (_disposed)
                 {

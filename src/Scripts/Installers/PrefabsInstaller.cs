@@ -224,6 +224,7 @@ namespace Installers
         [SerializeField] private ModernShopAppwallCellView _appwallCell;
         [SerializeField] private ModerShopSuperBoxCellView _superBoxCell;        
         [SerializeField] private ModernShopMockCellView _mockCell;
+        [SerializeField] private Repair.RepairPanelView _repairPanel;
 
         #endregion
         
@@ -296,6 +297,7 @@ namespace Installers
             this.BindInterfaceWindow(_statusStorage);
             this.BindInterfaceWindow(_upgradePanel);
             this.BindInterfaceWindow(_videoOrDublonsPopup);
+            this.BindInterfaceWindow(_repairPanel);
             
             this.BindInterfaceWindow(_collector);
             this.BindInterfaceWindow(_fabric);            

@@ -169,6 +169,7 @@ namespace Survival.MapEvents
         public void FinishEvent(string uid)
         {
             _events.List.RemoveAll(f => f.Uid == uid);
+            Save();
         }
     }
 }

@@ -76,6 +76,7 @@ namespace Installers
 	public class SurvivalInstaller : MonoInstaller
 	{
 		[SerializeField] string _startQuest;
+		[SerializeField] private LocationEventsSetting _events;
 		
 		public override void InstallBindings()
 		{
@@ -469,6 +470,7 @@ namespace Installers
 			this.Container.Bind<StackContainer>().FromMethod(c => c.Container.Resolve<ContainersFactory>().SuperStack(
 				new Storage.Settings {Uid = "Backpack", Size = 15}, new Storage.Settings {Uid = "Belt", Size = 5})).AsSingle();
 			this.Container.Bind<IActivityOld>().To<Survival.Activities.Consume>().AsSingle();
+			this.Container.BindInterfacesAndSelfTo<Repair.RepairManager>().AsSingle();
 			
 			this.Container
 				.BindInterfacesAndSelfTo<Caster>()
@@ -1296,6 +1298,7 @@ namespace Installers
 				.BindInterfacesAndSelfTo<MapEventsManager>()
 				.AsSingle()
 				.NonLazy();
+			this.Container.BindInstance(_events);
 
 			this.Container.Bind<Camera>().FromInstance(Camera.main)
 				.WhenInjectedInto<HealthBarManager>();

@@ -15,6 +15,8 @@ using Setting.Models;
 using Spreadsheets.Stepables;
 using Survival.Map;
 using Survival.MapEvents;
+using Containers.Controllers;
+using Containers.Models;
 using Plugins.Extensions.CrossPromoModule.CrossPromoWindow;
 using UnityEngine.Playables;
 using Survival.Signals;
@@ -128,6 +130,9 @@ namespace Installers
 			Container.BindInterfacesAndSelfTo<EventPanelManager.Transitions>().AsSingle();
 			Container.Bind<MapEventsManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<EventRewardManager>().AsSingle();
+			Container.Bind<ContainersFactory>().AsSingle();
+			Container.Bind<StackContainer>().FromMethod(c => c.Container.Resolve<ContainersFactory>().SuperStack(
+				new Storage.Settings {Uid = "Backpack", Size = 15}, new Storage.Settings {Uid = "Belt", Size = 5})).AsSingle();
 			Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
 		}
 
