@@ -1,7 +1,8 @@
 // Stand-in only: Object.Instantiate's copy. Clones the whole GameObject tree; a component's serialized fields
 // (public or [SerializeField]; every field of the engine's own components) are copied, references into the cloned
 // tree are remapped to the clones, [Serializable] classes and lists are copied, other references shared.
-// The clone then wakes (Awake/OnEnable) if it is active in the scene.
+// Null references that the placeholders' depth bound left in the prefab are filled on the copy; the clone then wakes
+// (Awake/OnEnable) if it is active in the scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +40,20 @@ namespace UnityEngine
             foreach (var pair in map)
             {
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
+            }
+
+            // A live copy gets the placeholders that the depth bound left out of a deep prefab.
+            int depth = Placeholders.SwapDepth(0);
+            try
+            {
+                foreach (Object copy in map.Values)
+                {
+                    if (copy is MonoBehaviour m) Placeholders.Fill(m);
+                }
+            }
+            finally
+            {
+                Placeholders.SwapDepth(depth);
             }
 
             Transform t = clone.transform;

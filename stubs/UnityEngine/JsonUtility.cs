@@ -148,7 +148,8 @@ namespace UnityEngine
                 {
                     string n = (string)o["name"] ?? objectType.Name;
                     Object made = typeof(ScriptableObject).IsAssignableFrom(objectType) ? Placeholders.NewScriptableObject(objectType) : Placeholders.Named(objectType, n);
-                    if (made != null && !(made is GameObject)) Placeholders.Populate(made, o.ToString());
+                    if (made is GameObject g) Placeholders.Populate(g.transform, o.ToString());
+                    else if (made != null) Placeholders.Populate(made, o.ToString());
                     if (made is ScriptableObject so)
                     {
                         Placeholders.Fill(so);

@@ -48,7 +48,7 @@ namespace UnityEngine
         public static Color ambientEquatorColor { get; set; } = Color.gray;
         public static Color ambientGroundColor { get; set; } = Color.gray;
         public static float ambientIntensity { get; set; } = 1f;
-        public static Material skybox { get; set; }
+        public static Material skybox { get; set; } = new Material((Shader)null);
         public static Light sun { get; set; }
     }
 }

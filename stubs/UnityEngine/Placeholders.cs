@@ -8,8 +8,8 @@
 // instance. Null strings, arrays, lists and [Serializable] classes become empty values as Unity leaves them.
 // Resources/<TypeName>.json, when present, is first read into a new component (JsonUtility rules; Unity-object
 // values are names or inline objects; "$children": ["path/of/child", ...] adds empty children;
-// "path/of/child:Text" gives the last one that component, "" being the object itself; an abstract type named by a
-// string is its subclass of that name).
+// "path/of/child:Text" gives the last one that component, "" being the object itself, also in an inline GameObject;
+// "$position": [x, y, z] places the object; an abstract type named by a string is its subclass of that name).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,8 +77,14 @@ namespace UnityEngine
                     foreach (JToken k in kids) EnsurePath(comp.transform, (string)k);
                 }
 
+                if (o["$position"] is JArray p && target is Component placed)
+                {
+                    placed.transform.localPosition = new Vector3((float)p[0], (float)p[1], (float)p[2]);
+                }
+
                 o.Remove("$children");
-                JsonConvert.PopulateObject(o.ToString(), target, JsonUtility.Settings);
+                o.Remove("$position");
+                if (!(target is Transform)) JsonConvert.PopulateObject(o.ToString(), target, JsonUtility.Settings);
             }
             catch (Exception e)
             {

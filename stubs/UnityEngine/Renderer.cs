@@ -90,7 +90,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private readonly List<Vector3> _positions = new List<Vector3>();
+        // A new LineRenderer has two points, as in Unity.
+        private readonly List<Vector3> _positions = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;

@@ -463,6 +463,8 @@ namespace Installers
 		private void InstallInventory()
 		{
 			this.Container.Bind<ContainersFactory>().AsSingle();
+			// The project's PlayerManager writes and reads back this scene's inventories.
+			this.Container.QueueForInject(this.Container.Resolve<PlayerManager>());
 			this.BindStorage("Belt", 5, "belt");
 			this.BindStorage("Backpack", 15, "backpack");
 			this.BindStorage("Equipment", 15, "equipment");

@@ -10,11 +10,11 @@ namespace Survival.Windows
         Station,
         Opening,
         Map,
-        Nothing,
-        HUD,
-        Active,
-        General,
-        Play,
-        Portal
+        Nothing = None,
+        HUD = None,
+        Active = None,
+        General = None,
+        Play = None,
+        Portal = None
     }
 }
