@@ -7,7 +7,7 @@ namespace Play
         public static int Main(string[] args)
         {
             var host = new GameHost(Console.Out);
-            host.Boot();
+            host.Boot(args.Length > 0 ? args[0] : "Splash");
             string line;
             while (!host.Quit && (line = Console.ReadLine()) != null)
             {
