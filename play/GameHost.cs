@@ -49,11 +49,19 @@ namespace Play
                 case "screen":
                     Screen();
                     break;
+                case "key":
+                    Key(argument);
+                    break;
+                case "drag":
+                    var drag = argument.Split(' ');
+                    Drag(drag[0], float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture),
+                        float.Parse(drag[3], CultureInfo.InvariantCulture));
+                    break;
                 case "quit":
                     Quit = true;
                     break;
                 default:
-                    _output.WriteLine("unknown command: " + parts[0] + " (click <name>, wait <seconds>, screen, quit)");
+                    _output.WriteLine("unknown command: " + parts[0] + " (click <name>, key <KeyCode>, drag <name> <dx> <dy> <seconds>, wait <seconds>, screen, quit)");
                     break;
             }
         }
@@ -67,6 +75,35 @@ namespace Play
             }
         }
 
+        public void Key(string name)
+        {
+            Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+            PlayerLoop.RunFrame();
+        }
+
+        // Presses on that object, drags the finger by (dx, dy) and holds it there that long, then lifts it.
+        public void Drag(string name, float dx, float dy, float seconds)
+        {
+            var target = Find(name);
+            if (target == null)
+            {
+                _output.WriteLine("nothing active named " + name);
+                return;
+            }
+
+            var start = ScreenPoint(target);
+            var data = new PointerEventData(EventSystem.current) { position = start };
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            data.position = start + new Vector2(dx, dy);
+            data.delta = new Vector2(dx, dy);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+            Wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            PlayerLoop.RunFrame();
+        }
+
         public bool Click(string name)
         {
             var target = Find(name);
@@ -78,6 +115,13 @@ namespace Play
 
             var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target) };
             var collider = target.GetComponent<Collider>();
+            if (collider != null || target.GetComponent<Collider2D>() != null)
+            {
+                // Unity also sends the mouse messages to the collider under the tap (the world map's buttons).
+                target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+            }
+
             var receivers = new List<GameObject> { target };
             if (collider != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
             {

@@ -86,7 +86,9 @@ namespace Play
                 .Select(t => (MonoInstaller)context.gameObject.AddComponent(t)).ToList();
             context.ScriptableObjectInstallers = installers.Where(t => typeof(ScriptableObjectInstaller).IsAssignableFrom(t))
                 .Select(t => (ScriptableObjectInstaller)Resources.Load(t.Name, t)).ToList();
+            PlayerLoop.Installing(objects);
             context.Run();
+            PlayerLoop.Installing(null);
             objects.ForEach(go => go.SetActive(true));
         }
 

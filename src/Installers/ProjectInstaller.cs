@@ -38,6 +38,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<PushManager>().AsSingle();
+            Container.Bind<LocalPushManager>().FromMethod(c => new LocalPushManager(c.Container.Resolve<LocalPushManager.Settings>(),
+                (LocalPushController)c.Container.Resolve<PushManager>().Controller, c.Container.Resolve<LocalizationManager>())).AsSingle();
 
             Container.DeclareSignal<Pause>();
             Container.DeclareSignal<PauseSettings>();

@@ -1,6 +1,7 @@
 // Stand-in only: Object.Instantiate's copy. Clones the whole GameObject tree; a component's serialized fields
 // (public or [SerializeField]; every field of the engine's own components) are copied, references into the cloned
 // tree are remapped to the clones, [Serializable] classes and lists are copied, other references shared.
+// A copy made under a RectTransform is UI throughout (RectTransforms), as a UI prefab is in Unity.
 // Null references that the placeholders' depth bound left in the prefab are filled on the copy; the clone then wakes
 // (Awake/OnEnable) if it is active in the scene.
 using System;
@@ -76,7 +77,7 @@ namespace UnityEngine
         private static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
             var srcT = src._transform;
-            var go = new GameObject(src.name, true, srcT is RectTransform ? new[] { typeof(RectTransform) } : null);
+            var go = new GameObject(src.name, true, srcT is RectTransform || parent is RectTransform ? new[] { typeof(RectTransform) } : null);
             go._isAsset = false;
             go._activeSelf = src._activeSelf;
             go.tag = src.tag;
@@ -86,7 +87,7 @@ namespace UnityEngine
             t._localPosition = srcT._localPosition;
             t._localRotation = srcT._localRotation;
             t._localScale = srcT._localScale;
-            if (t is RectTransform rt) rt.CopyRect((RectTransform)srcT);
+            if (t is RectTransform rt && srcT is RectTransform srcRect) rt.CopyRect(srcRect);
             map[src] = go;
             map[srcT] = t;
             if (parent != null)

@@ -4,11 +4,13 @@
 // GameObject field) becomes a new child object named after the field; it is a prefab asset instead (outside the
 // scene: no Awake/Update, not found by Find*, Instantiate makes live copies) when the field's name says
 // prefab/pref/template, when the owner is an installer/context/factory or a ScriptableObject, or inside an asset.
+// A view (a type with UI fields) and everything below a RectTransform get RectTransforms.
 // A ScriptableObject field gets a blank instance (read from Resources/<TypeName>.json if present), art a blank
 // instance. Null strings, arrays, lists and [Serializable] classes become empty values as Unity leaves them.
 // Resources/<TypeName>.json, when present, is first read into a new component (JsonUtility rules; Unity-object
 // values are names or inline objects; "$children": ["path/of/child", ...] adds empty children;
 // "path/of/child:Text" gives the last one that component, "" being the object itself, also in an inline GameObject;
+// a child may be an object {"name": "path", "$tag": .., "$layer": .., "$children": [..], <fields of the named component>};
 // "$position": [x, y, z] places the object; an abstract type named by a string is its subclass of that name).
 using System;
 using System.Collections;
@@ -74,8 +76,15 @@ namespace UnityEngine
                 JObject o = JObject.Parse(json);
                 if (o["$children"] is JArray kids && target is Component comp)
                 {
-                    foreach (JToken k in kids) EnsurePath(comp.transform, (string)k);
+                    foreach (JToken k in kids)
+                    {
+                        if (k is JObject child) Populate(EnsurePath(comp.transform, (string)child["name"]), child.ToString());
+                        else EnsurePath(comp.transform, (string)k);
+                    }
                 }
+
+                if (target is Component marked && o["$tag"] != null) marked.gameObject.tag = (string)o["$tag"];
+                if (target is Component layered && o["$layer"] != null) layered.gameObject.layer = LayerMask.NameToLayer((string)o["$layer"]);
 
                 if (o["$position"] is JArray p && target is Component placed)
                 {
@@ -84,6 +93,8 @@ namespace UnityEngine
 
                 o.Remove("$children");
                 o.Remove("$position");
+                o.Remove("$tag");
+                o.Remove("$layer");
                 if (!(target is Transform)) JsonConvert.PopulateObject(o.ToString(), target, JsonUtility.Settings);
             }
             catch (Exception e)
@@ -113,7 +124,8 @@ namespace UnityEngine
             return false;
         }
 
-        private static void EnsurePath(Transform root, string path)
+        // Returns the named component (whose fields an object child may set), else the child's transform.
+        private static Component EnsurePath(Transform root, string path)
         {
             string[] spec = (path ?? "").Split(':');
             Transform t = root;
@@ -124,6 +136,7 @@ namespace UnityEngine
 
             Type component = spec.Length > 1 ? ComponentType(spec[1]) : null;
             if (component != null && t.GetComponent(component) == null) PlayerLoop.AddComponent(t.gameObject, component, true);
+            return component != null ? t.GetComponent(component) : t;
         }
 
         internal static void Fill(object target)
@@ -268,7 +281,7 @@ namespace UnityEngine
                     Type concrete = type == typeof(GameObject) ? type : Concrete(type);
                     if (concrete == null) return null;
                     GameObject holder = prefab || _ownerIsAssetHolder ? null : _owner;
-                    bool rect = concrete == typeof(RectTransform) || holder?.transform is RectTransform;
+                    bool rect = concrete == typeof(RectTransform) || holder?.transform is RectTransform || IsView(concrete);
                     GameObject go = Attach(NewObject(name, holder, rect), holder);
                     if (concrete == typeof(GameObject)) return go;
                     if (typeof(Transform).IsAssignableFrom(concrete)) return go.transform;
@@ -290,6 +303,15 @@ namespace UnityEngine
             {
                 _depth--;
             }
+        }
+
+        // A view: its serialized fields hold UI elements (UnityEngine.UI, TMPro, RectTransform), so in Unity it and
+        // its tree are UI objects with RectTransforms.
+        private static bool IsView(Type type)
+        {
+            return JsonUtility.SerializedFields(type).Select(f => f.FieldType.IsArray ? f.FieldType.GetElementType()
+                    : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType)
+                .Any(t => t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro");
         }
 
         private static GameObject NewObject(string name, GameObject holder, bool rect)

@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, double>> _destroys = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> _messages = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly List<ScriptableObject> _scriptableObjects = new List<ScriptableObject>();
+        private static readonly HashSet<GameObject> _installing = new HashSet<GameObject>();
 
         public static event Action OnFixedUpdate;
         public static event Action OnUpdate;
@@ -73,10 +74,19 @@ namespace UnityEngine
             _invokes.Clear();
             _destroys.Clear();
             _scriptableObjects.Clear();
+            _installing.Clear();
             Time.Reset();
             Input.ResetAll();
             Resources.ClearCache();
             Application.IsQuitRequested = false;
+        }
+
+        // The scene objects that the start holds inactive while their scene installs: Find* sees them, as in Unity,
+        // where they are active (not yet awake) while the SceneContext installs.
+        public static void Installing(IEnumerable<GameObject> objects)
+        {
+            _installing.Clear();
+            if (objects != null) _installing.UnionWith(objects);
         }
 
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
@@ -311,7 +321,7 @@ namespace UnityEngine
 
         private static IEnumerable<GameObject> Walk(GameObject go, bool includeInactive)
         {
-            if (go._destroyed || (!includeInactive && !go._activeSelf)) yield break;
+            if (go._destroyed || (!includeInactive && !go._activeSelf && !_installing.Contains(go))) yield break;
             yield return go;
             foreach (Transform t in go._transform._children.ToArray())
             {

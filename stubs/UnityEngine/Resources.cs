@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources (Unity engine): a ScriptableObject is read from Resources/<path>.json
-// (else Resources/<TypeName>.json, else blank); other types get a blank placeholder named after the path.
+// (else Resources/<TypeName>.json, else blank); other types get a blank placeholder named after the path
+// (a prefab whose shape a job needs is described by Resources/<path>.json: "$children" with their components).
 // Loads are cached per path and type, as Unity returns the same asset.
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,8 @@ namespace UnityEngine
             else
             {
                 o = Placeholders.Create(systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance, name, true);
+                string described = Placeholders.ResourcePath(path);
+                if (o is GameObject prefab && File.Exists(described)) Placeholders.Populate(prefab.transform, File.ReadAllText(described));
             }
 
             _loaded[(path, systemTypeInstance)] = o;

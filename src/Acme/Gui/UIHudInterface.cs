@@ -3,6 +3,7 @@ using UnityEngine;
 namespace Acme.Gui
 {
     // The canvas of the windows: the window views are made under it (UiInterfaceFactory).
+    [RequireComponent(typeof(RectTransform))]
     public class UIHudInterface : MonoBehaviour
     {
         public const float ReferenceWidth = 1920f;

@@ -166,7 +166,7 @@ namespace Survival.Windows.Panels
             foreach (Ingredient reward in questConfig.Rewards) 
             {
                 var cell = new Cell();
-                cell.Set(reward.Item, reward.Amount, 0);
+                cell.Set(reward.Item ?? _items.Get(reward.Thing), reward.Amount, 0);
                 rewards.Add(new Reward { Cell = cell });
             }
 
