@@ -92,7 +92,7 @@ namespace Play
             }
 
             var start = ScreenPoint(target);
-            var data = new PointerEventData(EventSystem.current) { position = start };
+            var data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start };
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
             data.position = start + new Vector2(dx, dy);
@@ -113,7 +113,8 @@ namespace Play
                 return false;
             }
 
-            var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target) };
+            var point = ScreenPoint(target);
+            var data = new PointerEventData(EventSystem.current) { position = point, pressPosition = point };
             var collider = target.GetComponent<Collider>();
             if (collider != null || target.GetComponent<Collider2D>() != null)
             {
@@ -179,10 +180,29 @@ namespace Play
 
         private static GameObject Find(string name)
         {
-            var active = PlayerLoop.AllObjects(false).ToList();
+            // Of world objects with the same name, the one in sight is the one tapped.
+            var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ToList();
+            if (name.Contains("/"))
+            {
+                return active.FirstOrDefault(go => ("/" + Path(go)).EndsWith("/" + name)); // the end of a path shown by screen
+            }
+
             return active.FirstOrDefault(go => go.name == name && IsUi(go))
                 ?? active.FirstOrDefault(go => go.name == name || go.name == name + "(Clone)")
-                ?? active.FirstOrDefault(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase));
+                ?? active.FirstOrDefault(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase))
+                ?? active.FirstOrDefault(go => go.GetComponent<Text>()?.text == name); // a label: the tap reaches its button
+        }
+
+        private static bool InSight(GameObject go)
+        {
+            var camera = Camera.main;
+            if (go.transform is RectTransform || camera == null)
+            {
+                return true;
+            }
+
+            var point = camera.WorldToScreenPoint(go.transform.position);
+            return point.z > 0 && point.x >= 0 && point.x <= UnityEngine.Screen.width && point.y >= 0 && point.y <= UnityEngine.Screen.height;
         }
 
         private static Vector2 ScreenPoint(GameObject go)

@@ -46,7 +46,8 @@ namespace Play
             ["Game"] = new[]
             {
                 "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.AudioPlayer", "Survival.Views.Movement",
-                "Survival.Drawers.ArmsDrawer", "Survival.Player3d.Player3dView", "Survival.Widgets.BuilderPreview", "Other.Sun",
+                "Survival.Drawers.ArmsDrawer", "Survival.Player3d.Player3dView", "Survival.Widgets.BuilderPreview", "Other.WorldTime.Clouds", "Other.Sun", "Other.Dolphin",
+                "Survival.Views.TextMessage.UITextMessage", "Survival.Views.EventsMessage.EventsMessageView",
                 "Survival.PhotoMode.Camera.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "Other.WaterMove",
                 "Survival.Widgets.UI.Controll.UIGameWorldRaycast", "DefaultNamespace.Tutorial.TutorialScene", "Survival.Components.PoolManager"
             },
@@ -79,6 +80,7 @@ namespace Play
             // The camera is live before the installers run, as in Unity (they read Camera.main).
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
+            camera.AddComponent<Animator>(); // its "Shaking" when enemies attack the raft
 
             var context = new GameObject("SceneContext").AddComponent<SceneContext>();
             var installers = SceneInstallers[name].Select(n => Find(n)).ToList();
@@ -90,6 +92,22 @@ namespace Play
             context.Run();
             PlayerLoop.Installing(null);
             objects.ForEach(go => go.SetActive(true));
+
+            // In the Game scene the camera is the player's eyes: it rides in the head (the Movement's first child),
+            // and the arms (with the hand that throws the hook) in front of it.
+            var player = objects.FirstOrDefault(o => o.name == "Movement");
+            if (player != null && player.transform.childCount > 0)
+            {
+                camera.transform.SetParent(player.transform.GetChild(0), false);
+                objects.FirstOrDefault(o => o.name == "ArmsDrawer")?.transform.SetParent(camera.transform, false);
+            }
+
+            // The player's object is "Player", tagged so: enemies find it by that name and see it by that tag.
+            foreach (var go in objects.Where(o => o.name == "Movement"))
+            {
+                go.name = "Player";
+                go.tag = "Player";
+            }
         }
 
         private static object Create(Type type)

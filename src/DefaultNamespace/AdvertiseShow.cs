@@ -46,7 +46,15 @@ namespace DefaultNamespace
             if (!video.IsReady())
             {
                 bool noInternet = NoInternet();
-                _transitions.Alert.Fire(noInternet ? "NoInternet" : "VideoUnavailable");
+                if (noInternet)
+                {
+                    _transitions.Alert.Fire("NoInternet");
+                }
+                else
+                {
+                    _transitions.VideoUnavailable.Fire();
+                }
+
                 onComplete?.Invoke(noInternet ? Result.NoInternet : Result.Failed);
                 return;
             }
@@ -106,10 +114,12 @@ namespace DefaultNamespace
         public class Transitions
         {
             public readonly OpenSignal<AlertAttentionPopupManager, string> Alert;
+            public readonly OpenSignal<VideoUnavailablePopup> VideoUnavailable;
 
             public Transitions(WindowsController windows)
             {
                 Alert = windows.Window<AlertAttentionPopupManager, string>();
+                VideoUnavailable = windows.Window<VideoUnavailablePopup>();
             }
         }
     }

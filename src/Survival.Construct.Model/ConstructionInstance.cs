@@ -23,6 +23,24 @@ namespace Construct.Model
             Destroy(gameObject);
         }
 
+        // While it is being re-placed it is not seen nor hit, but stays on the raft (its station keeps its state).
+        public void Activate() => Show(true);
+
+        public void Deactivate() => Show(false);
+
+        private void Show(bool shown)
+        {
+            foreach (var view in GetComponentsInChildren<Renderer>(true))
+            {
+                view.enabled = shown;
+            }
+
+            foreach (var hit in GetComponentsInChildren<Collider>(true))
+            {
+                hit.enabled = shown;
+            }
+        }
+
         public void LevelUp()
         {
             _section.Level++;

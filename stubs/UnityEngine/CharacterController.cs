@@ -38,7 +38,7 @@ namespace UnityEngine
 
         private float Ground(Vector3 pos)
         {
-            float feet = pos.y + FeetOffset, best = GroundHeight;
+            float feet = pos.y + FeetOffset, best = float.NegativeInfinity;
             foreach (Collider c in Collider.Active.ToArray())
             {
                 if (c == this || c._destroyed || !c.enabled || c.isTrigger || c.transform.IsChildOf(transform)) continue;
@@ -47,7 +47,7 @@ namespace UnityEngine
                 if (b.max.y <= feet + stepOffset + 1e-4f && b.max.y > best) best = b.max.y;
             }
 
-            return best;
+            return float.IsNegativeInfinity(best) ? GroundHeight : best;
         }
 
         public CollisionFlags Move(Vector3 motion)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): Newtonsoft.Json over Unity's rules (public and
-// [SerializeField] fields, no properties); Unity object references are written and read by name.
+// [SerializeField] fields, no properties); Unity object references are written and read by name, a LayerMask is
+// read from its layers' names.
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
@@ -95,6 +96,7 @@ namespace UnityEngine
                 p.Writable = true;
                 Type t = ((FieldInfo)member).FieldType;
                 if (typeof(Object).IsAssignableFrom(t)) p.Converter = ObjectRefConverter.Instance;
+                if (t == typeof(LayerMask)) p.Converter = LayerNamesConverter.Instance;
                 Type item = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericArguments().Length == 1 ? t.GetGenericArguments()[0] : null;
                 if (item != null && typeof(Object).IsAssignableFrom(item)) p.ItemConverter = ObjectRefConverter.Instance;
                 return p;
@@ -127,6 +129,24 @@ namespace UnityEngine
             }
         }
 
+        // A LayerMask may be given by its layers' names (["Water", "Item"]), as the inspector shows it.
+        private sealed class LayerNamesConverter : JsonConverter
+        {
+            public static readonly LayerNamesConverter Instance = new LayerNamesConverter();
+
+            public override bool CanConvert(Type objectType) => objectType == typeof(LayerMask);
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteValue(((LayerMask)value).value);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                JToken token = JToken.Load(reader);
+                if (token is JArray names) return (LayerMask)LayerMask.GetMask(names.Select(n => (string)n).ToArray());
+                if (token is JObject o) return (LayerMask)((int?)o["m_Mask"] ?? 0);
+                return (LayerMask)(int)token;
+            }
+        }
+
         private sealed class ObjectRefConverter : JsonConverter
         {
             public static readonly ObjectRefConverter Instance = new ObjectRefConverter();
@@ -147,7 +167,7 @@ namespace UnityEngine
                 if (token is JObject o)
                 {
                     string n = (string)o["name"] ?? objectType.Name;
-                    Object made = typeof(ScriptableObject).IsAssignableFrom(objectType) ? Placeholders.NewScriptableObject(objectType) : Placeholders.Named(objectType, n);
+                    Object made = typeof(ScriptableObject).IsAssignableFrom(objectType) ? Placeholders.NewScriptableObject(objectType) : Placeholders.Named(objectType, n, (bool?)o["$prefab"] == true);
                     if (made is GameObject g) Placeholders.Populate(g.transform, o.ToString());
                     else if (made != null) Placeholders.Populate(made, o.ToString());
                     if (made is ScriptableObject so)

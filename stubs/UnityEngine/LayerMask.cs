@@ -8,7 +8,10 @@ namespace UnityEngine
     public struct LayerMask
     {
         public static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        private static readonly Dictionary<string, int> _extra = new Dictionary<string, int>();
+        // The project's layers whose numbers the game's code writes as constants (Builder: Station 19, HighStructure 25;
+        // a zombie commando walks over its own layer and the raft's floor: 10 and 18; the fishing line passes the
+        // player's own layer: 29); other names get the next free number from 8 on.
+        private static readonly Dictionary<string, int> _extra = new Dictionary<string, int> { ["Station"] = 19, ["HighStructure"] = 25, ["Enemy"] = 10, ["Foundation"] = 18, ["Player"] = 29 };
 
         [SerializeField] private int m_Mask;
 
@@ -28,7 +31,10 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(layerName)) return -1;
             if (!_extra.TryGetValue(layerName, out i))
             {
-                i = 8 + _extra.Count;
+                for (i = 8; _extra.ContainsValue(i); i++)
+                {
+                }
+
                 _extra[layerName] = i;
             }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Physics (Unity engine): queries test rays and spheres against the enabled colliders'
 // world bounds in the active scene. Stand-in only: TapTarget, a collider that a ray through it hits first,
-// whatever the layer mask (the start sets it for "click <name>" on a world object).
+// whatever the layer mask (the start sets it for "click <name>" on a world object); trigger messages between
+// colliders whose bounds meet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +45,39 @@ namespace UnityEngine
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool autoSimulation { get; set; } = true;
         public static Collider TapTarget { get; set; }
+
+        private static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+
+        // Trigger messages, after FixedUpdate as in Unity: a trigger collider and another collider whose bounds meet,
+        // one of them on a Rigidbody or a CharacterController, both get OnTriggerEnter, then OnTriggerStay while they
+        // meet and OnTriggerExit when they part.
+        internal static void SimulateTriggers()
+        {
+            var now = new HashSet<(Collider, Collider)>();
+            Collider[] all = Collider.Active.Where(c => c.enabled && !c._destroyed && c.gameObject.activeInHierarchy).ToArray();
+            foreach (Collider t in all.Where(c => c.isTrigger))
+            {
+                Bounds b = t.bounds;
+                foreach (Collider c in all)
+                {
+                    if (c.gameObject == t.gameObject || now.Contains((c, t)) || !b.Intersects(c.bounds) || !(Moves(t) || Moves(c))) continue;
+                    now.Add((t, c));
+                }
+            }
+
+            foreach (var pair in now) Send(pair, _touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+            foreach (var pair in _touching.Where(p => !now.Contains(p)).ToList()) Send(pair, "OnTriggerExit");
+            _touching = now;
+        }
+
+        private static bool Moves(Collider c) => c is CharacterController || c.GetComponentInParent<Rigidbody>() != null;
+
+        private static void Send((Collider, Collider) pair, string message)
+        {
+            if (pair.Item1._destroyed || pair.Item2._destroyed) return;
+            pair.Item1.gameObject.SendMessage(message, pair.Item2, SendMessageOptions.DontRequireReceiver);
+            pair.Item2.gameObject.SendMessage(message, pair.Item1, SendMessageOptions.DontRequireReceiver);
+        }
 
         private static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q, bool tap = false)
         {

@@ -10,8 +10,11 @@
 // Resources/<TypeName>.json, when present, is first read into a new component (JsonUtility rules; Unity-object
 // values are names or inline objects; "$children": ["path/of/child", ...] adds empty children;
 // "path/of/child:Text" gives the last one that component, "" being the object itself, also in an inline GameObject;
+// a component's "m_Enabled": false starts it disabled and "m_IsActive": false its object inactive, as in a Unity prefab;
+// an Animator's "m_Events" are its clips' animation events (Animator.StateEvent), a collider's "m_IsTrigger" makes it a trigger;
 // a child may be an object {"name": "path", "$tag": .., "$layer": .., "$children": [..], <fields of the named component>};
-// "$position": [x, y, z] places the object; an abstract type named by a string is its subclass of that name).
+// an inline object given for a field with "$prefab": true is a prefab asset (one that the code only instantiates);
+// "$position": [x, y, z] places the object, "$scale": [x, y, z] sizes it; an abstract type named by a string is its subclass of that name).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,16 +88,30 @@ namespace UnityEngine
 
                 if (target is Component marked && o["$tag"] != null) marked.gameObject.tag = (string)o["$tag"];
                 if (target is Component layered && o["$layer"] != null) layered.gameObject.layer = LayerMask.NameToLayer((string)o["$layer"]);
+                if (target is Behaviour behaviour && o["m_Enabled"] != null) behaviour._enabled = (bool)o["m_Enabled"];
+                if (target is Collider trigger && o["m_IsTrigger"] != null) trigger.isTrigger = (bool)o["m_IsTrigger"];
+                if (target is Animator animator && o["m_Events"] is JArray events) animator._events = events.ToObject<List<Animator.StateEvent>>();
+                if (target is Component hidden && o["m_IsActive"] != null) hidden.gameObject.SetActive((bool)o["m_IsActive"]);
 
                 if (o["$position"] is JArray p && target is Component placed)
                 {
                     placed.transform.localPosition = new Vector3((float)p[0], (float)p[1], (float)p[2]);
                 }
 
+                if (o["$scale"] is JArray sc && target is Component scaled)
+                {
+                    scaled.transform.localScale = new Vector3((float)sc[0], (float)sc[1], (float)sc[2]);
+                }
+
                 o.Remove("$children");
                 o.Remove("$position");
+                o.Remove("$scale");
+                o.Remove("$prefab");
                 o.Remove("$tag");
                 o.Remove("$layer");
+                o.Remove("m_Enabled");
+                o.Remove("m_IsTrigger");
+                o.Remove("m_Events");
                 if (!(target is Transform)) JsonConvert.PopulateObject(o.ToString(), target, JsonUtility.Settings);
             }
             catch (Exception e)
@@ -238,7 +255,7 @@ namespace UnityEngine
         }
 
         // An abstract type given by name is the subclass of that name (a prefab of a concrete view).
-        internal static Object Named(Type type, string name) => Create(type.IsAbstract ? ComponentType(name, type) ?? type : type, name, IsPrefabName(name));
+        internal static Object Named(Type type, string name, bool prefab = false) => Create(type.IsAbstract ? ComponentType(name, type) ?? type : type, name, prefab || IsPrefabName(name));
 
         private static Type ComponentType(string name, Type baseType = null)
         {
@@ -281,6 +298,14 @@ namespace UnityEngine
                     Type concrete = type == typeof(GameObject) ? type : Concrete(type);
                     if (concrete == null) return null;
                     GameObject holder = prefab || _ownerIsAssetHolder ? null : _owner;
+                    int slash = name.LastIndexOf('/');
+                    if (slash > 0 && holder != null)
+                    {
+                        // "group/name": the object goes under that child path of its owner (a row of a list).
+                        holder = EnsurePath(holder.transform, name.Substring(0, slash)).gameObject;
+                        name = name.Substring(slash + 1);
+                    }
+
                     bool rect = concrete == typeof(RectTransform) || holder?.transform is RectTransform || IsView(concrete);
                     GameObject go = Attach(NewObject(name, holder, rect), holder);
                     if (concrete == typeof(GameObject)) return go;
@@ -305,13 +330,13 @@ namespace UnityEngine
             }
         }
 
-        // A view: its serialized fields hold UI elements (UnityEngine.UI, TMPro, RectTransform), so in Unity it and
+        // A view: its serialized fields hold UI elements (UnityEngine.UI, TMPro, RectTransform, CanvasGroup), so in Unity it and
         // its tree are UI objects with RectTransforms.
         private static bool IsView(Type type)
         {
             return JsonUtility.SerializedFields(type).Select(f => f.FieldType.IsArray ? f.FieldType.GetElementType()
                     : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType)
-                .Any(t => t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro");
+                .Any(t => t == typeof(RectTransform) || t == typeof(CanvasGroup) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro");
         }
 
         private static GameObject NewObject(string name, GameObject holder, bool rect)

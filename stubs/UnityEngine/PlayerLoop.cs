@@ -38,6 +38,7 @@ namespace UnityEngine
             StartPending();
             Tick("FixedUpdate");
             Raise(OnFixedUpdate);
+            Physics.SimulateTriggers();
             StepCoroutines(Coroutine.Phase.Fixed);
             StartPending();
             Tick("Update");
@@ -76,6 +77,7 @@ namespace UnityEngine
             _scriptableObjects.Clear();
             _installing.Clear();
             Time.Reset();
+            Random.InitState(0);
             Input.ResetAll();
             Resources.ClearCache();
             Application.IsQuitRequested = false;

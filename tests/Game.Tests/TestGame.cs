@@ -14,6 +14,7 @@ namespace Game.Tests
         public static GameHost Start(string scene = "Splash", string saveDir = null)
         {
             PlayerLoop.Reset();
+            UnityEngine.Random.InitState(0);
             Application.SetPersistentDataPath(saveDir ?? Directory.CreateTempSubdirectory("raft").FullName);
             Output = new StringWriter();
             var host = new GameHost(Output);

@@ -27,7 +27,16 @@ namespace Survival.Controllers
             _dataService = dataService;
         }
 
-        public bool IsNewPlayer => !_dataService.Has(Key);
+        // No record yet, or one that New game left (died, respawn NewGame): the Game scene then creates the player
+        // afresh, taking the name, level and dublons from that record.
+        public bool IsNewPlayer
+        {
+            get
+            {
+                var stored = LoadData();
+                return stored == null || stored.IsDie && stored.RespawnType == global::Save.RespawnType.NewGame;
+            }
+        }
 
         public string IsGameUpdate { get; set; } = "No";
 

@@ -133,7 +133,8 @@ namespace Survival.GlobalMap
 			}
 
 			IsIslandVisible = true;
-			StandToAnchor(PlayerPosition.Anchor);
+			if (PlayerPosition.State == Data.Position.Anchor)
+				StandToAnchor(PlayerPosition.Anchor);
 			Save();
 		}
 		

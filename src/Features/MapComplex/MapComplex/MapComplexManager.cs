@@ -39,6 +39,7 @@ namespace Survival.GlobalMap.MapView.MapComplex
         public override void Hide(System.Action onComplete)
         {
             PulseUid = string.Empty;
+            _screenStateChange.Fire(ScreenState.None);
             base.Hide(onComplete);
         }
     }

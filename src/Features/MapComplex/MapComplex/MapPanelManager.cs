@@ -165,6 +165,7 @@ namespace Survival.GlobalMap.MapView.MapComplex
                 _playerOnIslandListen = false;
             }
             
+            _mapWindowManager.OnClose();
             _onBack.Fire();
         }
 

@@ -59,6 +59,7 @@ namespace Survival.Islands
         private readonly DropPrefabs _dropPrefabs;
         private readonly EnemiesOnIslands _enemiesOnIslands;
         private readonly IslandRequired _islandRequired;
+        private readonly IslandsGenerator _islandsGenerator;
         private int _forRemove = -1;
         private readonly List<int> _usedPlaces = new List<int>();
         private readonly Dictionary<string, List<GameObject>> _trashes = new Dictionary<string, List<GameObject>>();
@@ -71,7 +72,7 @@ namespace Survival.Islands
         private Dictionary<string, List<PickableComponent>> _resources;
         private string _lastStartQuest;
 
-        public SpawingObjectsManagerForIsland(IDataService dataService, MarkerInstaller markerInstaller, EnemySpawingManagerForIsland enemySpawing, DropContainerManager dropContainerManager, OnPickupDropContainer onPickupDropContainer, RemoveDropContainer removeDropContainer, EnemyDestroy enemyDestroy, AnalyticsManager analytics, AnalyticsRaft analyticsRaft, TutorialQuestStart tutorialQuestStart, StatisticsInc statisticsInc, TrashPrefabs trashPrefabs, UnloadLevel unloadLevel, GetPickable getPickable, ListenMarker listenMarker, UnlistenMarker unlistenMarker, DoPickup doPickup, IslandsFabric fabric, ItemGenerator itemGenerator, DropPrefabs dropPrefabs, EnemiesOnIslands enemiesOnIslands, IslandRequired islandRequired)
+        public SpawingObjectsManagerForIsland(IDataService dataService, MarkerInstaller markerInstaller, EnemySpawingManagerForIsland enemySpawing, DropContainerManager dropContainerManager, OnPickupDropContainer onPickupDropContainer, RemoveDropContainer removeDropContainer, EnemyDestroy enemyDestroy, AnalyticsManager analytics, AnalyticsRaft analyticsRaft, TutorialQuestStart tutorialQuestStart, StatisticsInc statisticsInc, TrashPrefabs trashPrefabs, UnloadLevel unloadLevel, GetPickable getPickable, ListenMarker listenMarker, UnlistenMarker unlistenMarker, DoPickup doPickup, IslandsFabric fabric, ItemGenerator itemGenerator, DropPrefabs dropPrefabs, EnemiesOnIslands enemiesOnIslands, IslandRequired islandRequired, IslandsGenerator islandsGenerator)
         {
             _dataService = dataService;
             _markerInstaller = markerInstaller;
@@ -95,6 +96,7 @@ namespace Survival.Islands
             _dropPrefabs = dropPrefabs;
             _enemiesOnIslands = enemiesOnIslands;
             _islandRequired = islandRequired;
+            _islandsGenerator = islandsGenerator;
             _tutorialQuestStart.Listen(OnQuestStart);
             _unloadLevel.Listen(Unlisten);
 
@@ -657,6 +659,7 @@ namespace Survival.Islands
 
         private void Save()
         {
+            _islandsGenerator.Save();
         }
 
         public IslandModel GetModel()

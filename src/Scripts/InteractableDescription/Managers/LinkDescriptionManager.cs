@@ -42,6 +42,18 @@ namespace InteractableDescription.Managers
             if (_isPause) return;
             string[] strings = obj.Name.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
             string linkType = strings[0];
+            switch (linkType)
+            {
+                case "Station" when strings.Length > 1:
+                    ShowStationReciept(strings[1]);
+                    break;
+                case "Item" when strings.Length > 1:
+                    ShowItemDescription(strings[1], obj, description);
+                    break;
+                case "Craft":
+                    ShowItemInCraft(strings);
+                    break;
+            }
         }
 
         private void ShowStationReciept(string data)

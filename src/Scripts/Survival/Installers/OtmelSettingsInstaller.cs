@@ -131,6 +131,8 @@ namespace Installers
 			Container.BindInstance(_pickables);
 			Container.BindInstance(_resources);
 			Container.BindInstance(_stations);
+			_stations.Inject(_items);
+			_constructions.Initialize(_items);
 			Container.BindInstance(_generator);
 			Container.BindInstance(_dropContainers);
 			Container.Bind<IPrefabProvider>().FromInstance(_itemPrefabs).AsSingle();

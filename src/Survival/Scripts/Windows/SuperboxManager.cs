@@ -112,6 +112,8 @@ namespace Survival.Windows
 
         private void OnOpen()
         {
+            SetDailyTimer();
+            OnFree();
         }
 
         private void SetDailyTimer()
@@ -139,7 +141,7 @@ namespace Survival.Windows
 
             long t = _timer - DateTime.Now.Ticks;
 
-            _view.ShowOpenButton(_value.Type, t <= 0L, TimeUtil.GetHMSFromSecons(t));
+            _view.ShowOpenButton(_value.Type, t <= 0L, TimeUtil.GetHMSFromSecons(t / TimeSpan.TicksPerSecond));
         }
 
         public void Open(SuperboxWindowValue value)

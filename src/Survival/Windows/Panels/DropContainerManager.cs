@@ -40,13 +40,15 @@ namespace Survival.Windows.Panels
         private readonly AddItemGroup _addItems;
         private readonly ScreenStateChange _stateChange;
         private readonly StatisticsInc _statisticsInc;
+        private readonly RemoveDropContainer _removeDropContainer;
         private readonly Transitions _transitions;
 
         private Container _container;
 
         public DropContainerManager(UIDropContainerPanel view, global::DropContainers.DropContainerManager containers,
             LocalizationManager localization, AdvertiseShow advertise, AddItemGroup addItems,
-            ScreenStateChange stateChange, StatisticsInc statisticsInc, Transitions transitions)
+            ScreenStateChange stateChange, StatisticsInc statisticsInc, RemoveDropContainer removeDropContainer,
+            Transitions transitions)
         {
             _view = view;
             _containers = containers;
@@ -55,6 +57,7 @@ namespace Survival.Windows.Panels
             _addItems = addItems;
             _stateChange = stateChange;
             _statisticsInc = statisticsInc;
+            _removeDropContainer = removeDropContainer;
             _transitions = transitions;
         }
 
@@ -132,6 +135,7 @@ namespace Survival.Windows.Panels
             _container = null;
             _transitions.Back.Fire();
             _stateChange.Fire(ScreenState.None);
+            _removeDropContainer.Fire();
             _containers.Destroy(container);
         }
     }

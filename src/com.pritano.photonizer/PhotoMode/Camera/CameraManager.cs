@@ -118,7 +118,7 @@ namespace Survival.PhotoMode.Camera
         
         private void Save()
         {
-            _cameraData = _dataService.GetObject<CameraData>(_saveKey);
+            _dataService.SetObject(_saveKey, _cameraData);
         }
 
         private void Load()

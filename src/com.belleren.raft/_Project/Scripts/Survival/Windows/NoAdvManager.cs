@@ -15,11 +15,11 @@ namespace Survival.Windows
     {
         public class Transitions
         {
-            public readonly OpenSignal<BankManager> Bank;
+            public readonly OpenSignal<BankManager, string> Bank;
 
             public Transitions(WindowsController window)
             {
-                Bank = window.Window<BankManager>();
+                Bank = window.Window<BankManager, string>();
             }
         }
 
@@ -41,7 +41,7 @@ namespace Survival.Windows
 
         void OnGotoBank()
         {
-            _transitions.Bank.Fire();
+            _transitions.Bank.Fire(null);
         }
 
         public override void Unlisten()

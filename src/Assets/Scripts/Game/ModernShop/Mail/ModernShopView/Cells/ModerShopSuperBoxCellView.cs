@@ -65,7 +65,7 @@ namespace ModernShop.Cells
             
             if (remaining > 0)
             {
-                _timer.text = TimeUtil.GetHMSFromSecons(remaining);
+                _timer.text = TimeUtil.GetHMSFromSecons(remaining / TimeSpan.TicksPerSecond);
             }
         }
         

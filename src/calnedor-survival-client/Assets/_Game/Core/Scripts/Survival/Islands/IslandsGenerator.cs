@@ -52,10 +52,10 @@ namespace Survival.Islands
 		{
 			if (SaveGameManager.SandboxEnabled) return;
 
-			if (!_islandManagers.IsEmpty())
-				CheckSwimToIsland();
 			if (!_player.IsNewPlayer)
 				Load();
+			if (!_islandManagers.IsEmpty())
+				CheckSwimToIsland();
 		}
 
 		public void DestroyAllIslands()

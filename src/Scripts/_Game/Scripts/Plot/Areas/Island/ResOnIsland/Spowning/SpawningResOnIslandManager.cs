@@ -129,13 +129,13 @@ namespace Survival.Islands.ResOnIsland
             }
 
             _resObjectsOnIsland = new List<GameObject>();
+            _islandIndex = island.Index.GetUid();
 
             LoadRes();
 
             if (places == null || places.GetMaxResOnIslandPlaces() == 0) return;
 
             var maxPlaces = places.GetMaxResOnIslandPlaces();
-            _islandIndex = island.Index.GetUid();
             _resources = _data.GetResForIsland(_islandIndex);
 
             _markers = new Marker[_resources.Count];

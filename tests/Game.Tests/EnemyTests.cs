@@ -1,0 +1,336 @@
+using System.Collections.Generic;
+using System.Linq;
+using Acme.Gui.Signals;
+using Construct.Model;
+using DefaultNamespace.Survival.Ai.Enemy;
+using DefaultNamespace.Survival.Ai.EnemyShark;
+using Play;
+using Save;
+using Survival.Ai.Enemy;
+using Survival.Ai.Enemy.Interfaces;
+using Survival.Signals;
+using UnityEngine;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class EnemyTests
+    {
+        private static GameHost Start()
+        {
+            SaveGameManager.SandboxEnabled = false;
+            var host = TestGame.Start("Game");
+            host.Wait(0.2f);
+            return host;
+        }
+
+        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+
+        // A raft with enemies on board drifting along its path, as the spawner sends it.
+        private static IEnemyManager Raft(string vehicle, string enemy)
+        {
+            var raft = Scene.Resolve<Survival.Ai.Vehicles.VehiclesSpawingManager>().CreateRaft(vehicle);
+            var passenger = Scene.Resolve<EnemyFabric>().Create(new Survival.Ai.Enemy.Models.EnemyIndex(enemy, 1), Vector3.zero, Vector3.zero);
+            raft.SetPassenger(passenger.GetObject, new Vector3(0, 0.2f, 0));
+            raft.StartMove();
+            return passenger;
+        }
+
+        private static IEnemyManager Enemy<T>() => Scene.Resolve<EnemyFabric>().GetManagers().Values.Single(e => e is T);
+
+        [Fact]
+        public void ASharkIsSpawnedAroundTheRaftAndCircles()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var before = shark.GetObject.transform.position;
+            host.Wait(2);
+
+            Assert.Equal("Enemies", shark.GetObject.transform.parent.parent.name);
+            Assert.NotEqual(before, shark.GetObject.transform.position);
+            Assert.True(new Vector2(before.x, before.z).magnitude > 5);
+        }
+
+        [Fact]
+        public void WhenItsAttackComesTheSharkSwimsToTheRaftAndBitesAPieceOff()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var attacked = new List<bool>();
+            Scene.Resolve<SharkAttacked>().Listen(attacked.Add);
+            var messages = new List<string>();
+            Scene.Resolve<EventMessage>().Listen((uid, type) => messages.Add(uid + " " + type));
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+
+            Scene.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+            host.Wait(5);
+            Assert.Equal(new[] { true }, attacked);
+            Assert.Equal(pieces, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            host.Wait(12);
+
+            Assert.Equal(new[] { true, false }, attacked);
+            Assert.Equal(pieces - 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            Assert.Equal(new[] { "SharkAttack Start", "SharkAttack Finish", "SharkDestroy Timer" }, messages);
+        }
+
+        [Fact]
+        public void AKilledSharkBecomesLootThatGoesToTheBackpack()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var body = shark.GetObject;
+            var statistics = new List<string>();
+            Scene.Resolve<Statistics.Signals.StatisticsInc>().Listen(statistics.Add);
+            var backpack = Scene.ResolveId<Containers.IStorage>("backpack");
+            var items = backpack.Cells.Sum(c => c.Thing == null ? 0 : c.Quantity);
+
+            Assert.True(Scene.Resolve<DamageSystem.DamageManager>().DoDamage(body, 150));
+            host.Wait(3);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), body.layer);
+            Assert.Single(Scene.Resolve<EnemyFabric>().GetManagers());
+
+            Scene.Resolve<Installers.OnPickupDropContainer>().Fire(body.GetComponent<DropContainers.DropContainerComponent>());
+            host.Wait(0.5f);
+            host.Click("_onTakeAll");
+            host.Wait(0.5f);
+
+            Assert.Empty(Scene.Resolve<EnemyFabric>().GetManagers());
+            Assert.Contains("player.enemyKills", statistics);
+            Assert.True(backpack.Cells.Sum(c => c.Thing == null ? 0 : c.Quantity) > items);
+        }
+
+        [Fact]
+        public void ASharkHurtWhileBitingSailsAwayAndTheRaftStaysWhole()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var attacked = new List<bool>();
+            Scene.Resolve<SharkAttacked>().Listen(attacked.Add);
+            var statistics = new List<string>();
+            Scene.Resolve<Statistics.Signals.StatisticsInc>().Listen(statistics.Add);
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            Scene.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+            host.Wait(5);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(shark.GetObject, 15);
+            host.Wait(1);
+            Assert.Equal(new[] { true }, attacked);
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(shark.GetObject, 10);
+            host.Wait(12);
+
+            Assert.Equal(new[] { true, false }, attacked);
+            Assert.Contains("Shark.SailAway", statistics);
+            Assert.Equal(pieces, Object.FindObjectsOfType<ConstructionInstance>().Length);
+        }
+
+        [Fact]
+        public void ABitingSharkHasARedMarkerThatTurnsThePlayerToItsHealthBar()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var markers = host.ScreenLines().Count(l => l.EndsWith("_hudMarker(Clone)/_marker(Clone)"));
+            Scene.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+            host.Wait(5);
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_hudMarker(Clone)/_marker(Clone)"));
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_staticEnsPanel(Clone)/_icon"));
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(shark.GetObject, 10);
+            host.Wait(0.5f);
+            Assert.DoesNotContain(host.ScreenLines(), l => l.Contains("_healthBarPrefab(Clone)"));
+            host.Click("_marker(Clone)");
+            host.Wait(1);
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_healthBar(Clone)/_healthBarPrefab(Clone)/_slider/Fill"));
+            Assert.Equal(0.9f, Object.FindObjectOfType<DamageSystem.HealthBar.UIHealthBarPanel>().GetComponentInChildren<UnityEngine.UI.Slider>().value, 3);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(shark.GetObject, 100);
+            host.Wait(3);
+            Assert.DoesNotContain(host.ScreenLines(), l => l.Contains("_healthBarPrefab(Clone)") || l.Contains("_staticEnsPanel"));
+            Assert.True(host.ScreenLines().Count(l => l.EndsWith("_hudMarker(Clone)/_marker(Clone)")) <= markers);
+        }
+
+        [Fact]
+        public void AnIslandCrabWandersUntilHitThenChasesAndBitesAndDiesIntoLoot()
+        {
+            var host = Start();
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>().CreateCrab(new Vector3(4, 0, 1));
+            var crab = Enemy<Survival.Ai.Crab.CrabManager>();
+            host.Wait(3);
+            Assert.Empty(bites);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(crab.GetObject, 5);
+            host.Wait(4);
+            Assert.Contains("Crab", bites);
+            Assert.True(crab.GetObject.transform.position.x < 3);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(crab.GetObject, 25);
+            host.Wait(2);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), crab.GetObject.layer);
+            Assert.Equal(new[] { 5 }, experience);
+        }
+
+        [Fact]
+        public void AnIslandSpiderDetectsThePlayerComesAndBites()
+        {
+            var host = Start();
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var place = new GameObject("place").transform;
+            place.position = new Vector3(-3, 0, 1);
+            var spider = Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>().Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("Spider", 1), place);
+            host.Wait(3);
+
+            Assert.Contains("Spider", bites);
+            Assert.True(spider.GetObject.transform.position.x > -1);
+
+            Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>().RemoveAllEnemies();
+            host.Wait(0.5f);
+            Assert.Single(Scene.Resolve<EnemyFabric>().GetManagers());
+        }
+
+        [Fact]
+        public void TheTutorialZombieDriftsUpOnARaftJumpsSwimsAttacksAndDiesIntoLoot()
+        {
+            var host = Start();
+            var messages = new List<string>();
+            Scene.Resolve<EventMessage>().Listen((uid, type) => messages.Add(uid + " " + type));
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var zombie = Raft("Raft", "ZombieTutorial");
+            host.Wait(6);
+            Assert.Equal(new[] { "Tutorial06.02 Start" }, messages);
+            Assert.True(zombie.GetObject.transform.position.z > 8.9f);
+
+            host.Wait(7);
+            Assert.Contains("Tutorial06.03 Start", messages);
+            Assert.Contains("Zombie", bites);
+            Assert.True(zombie.GetObject.transform.position.z < 5);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(zombie.GetObject, 40);
+            host.Wait(3);
+            Assert.Contains("Tutorial06.04 Start", messages);
+            Assert.Equal(new[] { 15 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), zombie.GetObject.layer);
+
+            Assert.Single(Object.FindObjectsOfType<Survival.Ai.Vehicles.VehicleMove>());
+            host.Wait(25);
+            Assert.Empty(Object.FindObjectsOfType<Survival.Ai.Vehicles.VehicleMove>());
+        }
+
+        [Fact]
+        public void AnEnemyRaftSailsItsPathWithItsPassengerStopsForAPauseAndIsGoneAtItsEnd()
+        {
+            var host = Start();
+            var points = new List<int>();
+            Scene.Resolve<VehicleArrivedToPoint>().Listen((vehicle, point) => points.Add(point));
+            var zombie = Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(3);
+            var raft = Object.FindObjectOfType<Survival.Ai.Vehicles.VehicleMove>().transform;
+            Assert.True(Vector3.Distance(raft.position + new Vector3(0, 0.2f, 0), zombie.GetObject.transform.position) < 0.01f);
+            Assert.Empty(points);
+
+            Scene.Resolve<Pause>().Fire(true);
+            var stopped = raft.position;
+            host.Wait(2);
+            Assert.Equal(stopped, raft.position);
+            Scene.Resolve<Pause>().Fire(false);
+            host.Wait(4);
+            Assert.Equal(new[] { 1 }, points);
+
+            host.Wait(25);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, points);
+            Assert.Null(Object.FindObjectOfType<Survival.Ai.Vehicles.VehicleMove>());
+            Assert.NotNull(zombie.GetObject);
+        }
+
+        [Fact]
+        public void AZombieSwimmerJumpsOffARaidRaftAndEatsAFloorPieceOfTheRaft()
+        {
+            var host = Start();
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            var zombie = Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(10);
+            Assert.Equal(pieces, Object.FindObjectsOfType<ConstructionInstance>().Length);
+            var raft = Object.FindObjectOfType<Survival.Ai.Vehicles.VehicleMove>().transform;
+            Assert.True(Vector3.Distance(raft.position + new Vector3(0, 0.2f, 0), zombie.GetObject.transform.position) < 0.01f);
+
+            host.Wait(20);
+            Assert.True(Vector3.Distance(raft.position + new Vector3(0, 0.2f, 0), zombie.GetObject.transform.position) > 0.5f);
+            Assert.True(Object.FindObjectsOfType<ConstructionInstance>().Length < pieces);
+        }
+
+        [Fact]
+        public void AZombieCommandoSwimsFromARaidRaftClimbsAboardAttacksAndDiesIntoLoot()
+        {
+            var host = Start();
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var zombie = Raft("BigRaft", "ZombieCommandoOnRaft");
+            host.Wait(10);
+            Assert.Empty(bites);
+
+            host.Wait(15);
+            Assert.Contains("Zombie", bites);
+            Assert.True(zombie.GetObject.transform.position.y > 0);
+            var player = GameObject.Find("Player").transform.position;
+            Assert.True(new Vector2(zombie.GetObject.transform.position.x - player.x, zombie.GetObject.transform.position.z - player.z).magnitude < 2);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(zombie.GetObject, 80);
+            host.Wait(3);
+            Assert.Equal(new[] { 25 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), zombie.GetObject.layer);
+        }
+
+        [Fact]
+        public void AnIslandZombieSoldierWaitsUntilItSeesThePlayerThenChasesAttacksAndDiesIntoLoot()
+        {
+            var host = Start();
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var island = Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>();
+            var place = new GameObject("place").transform;
+            place.position = new Vector3(30, 0, 1);
+            var far = island.Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("ZombieSoldier", 1), place);
+            place.position = new Vector3(6, 0, 1);
+            var near = island.Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("ZombieSoldier", 1), place);
+            host.Wait(8);
+
+            Assert.Equal(30, far.GetObject.transform.position.x, 2);
+            Assert.True(near.GetObject.transform.position.x < 4);
+            Assert.Contains("Spider", bites);
+
+            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(near.GetObject, 70);
+            host.Wait(0.5f);
+            System.Threading.Thread.Sleep(900);
+            host.Wait(0.5f);
+            Assert.Equal(new[] { 20 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), near.GetObject.layer);
+        }
+
+        [Fact]
+        public void AnIslandSpittingSpiderKeepsItsRangeAndSpitsAtThePlayer()
+        {
+            var host = Start();
+            var bites = new List<string>();
+            Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
+            var place = new GameObject("place").transform;
+            place.position = new Vector3(1, 0, 7);
+            var spider = Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>().Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("SpittingSpider", 1), place);
+            host.Wait(5);
+
+            Assert.Contains("SpittingSpider", bites);
+            Assert.True(spider.GetObject.transform.position.z > 6);
+        }
+    }
+}
