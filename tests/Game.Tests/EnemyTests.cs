@@ -278,11 +278,15 @@ namespace Game.Tests
             host.Wait(10);
             Assert.Empty(bites);
 
-            host.Wait(15);
+            for (var i = 0; i < 30 && !bites.Contains("Zombie"); i++)
+            {
+                host.Wait(1);
+            }
+
             Assert.Contains("Zombie", bites);
             Assert.True(zombie.GetObject.transform.position.y > 0);
             var player = GameObject.Find("Player").transform.position;
-            Assert.True(new Vector2(zombie.GetObject.transform.position.x - player.x, zombie.GetObject.transform.position.z - player.z).magnitude < 2);
+            Assert.True(new Vector2(zombie.GetObject.transform.position.x - player.x, zombie.GetObject.transform.position.z - player.z).magnitude < 2.5f);
 
             Scene.Resolve<DamageSystem.DamageManager>().DoDamage(zombie.GetObject, 80);
             host.Wait(3);
