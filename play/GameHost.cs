@@ -54,6 +54,12 @@ namespace Play
                     break;
                 case "drag":
                     var drag = argument.Split(' ');
+                    if (drag.Length == 2)
+                    {
+                        DragOnto(drag[0], drag[1]);
+                        break;
+                    }
+
                     Drag(drag[0], float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture),
                         float.Parse(drag[3], CultureInfo.InvariantCulture));
                     break;
@@ -61,7 +67,7 @@ namespace Play
                     Quit = true;
                     break;
                 default:
-                    _output.WriteLine("unknown command: " + parts[0] + " (click <name>, key <KeyCode>, drag <name> <dx> <dy> <seconds>, wait <seconds>, screen, quit)");
+                    _output.WriteLine("unknown command: " + parts[0] + " (click <name>, key <KeyCode>, drag <name> <dx> <dy> <seconds>, drag <name> <onto name>, wait <seconds>, screen, quit)");
                     break;
             }
         }
@@ -99,6 +105,28 @@ namespace Play
             data.delta = new Vector2(dx, dy);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
             Wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            PlayerLoop.RunFrame();
+        }
+
+        // Drags that object with a finger and lets it go over the other one (an item onto a cell).
+        public void DragOnto(string name, string onto)
+        {
+            var target = Find(name);
+            var over = Find(onto);
+            if (target == null || over == null)
+            {
+                _output.WriteLine("nothing active named " + (target == null ? name : onto));
+                return;
+            }
+
+            var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target), pressPosition = ScreenPoint(target) };
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            data.position = ScreenPoint(over);
+            data.pointerEnter = ExecuteEvents.GetEventHandler<IEventSystemHandler>(over) ?? over; // the cell under the finger, not its picture
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
             PlayerLoop.RunFrame();
@@ -157,19 +185,31 @@ namespace Play
         public void Screen()
         {
             _output.WriteLine("== scene " + SceneManager.GetActiveScene().name);
-            foreach (var line in ScreenLines())
+            foreach (var go in PlayerLoop.AllObjects(false).Where(IsUi))
             {
-                _output.WriteLine(line);
+                // An image shows its sprite's name, as the screen would show the picture.
+                var sprite = go.GetComponent<Image>()?.sprite?.name;
+                _output.WriteLine(Line(go) + (string.IsNullOrEmpty(sprite) ? "" : " [" + sprite + "]"));
+            }
+
+            // What the camera shows of the world: objects that a tap can reach, nearest first.
+            var camera = Camera.main;
+            foreach (var go in PlayerLoop.AllObjects(false).Where(go => !(go.transform is RectTransform) && go.GetComponent<Collider>() != null && InSight(go) && camera != null)
+                         .OrderBy(go => Vector3.Distance(go.transform.position, camera.transform.position)).Take(20))
+            {
+                _output.WriteLine("in sight: " + go.name + " at " + Vector3.Distance(go.transform.position, camera.transform.position).ToString("0") + " m");
             }
         }
 
         public IEnumerable<string> ScreenLines()
         {
-            foreach (var go in PlayerLoop.AllObjects(false).Where(IsUi))
-            {
-                var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMP_Text>()?.text;
-                yield return string.IsNullOrEmpty(text) ? Path(go) : Path(go) + ": " + text.Replace("\n", " / ");
-            }
+            return PlayerLoop.AllObjects(false).Where(IsUi).Select(Line);
+        }
+
+        private static string Line(GameObject go)
+        {
+            var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMP_Text>()?.text;
+            return string.IsNullOrEmpty(text) ? Path(go) : Path(go) + ": " + text.Replace("\n", " / ");
         }
 
         private static bool IsUi(GameObject go)
@@ -190,7 +230,8 @@ namespace Play
             return active.FirstOrDefault(go => go.name == name && IsUi(go))
                 ?? active.FirstOrDefault(go => go.name == name || go.name == name + "(Clone)")
                 ?? active.FirstOrDefault(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase))
-                ?? active.FirstOrDefault(go => go.GetComponent<Text>()?.text == name); // a label: the tap reaches its button
+                ?? active.FirstOrDefault(go => go.GetComponent<Text>()?.text == name) // a label: the tap reaches its button
+                ?? active.FirstOrDefault(go => "[" + go.GetComponent<Image>()?.sprite?.name + "]" == name); // a picture, as screen shows it
         }
 
         private static bool InSight(GameObject go)
