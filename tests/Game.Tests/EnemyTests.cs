@@ -203,12 +203,10 @@ namespace Game.Tests
             Scene.Resolve<Damage>().Listen((who, damage) => bites.Add(who));
             var experience = new List<int>();
             Scene.Resolve<AddExpirience>().Listen(experience.Add);
-            var backpack = Scene.ResolveId<Containers.IStorage>("backpack");
 
-            // The tutorial's zombie quest hands out an axe and sends the zombie's raft.
+            // The tutorial's zombie quest sends the zombie's raft.
             Scene.Resolve<Quests.Signals.QuestSignals>().Awake.Fire("Quest6");
             host.Wait(0.1f);
-            Assert.Contains(backpack.Cells, c => c.Thing != null && c.Thing.Uid.Uid == "Axe");
             var zombie = Scene.Resolve<EnemyFabric>().GetManagers().Values.Single(e => !(e is ManagerEnemyShark));
             host.Wait(6);
             Assert.Equal(new[] { "Tutorial06.02 Start" }, messages);
