@@ -34,25 +34,27 @@ namespace Installers
         protected void BindInterfaceWindow<T>(T prefab)
             where T : Object
         {
-            if (prefab is MonoBehaviour)
-            {
-                (prefab as MonoBehaviour).gameObject.SetActive(false);
-            }
-
-            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiInterfaceFactory<T>>();
-            Container.Bind<T>().FromFactory<UiInterfaceFactory<T>>().AsSingle();
+            BindWindow<T, UiInterfaceFactory<T>>(Container, prefab);
         }
 
         protected void BindControllWindow<T>(T prefab)
             where T : Object
+        {
+            BindWindow<T, UiControllerFactory<T>>(Container, prefab);
+        }
+
+        // The window's prefab, switched off, goes to its factory, which makes the one window from it.
+        internal static void BindWindow<T, TFactory>(DiContainer container, T prefab)
+            where T : Object
+            where TFactory : IFactory<T>
         {
             if (prefab is MonoBehaviour)
             {
                 (prefab as MonoBehaviour).gameObject.SetActive(false);
             }
 
-            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiControllerFactory<T>>();
-            Container.Bind<T>().FromFactory<UiControllerFactory<T>>().AsSingle();
+            container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<TFactory>();
+            container.Bind<T>().FromFactory<TFactory>().AsSingle();
         }
     }
 }

@@ -1,5 +1,4 @@
 using Acme.Gui;
-using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;
 
@@ -10,25 +9,13 @@ namespace Installers
         protected void BindInterfaceWindow<T>(T prefab)
             where T : Object
         {
-            if (prefab is MonoBehaviour)
-            {
-                (prefab as MonoBehaviour).gameObject.SetActive(false);
-            }
-
-            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiInterfaceFactory<T>>();
-            Container.Bind<T>().FromFactory<UiInterfaceFactory<T>>().AsSingle();
+            BaseMonoInstaller.BindWindow<T, UiInterfaceFactory<T>>(Container, prefab);
         }
 
         protected void BindControllWindow<T>(T prefab)
             where T : Object
         {
-            if (prefab is MonoBehaviour)
-            {
-                (prefab as MonoBehaviour).gameObject.SetActive(false);
-            }
-
-            Container.Bind<T>().FromMethod(x => prefab).WhenInjectedInto<UiControllerFactory<T>>();
-            Container.Bind<T>().FromFactory<UiControllerFactory<T>>().AsSingle();
+            BaseMonoInstaller.BindWindow<T, UiControllerFactory<T>>(Container, prefab);
         }
     }
 }

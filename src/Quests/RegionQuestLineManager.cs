@@ -4,11 +4,8 @@ namespace Quests
     // SaveGameManager calls Load after a launch, a respawn and a new game, and nothing else is kept here.
     public class RegionQuestLineManager
     {
-        public bool IsLoaded { get; private set; }
-
         public void Load()
         {
-            IsLoaded = true;
         }
     }
 }

@@ -19,15 +19,9 @@ namespace Game.Tests
     // Crafting, stations and building on the raft (J34-J43), typed as a player would, from the Game scene's start.
     public class CraftTests
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
-        private static GameHost Start()
-        {
-            SaveGameManager.SandboxEnabled = false;
-            var host = TestGame.Start("Game");
-            host.Wait(1f);
-            return host;
-        }
+        private static GameHost Start() => TestGame.StartGame(1f);
 
         private static void Type(GameHost host, params string[] clicks)
         {

@@ -18,15 +18,9 @@ namespace Game.Tests
 {
     public class EnemyTests
     {
-        private static GameHost Start()
-        {
-            SaveGameManager.SandboxEnabled = false;
-            var host = TestGame.Start("Game");
-            host.Wait(0.2f);
-            return host;
-        }
+        private static GameHost Start() => TestGame.StartGame();
 
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         // A raft with enemies on board drifting along its path, as the spawner sends it.
         private static IEnemyManager Raft(string vehicle, string enemy)

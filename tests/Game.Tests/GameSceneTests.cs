@@ -24,7 +24,7 @@ namespace Game.Tests
             return host;
         }
 
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         private static string Cells(string storage, int count)
         {

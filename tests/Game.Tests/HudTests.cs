@@ -18,15 +18,9 @@ namespace Game.Tests
     // The HUD's controls and the player: buttons, the sticks, the item in hand, status, damage and death.
     public class HudTests
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
-        private static GameHost Start()
-        {
-            SaveGameManager.SandboxEnabled = false;
-            var host = TestGame.Start("Game");
-            host.Wait(0.2f);
-            return host;
-        }
+        private static GameHost Start() => TestGame.StartGame();
 
         private static int Count(string storage, string uid)
         {

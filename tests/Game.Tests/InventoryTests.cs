@@ -25,15 +25,9 @@ namespace Game.Tests
 {
     public class InventoryTests
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
-        private static GameHost Start()
-        {
-            SaveGameManager.SandboxEnabled = false;
-            var host = TestGame.Start("Game");
-            host.Wait(0.2f);
-            return host;
-        }
+        private static GameHost Start() => TestGame.StartGame();
 
         private static GameHost OpenBackpack()
         {

@@ -36,7 +36,7 @@ namespace Game.Tests
     // the HUD's map button, the map's buttons and the island windows.
     public class IslandsTests
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         private class StartedQuests
         {

@@ -19,7 +19,7 @@ namespace Game.Tests
     // Quests, the tutorial and the story dialogs, from the start: Splash, Map (privacy, Play), then the Game scene.
     public class QuestTests
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         private static QuestEntry Started(string uid) => Scene.Resolve<QuestManager>().Started.FirstOrDefault(q => q.Uid == uid);
 

@@ -23,7 +23,7 @@ namespace Game.Tests
     // the mail, premium and interstitials. The stand-ins' switches are reset after every test.
     public class ShopTests : IDisposable
     {
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         private static int Dublons => TestGame.Resolve<PlayerManager>().GetPlayerJson().Dublon;
 

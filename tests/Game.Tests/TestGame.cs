@@ -3,6 +3,7 @@ using Play;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -22,7 +23,18 @@ namespace Game.Tests
             return host;
         }
 
+        // A new player in the Game scene, one frame loop in.
+        public static GameHost StartGame(float wait = 0.2f)
+        {
+            Save.SaveGameManager.SandboxEnabled = false;
+            var host = Start("Game");
+            host.Wait(wait);
+            return host;
+        }
+
         public static StringWriter Output { get; private set; }
+
+        public static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
         public static T Resolve<T>() => ProjectContext.Instance.Container.Resolve<T>();
     }

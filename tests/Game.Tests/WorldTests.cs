@@ -32,15 +32,9 @@ namespace Game.Tests
     // debris and photo mode, in the Game scene.
     public class WorldTests
     {
-        private static GameHost Start()
-        {
-            SaveGameManager.SandboxEnabled = false;
-            var host = TestGame.Start("Game");
-            host.Wait(0.2f);
-            return host;
-        }
+        private static GameHost Start() => TestGame.StartGame();
 
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        private static DiContainer Scene => TestGame.Scene;
 
         private static bool Shows(GameHost host, string end) => host.ScreenLines().Any(l => l.EndsWith(end));
 

@@ -1,17 +1,7 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 namespace Other.UISupport
 {
-    // A text whose rect grows with its text; headless there is no layout, so it keeps the text.
-    public class AutosizeLayoutTextRect : MonoBehaviour
+    // A text whose rect grows with its text inside a layout; headless there is no layout, so it keeps the text.
+    public class AutosizeLayoutTextRect : AutosizeTextRect
     {
-        [SerializeField] private Text _text;
-
-        public string Text
-        {
-            get => _text.text;
-            set => _text.text = value;
-        }
     }
 }

@@ -37,7 +37,6 @@ namespace Acme.Cloud.DataService
         public void SetLong(string key, long value) => Write(key, new JValue(value));
 
         public float GetFloat(string key, float defaultValue = 0f) => Read(key, defaultValue);
-        public void SetFloat(string key, float value) => Write(key, new JValue(value));
 
         public string GetString(string key, string defaultValue = "") => Read(key, defaultValue);
         public void SetString(string key, string value) => Write(key, new JValue(value));

@@ -1,6 +1,12 @@
 using System;
 using System.Linq;
+using Acme.Gui.Signals;
+using Advertising.Enums;
+using Containers.Controllers;
 using Containers.Models;
+using DefaultNamespace;
+using Dublons.Signals;
+using Statistics.Signals;
 using Survival.Models;
 using UnityEngine;
 
@@ -31,9 +37,16 @@ namespace Survival.Windows.Panels
             return entry == null ? -1 : entry.Value;
         }
 
-        public void Open(int index)
+        private void Open(int index, Action onOpen)
         {
             Entry("Cell" + index).Value = 1;
+            onOpen();
+        }
+
+        private int Cost(int index)
+        {
+            var costs = _instance.Costs;
+            return costs != null && index < costs.Length ? costs[index] : 0;
         }
 
         public Cell Output(int index)
@@ -82,14 +95,72 @@ namespace Survival.Windows.Panels
             {
                 if (Cell(i) == 0)
                 {
-                    var costs = _instance.Costs;
-                    cost = costs != null && i < costs.Length ? costs[i] : 0;
+                    cost = Cost(i);
                     return i;
                 }
             }
 
             cost = 0;
             return -1;
+        }
+
+        // The first slot is bought for a video while no more than one is open.
+        public bool IsFirstBuy()
+        {
+            var open = 0;
+            for (var i = 0; i < Count; i++)
+            {
+                open += Cell(i) == 1 ? 1 : 0;
+            }
+
+            return open <= 1;
+        }
+
+        public void Buy(int index, DublonSignals dublons, Action onOpen)
+        {
+            if (Cell(index) != 0)
+            {
+                return;
+            }
+
+            dublons.DublonSubtract.Fire(Cost(index), () => Open(index, onOpen), null, "station.cell." + _instance.Name);
+        }
+
+        public void BuyForVideo(int index, AdvertiseShow advertise, Action onOpen)
+        {
+            if (Cell(index) != 0)
+            {
+                return;
+            }
+
+            advertise.ShowVideo("station.cell", result =>
+            {
+                if (result == Result.Success)
+                {
+                    Open(index, onOpen);
+                }
+            });
+        }
+
+        // Gives the ready dish of the slot to the inventory; false when none is ready or the inventory has no room.
+        public bool Collect(int index, StackContainer container, StatisticsAdd statisticsAdd, OpenSignal<AlertPopupManager, string> alert)
+        {
+            if (State(index) != Ready)
+            {
+                return false;
+            }
+
+            var cell = Output(index);
+            if (!container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
+            {
+                alert.Fire("FullInventory");
+                return false;
+            }
+
+            container.Put(cell.Thing.Uid, cell.Quantity);
+            statisticsAdd.Fire("craft.item." + cell.Thing.Uid.Uid, cell.Quantity);
+            Clear(index);
+            return true;
         }
 
         public void Start(int index, StationRecipe recipe, int seconds)

@@ -192,20 +192,10 @@ namespace Survival.Windows.Panels
 
             if (_slots.FirstForSale(out var cost) != -1)
             {
-                _view.SetCostBuyCells(cost, IsFirstBuy());
+                _view.SetCostBuyCells(cost, _slots.IsFirstBuy());
             }
         }
 
-        private bool IsFirstBuy()
-        {
-            var open = 0;
-            for (var i = 0; i < _slots.Count; i++)
-            {
-                open += _slots.Cell(i) == 1 ? 1 : 0;
-            }
-
-            return open <= 1;
-        }
 
         private void OnRecipeSelect(StationRecipe recipe)
         {
@@ -284,21 +274,11 @@ namespace Survival.Windows.Panels
 
         private void OnCollect(int index)
         {
-            if (_slots.State(index) != StationSlots.Ready)
+            if (!_slots.Collect(index, _container, _statisticsAdd, _transitions.Alert))
             {
                 return;
             }
 
-            var cell = _slots.Output(index);
-            if (!_container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
-            {
-                _transitions.Alert.Fire("FullInventory");
-                return;
-            }
-
-            _container.Put(cell.Thing.Uid, cell.Quantity);
-            _statisticsAdd.Fire("craft.item." + cell.Thing.Uid.Uid, cell.Quantity);
-            _slots.Clear(index);
             RefreshSlots();
             if (_recipe != null)
             {
@@ -338,36 +318,12 @@ namespace Survival.Windows.Panels
 
         private void OnBuy(int index)
         {
-            if (_slots.Cell(index) != 0)
-            {
-                return;
-            }
-
-            var costs = _instance.Costs;
-            var cost = costs != null && index < costs.Length ? costs[index] : 0;
-            _dublons.DublonSubtract.Fire(cost, () => OpenSlot(index), null, "station.cell." + _instance.Name);
+            _slots.Buy(index, _dublons, RefreshSlots);
         }
 
         private void OnFirstBuy(int index)
         {
-            if (_slots.Cell(index) != 0)
-            {
-                return;
-            }
-
-            _advertise.ShowVideo("station.cell", result =>
-            {
-                if (result == Result.Success)
-                {
-                    OpenSlot(index);
-                }
-            });
-        }
-
-        private void OpenSlot(int index)
-        {
-            _slots.Open(index);
-            RefreshSlots();
+            _slots.BuyForVideo(index, _advertise, RefreshSlots);
         }
 
         private void OnUpgrade()

@@ -14,7 +14,6 @@ namespace Acme.Cloud.DataService.Interfaces
         void SetLong(string key, long value);
 
         float GetFloat(string key, float defaultValue = 0f);
-        void SetFloat(string key, float value);
 
         string GetString(string key, string defaultValue = "");
         void SetString(string key, string value);
