@@ -10,11 +10,9 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
-        public float normalizedTime { get => clip == null ? 0f : time / clip.length; set => time = value * (clip?.length ?? 1f); }
         public float length => clip?.length ?? 1f;
         public bool enabled { get; set; }
         public WrapMode wrapMode { get; set; }
-        public float weight { get; set; } = 1f;
     }
 
     public class Animation : Behaviour, IEnumerable
@@ -23,9 +21,7 @@ namespace UnityEngine
         private AnimationState _playing;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying => _playing != null;
 
         public AnimationState this[string name] => State(name, null);
 
@@ -39,10 +35,6 @@ namespace UnityEngine
             return s;
         }
 
-        public void AddClip(AnimationClip c, string newName) => _states[newName] = new AnimationState { name = newName, clip = c };
-
-        public bool Play() => clip != null ? Play(clip.name) : Play("");
-
         public bool Play(string animation)
         {
             _playing = State(animation, clip != null && clip.name == animation ? clip : null);
@@ -51,29 +43,10 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Play(PlayMode mode) => Play();
-        public bool Play(string animation, PlayMode mode) => Play(animation);
-        public void CrossFade(string animation, float fadeLength = 0.3f) => Play(animation);
-        public bool IsPlaying(string name) => _playing != null && _playing.name == name;
-
         public void Stop()
         {
             if (_playing != null) _playing.enabled = false;
             _playing = null;
-        }
-
-        public void Stop(string name)
-        {
-            if (IsPlaying(name)) Stop();
-        }
-
-        public void Rewind()
-        {
-            if (_playing != null) _playing.time = 0f;
-        }
-
-        public void Sample()
-        {
         }
 
         public IEnumerator GetEnumerator() => _states.Values.GetEnumerator();
@@ -84,11 +57,5 @@ namespace UnityEngine
             _playing.time += Time.deltaTime * _playing.speed;
             if (_playing.time >= _playing.length && (_playing.wrapMode == WrapMode.Default || _playing.wrapMode == WrapMode.Once) && wrapMode != WrapMode.Loop) Stop();
         }
-    }
-
-    public enum PlayMode
-    {
-        StopSameLayer = 0,
-        StopAll = 4
     }
 }

@@ -57,29 +57,8 @@ namespace UnityEngine
         }
 
         public int length => _keys.Count;
-        public Keyframe this[int index] => _keys[index];
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
-
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-        {
-            float s = t1 == t0 ? 0f : (v1 - v0) / (t1 - t0);
-            return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
-        }
 
         public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve Constant(float t0, float t1, float value) => new AnimationCurve(new Keyframe(t0, value), new Keyframe(t1, value));
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            _keys.Add(key);
-            _keys = _keys.OrderBy(k => k.time).ToList();
-            return _keys.IndexOf(key);
-        }
-
-        public void RemoveKey(int index) => _keys.RemoveAt(index);
 
         public float Evaluate(float time)
         {

@@ -6,40 +6,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode
-    {
-        AlwaysAnimate = 0,
-        CullUpdateTransforms = 1,
-        CullCompletely = 2
-    }
-
-    public enum AnimatorUpdateMode
-    {
-        Normal = 0,
-        AnimatePhysics = 1,
-        UnscaledTime = 2
-    }
-
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
-        public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-    }
-
-    public class Avatar : Object
-    {
     }
 
     public struct AnimatorStateInfo
@@ -49,14 +23,7 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-        public float speedMultiplier => 1f;
-        public bool loop => false;
-        public int shortNameHash => Animator.StringToHash(_name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + _name);
-        public int nameHash => fullPathHash;
-        public int tagHash => 0;
         public bool IsName(string name) => name == _name || name == "Base Layer." + _name;
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -74,14 +41,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
-        public Avatar avatar { get; set; }
-        public bool applyRootMotion { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized => true;
-        public int layerCount => 1;
-        public bool hasBoundPlayables => runtimeAnimatorController != null;
 
         public static int StringToHash(string name)
         {
@@ -103,8 +62,6 @@ namespace UnityEngine
             Enter(id, 0, true);
         }
 
-        public void ResetTrigger(string name) => _params[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => _params[id] = false;
         public void SetBool(string name, bool value) => _params[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => _params[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
@@ -164,17 +121,7 @@ namespace UnityEngine
         }
         public int GetInteger(string name) => Get<int>(StringToHash(name));
         public int GetInteger(int id) => Get<int>(id);
-        public void SetFloat(string name, float value) => _params[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _params[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public float GetLayerWeight(int layerIndex) => 1f;
-
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-        }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -188,23 +135,10 @@ namespace UnityEngine
             _stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * _stateLength;
         }
 
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateNameHash.ToString(), layer, normalizedTime);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1) => Play(stateName, layer);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1) => Play(stateName, layer);
-
-        public void Rebind()
-        {
-            _params.Clear();
-            _state = "";
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { _name = _state, length = _stateLength, speed = speed, normalizedTime = _stateTime / _stateLength };
         }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _name = "", length = 1f };
-        public bool IsInTransition(int layerIndex) => false;
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {

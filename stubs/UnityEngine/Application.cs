@@ -6,30 +6,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
-    }
-
     public enum NetworkReachability
     {
         NotReachable = 0,
         ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
-    }
-
-    public enum SystemLanguage
-    {
-        English = 10,
-        Russian = 30,
-        Unknown = 42
     }
 
     public static class Application
@@ -40,28 +21,13 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static event Action quitting;
-        public static event Action<bool> focusChanged;
 
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool IsQuitRequested { get; set; }
 
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool isFocused => true;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Raft";
-        public static string companyName { get; set; } = "Acme";
-        public static string identifier { get; set; } = "com.acme.raft";
-        public static string unityVersion => "2019.4.0f1";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
 
         public static string persistentDataPath
         {
@@ -101,6 +67,5 @@ namespace UnityEngine
         }
 
         internal static void Notify(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
-        internal static void NotifyFocus(bool focus) => focusChanged?.Invoke(focus);
     }
 }

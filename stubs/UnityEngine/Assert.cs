@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Assertions.Assert (Unity engine): a failed check is logged as an assertion
-// (thrown as AssertionException when raiseExceptions is set).
+// Stand-in for UnityEngine.Assertions (Unity engine). The game only names the namespace in `using` lines and calls
+// nothing in it, so only AssertionException is kept, for the namespace to exist.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Assertions
 {
@@ -9,47 +8,6 @@ namespace UnityEngine.Assertions
     {
         public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + " " + userMessage)
         {
-        }
-    }
-
-    public static class Assert
-    {
-        public static bool raiseExceptions = false;
-
-        private static void Fail(string message, string userMessage)
-        {
-            if (raiseExceptions) throw new AssertionException(message, userMessage);
-            Debug.LogAssertion(message + (userMessage == null ? "" : " " + userMessage));
-        }
-
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition) Fail("Value was False", message);
-        }
-
-        public static void IsFalse(bool condition, string message = null)
-        {
-            if (condition) Fail("Value was True", message);
-        }
-
-        public static void IsNull<T>(T value, string message = null) where T : class
-        {
-            if (value is Object o ? !Object.IsNull(o) : value != null) Fail("Value was not Null", message);
-        }
-
-        public static void IsNotNull<T>(T value, string message = null) where T : class
-        {
-            if (value is Object o ? Object.IsNull(o) : value == null) Fail("Value was Null", message);
-        }
-
-        public static void AreEqual<T>(T expected, T actual, string message = null)
-        {
-            if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail($"Values are not equal. Expected: {expected} == {actual}", message);
-        }
-
-        public static void AreNotEqual<T>(T expected, T actual, string message = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(expected, actual)) Fail($"Values are equal. Expected: {expected} != {actual}", message);
         }
     }
 }

@@ -29,12 +29,6 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 
-        public void Encapsulate(Bounds b)
-        {
-            Encapsulate(b.min);
-            Encapsulate(b.max);
-        }
-
         public void Expand(float amount) => _extents += new Vector3(amount, amount, amount) * 0.5f;
 
         public bool Contains(Vector3 p)
@@ -78,7 +72,6 @@ namespace UnityEngine
             return tmax >= Math.Max(0.0, tmin);
         }
 
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
         public override string ToString() => $"Center: {_center}, Extents: {_extents}";
     }
 }

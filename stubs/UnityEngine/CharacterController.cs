@@ -23,11 +23,7 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
-        public float slopeLimit { get; set; } = 45f;
         public float stepOffset { get; set; } = 0.3f;
-        public float skinWidth { get; set; } = 0.08f;
-        public float minMoveDistance { get; set; } = 0.001f;
-        public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; private set; }
         public bool isGrounded { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -67,12 +63,6 @@ namespace UnityEngine
             transform.position = pos;
             velocity = Time.deltaTime > 0f ? (pos - before) / Time.deltaTime : Vector3.zero;
             return collisionFlags;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime + Physics.gravity * Time.deltaTime);
-            return isGrounded;
         }
     }
 }

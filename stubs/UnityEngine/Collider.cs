@@ -1,17 +1,10 @@
 // Stand-in for Unity's colliders (Unity engine): Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider,
-// Collider2D, BoxCollider2D, CircleCollider2D. Plain shapes with world bounds, used by Physics queries.
+// Collider2D, BoxCollider2D. Plain shapes with world bounds, used by Physics queries.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object
-    {
-        public float bounciness { get; set; }
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-    }
-
     public abstract class Collider : Component
     {
         internal static readonly List<Collider> Active = new List<Collider>();
@@ -27,9 +20,6 @@ namespace UnityEngine
         }
 
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
-        public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => WorldBox(Vector3.zero, Vector3.one);
 
@@ -55,16 +45,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            if (!bounds.IntersectRay(ray, out float d) || d > maxDistance) return false;
-            hitInfo = Physics.MakeHit(this, ray, d);
-            return true;
-        }
     }
 
     public class BoxCollider : Collider
@@ -102,7 +83,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
 
         public override Bounds bounds
         {
@@ -117,20 +97,9 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-        public virtual Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(transform.lossyScale, new Vector3(1f, 1f, 0f)));
-        public bool OverlapPoint(Vector2 point) => bounds.Contains(new Vector3(point.x, point.y, bounds.center.z));
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(transform.lossyScale, new Vector3(size.x, size.y, 0f)));
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
     }
 }

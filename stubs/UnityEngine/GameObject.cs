@@ -48,7 +48,6 @@ namespace UnityEngine
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !_isAsset && !_destroyed && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
         public bool active { get => activeInHierarchy; set => SetActive(value); }
-        public bool isStatic { get; set; }
         public int layer { get; set; }
 
         public string tag
@@ -83,8 +82,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type);
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -92,36 +89,16 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(_components.OfType<T>());
-        }
 
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => InChildren(typeof(T), false).Cast<T>().ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(InChildren(typeof(T), includeInactive).Cast<T>());
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
         public Component GetComponentInParent(Type type, bool includeInactive) => InParents(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInParent<T>() => InParents(typeof(T), false).Cast<T>().ToArray();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => InParents(typeof(T), includeInactive).Cast<T>().ToArray();
 
         internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
@@ -150,7 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
@@ -173,12 +149,6 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-        {
-            foreach (Transform t in _transform._children.ToArray()) t._gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            SendMessage(methodName, parameter, options);
-        }
-
         public static GameObject Find(string name)
         {
             string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
@@ -193,33 +163,7 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.AllObjects(false).FirstOrDefault(g => g._tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.AllObjects(false).Where(g => g._tag == tag).ToArray();
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-                case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
-                default: go.AddComponent<BoxCollider>(); break;
-            }
-
-            return go;
-        }
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere = 0,
-        Capsule = 1,
-        Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
     }
 }

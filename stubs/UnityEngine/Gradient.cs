@@ -42,15 +42,7 @@ namespace UnityEngine
         [SerializeField] private GradientColorKey[] _colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] private GradientAlphaKey[] _alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys { get => _colorKeys; set => _colorKeys = value.OrderBy(k => k.time).ToArray(); }
-        public GradientAlphaKey[] alphaKeys { get => _alphaKeys; set => _alphaKeys = value.OrderBy(k => k.time).ToArray(); }
         public GradientMode mode { get; set; }
-
-        public void SetKeys(GradientColorKey[] colors, GradientAlphaKey[] alphas)
-        {
-            colorKeys = colors;
-            alphaKeys = alphas;
-        }
 
         public Color Evaluate(float time)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.HideFlags, Space, SendMessageOptions, PrimitiveType (Unity engine enums).
+// Stand-in for UnityEngine.HideFlags, Space, SendMessageOptions (Unity engine enums).
 using System;
 
 namespace UnityEngine

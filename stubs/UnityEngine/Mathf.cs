@@ -7,16 +7,12 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Acos(float f) => (float)Math.Acos(f);
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -24,18 +20,10 @@ namespace UnityEngine
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] v) => v.Length == 0 ? 0f : System.Linq.Enumerable.Min(v);
-        public static int Min(params int[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Min(v);
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] v) => v.Length == 0 ? 0f : System.Linq.Enumerable.Max(v);
-        public static int Max(params int[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Max(v);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Exp(float p) => (float)Math.Exp(p);
-        public static float Log(float f, float p) => (float)Math.Log(f, p);
-        public static float Log(float f) => (float)Math.Log(f);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -47,22 +35,14 @@ namespace UnityEngine
         public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1E-44f);
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
 
         public static float DeltaAngle(float current, float target)
         {
             float d = Repeat(target - current, 360f);
             return d > 180f ? d - 360f : d;
         }
-
-        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -73,57 +53,6 @@ namespace UnityEngine
         {
             float d = DeltaAngle(current, target);
             return -maxDelta < d && d < maxDelta ? target : MoveTowards(current, current + d, maxDelta);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float maxChange = maxSpeed * smoothTime;
-            float change = Clamp(current - target, -maxChange, maxChange);
-            float tgt = current - change;
-            float temp = (velocity + omega * change) * deltaTime;
-            velocity = (velocity - omega * temp) * exp;
-            float output = tgt + (change + temp) * exp;
-            if (target - current > 0f == output > target)
-            {
-                output = target;
-                velocity = (output - target) / Math.Max(deltaTime, 1e-6f);
-            }
-
-            return output;
-        }
-
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref velocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
-        }
-
-        public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
-        public static int NextPowerOfTwo(int v)
-        {
-            int p = 1;
-            while (p < v) p <<= 1;
-            return p;
-        }
-
-        public static float PerlinNoise(float x, float y)
-        {
-            double v = Math.Sin(x * 12.9898 + y * 78.233) * 43758.5453;
-            return (float)(v - Math.Floor(v));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MissingReferenceException and MissingComponentException (Unity engine).
+// Stand-in for UnityEngine.MissingReferenceException (Unity engine).
 using System;
 
 namespace UnityEngine
@@ -6,13 +6,6 @@ namespace UnityEngine
     public class MissingReferenceException : Exception
     {
         public MissingReferenceException(string message) : base(message)
-        {
-        }
-    }
-
-    public class MissingComponentException : Exception
-    {
-        public MissingComponentException(string message) : base(message)
         {
         }
     }

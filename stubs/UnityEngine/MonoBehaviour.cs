@@ -8,10 +8,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -27,34 +23,12 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = FindMethod(methodName);
-            if (m == null)
-            {
-                Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-                return null;
-            }
-
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            Coroutine c = StartCoroutine(routine);
-            if (c != null) c._methodName = methodName;
-            return c;
-        }
-
         public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, c => c._routine == routine);
-        public void StopCoroutine(string methodName) => PlayerLoop.StopCoroutines(this, c => c._methodName == methodName);
         public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, c => true);
 
-        public void Invoke(string methodName, float time) => PlayerLoop.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => PlayerLoop.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
-        public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
 
         internal MethodInfo FindMethod(string methodName)
         {

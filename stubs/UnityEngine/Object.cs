@@ -51,12 +51,10 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -67,7 +65,6 @@ namespace UnityEngine
         }
 
         public static void DestroyImmediate(Object obj) => PlayerLoop.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => PlayerLoop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -76,12 +73,9 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive) => PlayerLoop.FindObjects(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => PlayerLoop.FindObjects(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => PlayerLoop.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => PlayerLoop.FindObjects(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => PlayerLoop.FindObjects(type, includeInactive).ToArray();
     }
 }

@@ -1,32 +1,15 @@
 // Stand-in for Unity's device and platform helpers (Unity engine): SystemInfo, Handheld, ColorUtility, Gizmos,
 // WWW (reads file:// URLs), AndroidJavaClass/AndroidJavaObject (no Java here: calls are logged no-ops),
-// ISerializationCallbackReceiver, TextAsset.
+// ISerializationCallbackReceiver.
 using System;
 using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
 {
-    public enum DeviceType
-    {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
-        Desktop = 3
-    }
-
     public static class SystemInfo
     {
         public static string graphicsDeviceName => "Headless";
-        public static string deviceModel => "Headless";
-        public static string deviceName => "Headless";
-        public static string deviceUniqueIdentifier => "00000000-0000-0000-0000-000000000000";
-        public static string operatingSystem => "Android OS 10 / API-29";
-        public static DeviceType deviceType => DeviceType.Handheld;
-        public static int systemMemorySize => 4096;
-        public static int graphicsMemorySize => 1024;
-        public static int processorCount => 8;
-        public static bool supportsVibration => true;
     }
 
     public static class Handheld
@@ -41,17 +24,6 @@ namespace UnityEngine
         private static string Hex(float f) => ((int)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2");
 
         public static string ToHtmlStringRGB(Color c) => Hex(c.r) + Hex(c.g) + Hex(c.b);
-        public static string ToHtmlStringRGBA(Color c) => ToHtmlStringRGB(c) + Hex(c.a);
-
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = Color.white;
-            string s = (htmlString ?? "").TrimStart('#');
-            if ((s.Length != 6 && s.Length != 8) || !uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
-            if (s.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color(((v >> 24) & 0xFF) / 255f, ((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f);
-            return true;
-        }
     }
 
     public static class Gizmos
@@ -62,19 +34,7 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
         public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
         {
         }
     }
@@ -93,10 +53,6 @@ namespace UnityEngine
 
         public string url { get; }
         public string error { get; }
-        public bool isDone => true;
-        public float progress => 1f;
-        public byte[] bytes => _bytes ?? new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture => new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(url) };
         public override bool keepWaiting => false;
 
@@ -122,17 +78,11 @@ namespace UnityEngine
             return default;
         }
 
-        public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
-
-        public T CallStatic<T>(string methodName, params object[] args) => Call<T>(methodName, args);
-
         public T GetStatic<T>(string fieldName)
         {
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(ClassName + "." + fieldName);
             return default;
         }
-
-        public T Get<T>(string fieldName) => GetStatic<T>(fieldName);
 
         public void Dispose()
         {
@@ -150,21 +100,5 @@ namespace UnityEngine
     {
         void OnBeforeSerialize();
         void OnAfterDeserialize();
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset()
-        {
-            text = "";
-        }
-
-        public TextAsset(string text)
-        {
-            this.text = text ?? "";
-        }
-
-        public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 }

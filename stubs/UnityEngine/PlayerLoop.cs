@@ -1,5 +1,5 @@
 // Stand-in only (no Unity counterpart with this shape): the engine's frame loop and scene registry.
-// The start calls RunFrame/RunSeconds; lifecycle messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate,
+// The start calls RunFrame; lifecycle messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate,
 // OnDisable, OnDestroy) are found by reflection on any component, cached per type; exceptions are logged, not thrown.
 using System;
 using System.Collections;
@@ -25,12 +25,6 @@ namespace UnityEngine
         public static event Action OnLateUpdate;
 
         public static IReadOnlyList<GameObject> Roots => _roots.ToArray();
-
-        public static void RunSeconds(float seconds)
-        {
-            int frames = Math.Max(1, (int)Math.Round(seconds / Time.fixedDeltaTime));
-            for (int i = 0; i < frames && !Application.IsQuitRequested; i++) RunFrame();
-        }
 
         public static void RunFrame()
         {
@@ -92,7 +86,6 @@ namespace UnityEngine
         }
 
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);
         public static void SendApplicationQuit() => Broadcast("OnApplicationQuit", null);
 
         private static void Broadcast(string message, object arg)
@@ -435,7 +428,6 @@ namespace UnityEngine
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => _invokes.Any(i => i.Owner == owner && (method == null || i.Method == method));
 
         private static void StepInvokes()
         {

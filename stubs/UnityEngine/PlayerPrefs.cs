@@ -28,38 +28,6 @@ namespace UnityEngine
 
         internal static void Reload() => _values = null;
 
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
-
-        private static void Set(string key, object value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out object v) && (v is long || v is int || v is double) ? System.Convert.ToInt32(v) : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out object v) && (v is long || v is int || v is double || v is float) ? System.Convert.ToSingle(v) : defaultValue;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        }
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

@@ -46,20 +46,10 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        public Quaternion normalized => Normalize(this);
-
         private static float Wrap(float a)
         {
             a %= 360f;
             return a < 0f ? a + 360f : a;
-        }
-
-        public void Set(float nx, float ny, float nz, float nw)
-        {
-            x = nx;
-            y = ny;
-            z = nz;
-            w = nw;
         }
 
         public static Quaternion Normalize(Quaternion q)
@@ -81,14 +71,6 @@ namespace UnityEngine
             double h = angle * Mathf.Deg2Rad * 0.5;
             float s = (float)Math.Sin(h);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            axis = s < 1e-4f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -170,8 +152,6 @@ namespace UnityEngine
             float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
         }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {

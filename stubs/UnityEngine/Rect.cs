@@ -19,29 +19,17 @@ namespace UnityEngine
             _height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
-        public float x { get => _x; set => _x = value; }
-        public float y { get => _y; set => _y = value; }
         public float width { get => _width; set => _width = value; }
         public float height { get => _height; set => _height = value; }
         public Vector2 position { get => new Vector2(_x, _y); set { _x = value.x; _y = value.y; } }
         public Vector2 size { get => new Vector2(_width, _height); set { _width = value.x; _height = value.y; } }
-        public Vector2 center { get => new Vector2(_x + _width / 2f, _y + _height / 2f); set { _x = value.x - _width / 2f; _y = value.y - _height / 2f; } }
         public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
         public float xMin { get => Math.Min(_x, _x + _width); set { float m = xMax; _x = value; _width = m - value; } }
         public float yMin { get => Math.Min(_y, _y + _height); set { float m = yMax; _y = value; _height = m - value; } }
         public float xMax { get => Math.Max(_x, _x + _width); set => _width = value - _x; }
         public float yMax { get => Math.Max(_y, _y + _height); set => _height = value - _y; }
-
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);

@@ -11,20 +11,10 @@ namespace UnityEngine
             Vertical = 1
         }
 
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
-
-        public static event Action<RectTransform> reapplyDrivenProperties;
 
         private Rect ParentRect => _parent is RectTransform p ? p.rect : Rect.zero;
 
@@ -40,7 +30,6 @@ namespace UnityEngine
 
         public Vector2 anchorMin { get => _anchorMin; set => KeepPosition(() => _anchorMin = value); }
         public Vector2 anchorMax { get => _anchorMax; set => KeepPosition(() => _anchorMax = value); }
-        public Vector2 pivot { get => _pivot; set => KeepPosition(() => _pivot = value); }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 
         public Vector2 anchoredPosition
@@ -50,16 +39,6 @@ namespace UnityEngine
             {
                 Vector2 p = AnchorReference + value;
                 localPosition = new Vector3(p.x, p.y, _localPosition.z);
-            }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPosition.x, anchoredPosition.y, _localPosition.z);
-            set
-            {
-                anchoredPosition = value;
-                _localPosition.z = value.z;
             }
         }
 
@@ -109,23 +88,6 @@ namespace UnityEngine
             _sizeDelta = s;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            Vector2 min = _anchorMin, max = _anchorMax, sd = _sizeDelta;
-            min[i] = anchor;
-            max[i] = anchor;
-            _anchorMin = min;
-            _anchorMax = max;
-            sd[i] = size;
-            _sizeDelta = sd;
-            Vector2 ap = anchoredPosition;
-            ap[i] = end ? -inset - size * (1f - _pivot[i]) : inset + size * _pivot[i];
-            anchoredPosition = ap;
-        }
-
         public void GetLocalCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -139,11 +101,6 @@ namespace UnityEngine
         {
             GetLocalCorners(corners);
             for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-            reapplyDrivenProperties?.Invoke(this);
         }
 
         internal void CopyRect(RectTransform o)

@@ -13,7 +13,6 @@ namespace UnityEngine
         private static readonly Dictionary<(string, Type), Object> _loaded = new Dictionary<(string, Type), Object>();
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(GameObject));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -46,17 +45,11 @@ namespace UnityEngine
 
         internal static void ClearCache() => _loaded.Clear();
 
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.SetDone();
             return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
     }
 }

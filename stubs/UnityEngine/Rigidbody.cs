@@ -19,13 +19,6 @@ namespace UnityEngine
         FreezeAll = 126
     }
 
-    public enum RigidbodyInterpolation
-    {
-        None = 0,
-        Interpolate = 1,
-        Extrapolate = 2
-    }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -34,30 +27,9 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool detectCollisions { get; set; } = true;
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public Vector3 centerOfMass { get; set; }
         public bool isSleeping { get; private set; }
-
-        public Vector3 position
-        {
-            get => transform.position;
-            set => transform.position = value;
-        }
-
-        public Quaternion rotation
-        {
-            get => transform.rotation;
-            set => transform.rotation = value;
-        }
-
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
-        public void Sleep() => isSleeping = true;
-        public void WakeUp() => isSleeping = false;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -71,20 +43,6 @@ namespace UnityEngine
             }
 
             isSleeping = false;
-        }
-
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (!isKinematic) angularVelocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? torque : torque * Time.fixedDeltaTime;
-        }
-
-        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = transform.position - position;
-            if (d.magnitude <= radius) AddForce(d.normalized * force * (1f - d.magnitude / Math.Max(radius, 1e-4f)), mode);
         }
 
         private void FixedUpdate()

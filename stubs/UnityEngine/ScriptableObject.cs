@@ -5,22 +5,7 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type type) => Create(type, false);
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                foreach (Type t in Placeholders.SafeTypes(asm))
-                {
-                    if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-                }
-            }
-
-            return null;
-        }
 
         internal static ScriptableObject Create(Type type, bool fromResources)
         {

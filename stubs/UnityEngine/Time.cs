@@ -10,27 +10,13 @@ namespace UnityEngine
         private static float _timeScale = 1f;
 
         public static float time => (float)_time;
-        public static double timeAsDouble => _time;
-        public static float unscaledTime => (float)_unscaledTime;
-        public static float fixedTime => (float)_time;
-        public static float fixedUnscaledTime => (float)_unscaledTime;
         public static float realtimeSinceStartup => (float)_realtime;
-        public static double realtimeSinceStartupAsDouble => _realtime;
         public static float timeSinceLevelLoad => (float)(_time - _levelStart);
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
-        public static int captureFramerate { get; set; }
-
-        public static float timeScale
-        {
-            get => _timeScale;
-            set => _timeScale = value < 0f ? 0f : value;
-        }
 
         internal static void BeginFrame()
         {

@@ -53,11 +53,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> _predicate;
 
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
         public override bool keepWaiting => !_predicate();
     }
 
@@ -78,19 +73,7 @@ namespace UnityEngine
         private Action<AsyncOperation> _completed;
 
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else _completed += value;
-            }
-            remove => _completed -= value;
-        }
 
         public void SetDone()
         {

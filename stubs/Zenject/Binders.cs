@@ -108,21 +108,6 @@ namespace Zenject
             return this;
         }
 
-        public ScopeArgConditionCopyNonLazyBinder FromResolve(object subIdentifier)
-        {
-            BindInfo.Provider = (context, type) =>
-            {
-                var sub = new InjectContext(BindInfo.Container, type, subIdentifier, context.Optional)
-                {
-                    ParentContext = context,
-                    ObjectType = context.ObjectType,
-                    ObjectInstance = context.ObjectInstance
-                };
-                return BindInfo.Container.Resolve(sub);
-            };
-            return this;
-        }
-
         protected ScopeArgConditionCopyNonLazyBinder FromInstanceBase(object instance)
         {
             // Zenject does not inject a FromInstance object; a MonoBehaviour is injected as a scene object would be.

@@ -1,5 +1,5 @@
-// Stand-in for the Zenject 5 plain installers (IInstaller, InstallerBase, Installer, Installer<TDerived>): a class whose
-// InstallBindings adds bindings to the container that injected it.
+// Stand-in for the Zenject 5 plain installers (IInstaller, InstallerBase): a class whose
+// InstallBindings adds bindings (the game derives none from InstallerBase; Context lists them).
 
 namespace Zenject
 {
@@ -10,20 +10,6 @@ namespace Zenject
 
     public abstract class InstallerBase : IInstaller
     {
-        [Inject]
-        private DiContainer _container;
-
-        protected DiContainer Container => _container;
-
         public abstract void InstallBindings();
-    }
-
-    public abstract class Installer : InstallerBase
-    {
-    }
-
-    public abstract class Installer<TDerived> : Installer
-        where TDerived : Installer<TDerived>
-    {
     }
 }

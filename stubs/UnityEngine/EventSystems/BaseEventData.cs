@@ -5,19 +5,9 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual bool used
-        {
-            get { return m_Used; }
-        }
-
         public virtual void Reset()
         {
             m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
         }
     }
 
@@ -28,18 +18,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             _eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem != null ? _eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (_eventSystem != null)
-                {
-                    _eventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 }

@@ -5,16 +5,6 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public interface IPointerDownHandler : IEventSystemHandler
     {
         void OnPointerDown(PointerEventData eventData);
@@ -43,10 +33,5 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
-    }
-
-    public interface IDropHandler : IEventSystemHandler
-    {
-        void OnDrop(PointerEventData eventData);
     }
 }

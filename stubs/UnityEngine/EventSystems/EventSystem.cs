@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem _current;
-        private GameObject _selected;
-        private bool _selecting;
 
         public static EventSystem current
         {
@@ -22,16 +20,6 @@ namespace UnityEngine.EventSystems
                 return _current;
             }
             set { _current = value; }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return _selecting; }
         }
 
         protected virtual void OnEnable()
@@ -48,35 +36,6 @@ namespace UnityEngine.EventSystems
             {
                 _current = null;
             }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (_selecting)
-            {
-                return;
-            }
-            _selecting = true;
-            _selected = selected;
-            _selecting = false;
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return IsPointerOverGameObject(-1);
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            var data = new PointerEventData(this) { pointerId = pointerId, position = Input.mousePosition };
-            var results = new List<RaycastResult>();
-            RaycastAll(data, results);
-            return results.Count > 0;
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)

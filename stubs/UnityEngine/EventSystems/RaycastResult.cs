@@ -14,21 +14,9 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
-
-        public bool isValid
-        {
-            get { return _gameObject != null; }
-        }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
 
         public override string ToString()
         {

@@ -22,15 +22,6 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void RemoveDelegate(Delegate listener)
-        {
-            var index = _listeners.LastIndexOf(listener);
-            if (index >= 0)
-            {
-                _listeners.RemoveAt(index);
-            }
-        }
-
         protected Delegate[] Snapshot()
         {
             return _listeners.ToArray();
@@ -43,11 +34,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke()
@@ -67,38 +53,11 @@ namespace UnityEngine.Events
             AddDelegate(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (var listener in Snapshot())
             {
                 ((UnityAction<T0>)listener)(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var listener in Snapshot())
-            {
-                ((UnityAction<T0, T1>)listener)(arg0, arg1);
             }
         }
     }

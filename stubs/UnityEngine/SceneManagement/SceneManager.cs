@@ -33,52 +33,15 @@ namespace UnityEngine.SceneManagement
             public int QueuedFrame;
         }
 
-        public static int sceneCount
-        {
-            get { return _loaded.Count; }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return ScenesInBuild != null ? ScenesInBuild.Length : 0; }
-        }
-
         public static Scene GetActiveScene()
         {
             Hook();
             return new Scene(_active);
         }
 
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var handle in _loaded)
-            {
-                if (_names[handle] == name)
-                {
-                    return new Scene(handle);
-                }
-            }
-            return new Scene(0);
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(_loaded[index]);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(NameAt(sceneBuildIndex), LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            LoadScene(NameAt(sceneBuildIndex), mode);
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -99,16 +62,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(NameAt(sceneBuildIndex), LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return LoadSceneAsync(NameAt(sceneBuildIndex), mode);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
@@ -135,19 +88,9 @@ namespace UnityEngine.SceneManagement
             return _names.TryGetValue(handle, out var name) ? name : null;
         }
 
-        internal static bool IsLoaded(int handle)
-        {
-            return _loaded.Contains(handle);
-        }
-
         internal static int BuildIndexOf(string name)
         {
             return ScenesInBuild != null ? Array.IndexOf(ScenesInBuild, name) : -1;
-        }
-
-        private static string NameAt(int buildIndex)
-        {
-            return ScenesInBuild != null && buildIndex >= 0 && buildIndex < ScenesInBuild.Length ? ScenesInBuild[buildIndex] : null;
         }
 
         private static bool CanLoad(string sceneName)

@@ -1,4 +1,4 @@
-// Stand-in for TMPro.TMP_Text and TextMeshProUGUI (TextMesh Pro): keeps the text and font size; textInfo lists the
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): keeps the text; textInfo lists the
 // <link="id">...</link> tags of the text. TMP_Text is concrete here so that a blank placeholder can be made for it.
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,7 +8,6 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         [SerializeField] private string _text = string.Empty;
-        [SerializeField] private float _fontSize = 36f;
         [SerializeField] private bool _richText = true;
         private TMP_TextInfo _textInfo;
 
@@ -20,12 +19,6 @@ namespace TMPro
                 _text = value ?? string.Empty;
                 _textInfo = null;
             }
-        }
-
-        public float fontSize
-        {
-            get { return _fontSize; }
-            set { _fontSize = value; }
         }
 
         public bool richText
@@ -50,14 +43,5 @@ namespace TMPro
         {
             _textInfo = new TMP_TextInfo(this);
         }
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-    }
-
-    public class TextMeshProUGUI : TMP_Text
-    {
     }
 }

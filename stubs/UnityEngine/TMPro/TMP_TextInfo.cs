@@ -85,10 +85,5 @@ namespace TMPro
         {
             return _id ?? string.Empty;
         }
-
-        public string GetLinkText()
-        {
-            return _text ?? string.Empty;
-        }
     }
 }

@@ -28,47 +28,11 @@ namespace UnityEngine.Playables
         private double _time;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
-
-        public PlayableAsset playableAsset
-        {
-            get { return _playableAsset; }
-            set { _playableAsset = value; }
-        }
-
-        public DirectorWrapMode extrapolationMode
-        {
-            get { return _extrapolationMode; }
-            set { _extrapolationMode = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return _playOnAwake; }
-            set { _playOnAwake = value; }
-        }
-
-        public double initialTime
-        {
-            get { return _initialTime; }
-            set { _initialTime = value; }
-        }
-
-        public PlayState state
-        {
-            get { return _state; }
-        }
 
         public double duration
         {
             get { return _playableAsset != null ? _playableAsset.duration : 0.0; }
-        }
-
-        public double time
-        {
-            get { return _time; }
-            set { _time = value; }
         }
 
         public void Play()
@@ -89,21 +53,6 @@ namespace UnityEngine.Playables
         {
             _extrapolationMode = mode;
             Play(asset);
-        }
-
-        public void Pause()
-        {
-            if (_state != PlayState.Playing)
-            {
-                return;
-            }
-            _state = PlayState.Paused;
-            paused?.Invoke(this);
-        }
-
-        public void Resume()
-        {
-            Play();
         }
 
         public void Stop()

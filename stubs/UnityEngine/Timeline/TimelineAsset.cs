@@ -12,11 +12,5 @@ namespace UnityEngine.Timeline
         {
             get { return _fixedDuration; }
         }
-
-        public double fixedDuration
-        {
-            get { return _fixedDuration; }
-            set { _fixedDuration = System.Math.Max(0.0, value); }
-        }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private Camera _worldCamera;
         [SerializeField] private int _sortingOrder;
-        [SerializeField] private bool _overrideSorting;
-        [SerializeField] private float _scaleFactor = 1f;
 
         public Camera worldCamera
         {
@@ -18,18 +16,6 @@ namespace UnityEngine
         {
             get { return _sortingOrder; }
             set { _sortingOrder = value; }
-        }
-
-        public bool overrideSorting
-        {
-            get { return _overrideSorting; }
-            set { _overrideSorting = value; }
-        }
-
-        public float scaleFactor
-        {
-            get { return _scaleFactor; }
-            set { _scaleFactor = value; }
         }
     }
 }

@@ -48,20 +48,6 @@ namespace UnityEngine.UI
             get { return GetComponentInParent<Canvas>(); }
         }
 
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public virtual void SetNativeSize()
-        {
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            var target = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, _color.a);
-            color = target;
-        }
-
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             color = new Color(_color.r, _color.g, _color.b, alpha);
@@ -169,12 +155,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool _maskable = true;
-
-        public bool maskable
-        {
-            get { return _maskable; }
-            set { _maskable = value; }
-        }
     }
 }

@@ -9,16 +9,8 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint
-        {
-            Flexible,
-            FixedColumnCount,
-            FixedRowCount
-        }
-
         [SerializeField] private Vector2 _cellSize = new Vector2(100f, 100f);
         [SerializeField] private Vector2 _spacing = Vector2.zero;
-        [SerializeField] private Constraint _constraint = Constraint.Flexible;
         [SerializeField] private int _constraintCount = 2;
 
         public Vector2 cellSize
@@ -31,12 +23,6 @@ namespace UnityEngine.UI
         {
             get { return _spacing; }
             set { _spacing = value; }
-        }
-
-        public Constraint constraint
-        {
-            get { return _constraint; }
-            set { _constraint = value; }
         }
 
         public int constraintCount

@@ -41,18 +41,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Text textComponent
-        {
-            get { return _textComponent; }
-            set { _textComponent = value; }
-        }
-
-        public Graphic placeholder
-        {
-            get { return _placeholder; }
-            set { _placeholder = value; }
-        }
-
         public OnChangeEvent onValueChanged
         {
             get { return _onValueChanged; }
@@ -65,32 +53,12 @@ namespace UnityEngine.UI
             set { _onEndEdit = value; }
         }
 
-        public bool isFocused
-        {
-            get { return _focused; }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
         public void ActivateInputField()
         {
             if (IsActive() && IsInteractable())
             {
                 _focused = true;
             }
-        }
-
-        public void DeactivateInputField()
-        {
-            if (!_focused)
-            {
-                return;
-            }
-            _focused = false;
-            _onEndEdit.Invoke(_text);
         }
 
         private void SetText(string value, bool sendCallback)

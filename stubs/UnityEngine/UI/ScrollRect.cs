@@ -15,14 +15,11 @@ namespace UnityEngine.UI
 
         private RectTransform _content;
         private RectTransform _viewport;
-        [SerializeField] private bool _horizontal = true;
         [SerializeField] private bool _vertical = true;
-        [SerializeField] private bool _inertia = true;
         private Scrollbar _horizontalScrollbar;
         private Scrollbar _verticalScrollbar;
         [SerializeField] private ScrollRectEvent _onValueChanged = new ScrollRectEvent();
         private Vector2 _normalizedPosition = new Vector2(0f, 1f);
-        private Vector2 _velocity;
 
         public RectTransform content
         {
@@ -30,62 +27,10 @@ namespace UnityEngine.UI
             set { _content = value; }
         }
 
-        public RectTransform viewport
-        {
-            get { return _viewport; }
-            set { _viewport = value; }
-        }
-
-        public bool horizontal
-        {
-            get { return _horizontal; }
-            set { _horizontal = value; }
-        }
-
         public bool vertical
         {
             get { return _vertical; }
             set { _vertical = value; }
-        }
-
-        public bool inertia
-        {
-            get { return _inertia; }
-            set { _inertia = value; }
-        }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return _horizontalScrollbar; }
-            set { _horizontalScrollbar = value; }
-        }
-
-        public Scrollbar verticalScrollbar
-        {
-            get { return _verticalScrollbar; }
-            set { _verticalScrollbar = value; }
-        }
-
-        public ScrollRectEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
-
-        public Vector2 velocity
-        {
-            get { return _velocity; }
-            set { _velocity = value; }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return _normalizedPosition; }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
         }
 
         public float horizontalNormalizedPosition
@@ -98,11 +43,6 @@ namespace UnityEngine.UI
         {
             get { return _normalizedPosition.y; }
             set { SetNormalizedPosition(value, 1); }
-        }
-
-        public virtual void StopMovement()
-        {
-            _velocity = Vector2.zero;
         }
 
         protected virtual void SetNormalizedPosition(float value, int axis)

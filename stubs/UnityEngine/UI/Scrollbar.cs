@@ -12,15 +12,8 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private float _value;
-        [SerializeField] private float _size = 0.2f;
         [SerializeField] private int _numberOfSteps;
         [SerializeField] private ScrollEvent _onValueChanged = new ScrollEvent();
-
-        public ScrollEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
 
         public float value
         {
@@ -29,18 +22,6 @@ namespace UnityEngine.UI
                 return _numberOfSteps > 1 ? Mathf.Round(_value * (_numberOfSteps - 1)) / (_numberOfSteps - 1) : _value;
             }
             set { Set(value, true); }
-        }
-
-        public float size
-        {
-            get { return _size; }
-            set { _size = Mathf.Clamp01(value); }
-        }
-
-        public int numberOfSteps
-        {
-            get { return _numberOfSteps; }
-            set { _numberOfSteps = value; }
         }
 
         public virtual void SetValueWithoutNotify(float input)

@@ -6,25 +6,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] private bool _interactable = true;
-        private Graphic _targetGraphic;
-
-        public bool interactable
-        {
-            get { return _interactable; }
-            set { _interactable = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return _targetGraphic; }
-            set { _targetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return _targetGraphic as Image; }
-            set { _targetGraphic = value; }
-        }
 
         public virtual bool IsInteractable()
         {
@@ -44,14 +25,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject);
-            }
         }
     }
 }

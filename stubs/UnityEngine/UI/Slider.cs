@@ -23,16 +23,6 @@ namespace UnityEngine.UI
             set { _onValueChanged = value; }
         }
 
-        public float minValue
-        {
-            get { return _minValue; }
-            set
-            {
-                _minValue = value;
-                Set(_value, true);
-            }
-        }
-
         public float maxValue
         {
             get { return _maxValue; }
@@ -43,31 +33,10 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return _wholeNumbers; }
-            set
-            {
-                _wholeNumbers = value;
-                Set(_value, true);
-            }
-        }
-
         public virtual float value
         {
             get { return _wholeNumbers ? Mathf.Round(_value) : _value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(_minValue, _maxValue) ? 0f : Mathf.InverseLerp(_minValue, _maxValue, value); }
-            set { this.value = Mathf.Lerp(_minValue, _maxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         protected virtual void Set(float input, bool sendCallback)

@@ -16,21 +16,10 @@ namespace UnityEngine.UI
         private Graphic _graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public Graphic graphic
-        {
-            get { return _graphic; }
-            set { _graphic = value; }
-        }
-
         public bool isOn
         {
             get { return _isOn; }
             set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

@@ -4,16 +4,10 @@ namespace UnityEngine.Video
     public sealed class VideoClip : Object
     {
         [SerializeField] private double _length = 1.0;
-        [SerializeField] private double _frameRate = 50.0;
 
         public double length
         {
             get { return _length; }
-        }
-
-        public double frameRate
-        {
-            get { return _frameRate; }
         }
     }
 }

@@ -27,78 +27,14 @@ namespace UnityEngine.Video
             set { _targetCamera = value; }
         }
 
-        public VideoClip clip
-        {
-            get { return _clip; }
-            set
-            {
-                _clip = value;
-                ResetPlayback();
-            }
-        }
-
-        public string url
-        {
-            get { return _url; }
-            set
-            {
-                _url = value;
-                ResetPlayback();
-            }
-        }
-
-        public bool playOnAwake
-        {
-            get { return _playOnAwake; }
-            set { _playOnAwake = value; }
-        }
-
-        public bool isLooping
-        {
-            get { return _isLooping; }
-            set { _isLooping = value; }
-        }
-
         public bool isPlaying
         {
             get { return _playing && !_paused; }
         }
 
-        public bool isPaused
-        {
-            get { return _paused; }
-        }
-
-        public bool isPrepared
-        {
-            get { return _prepared; }
-        }
-
         public double length
         {
             get { return _clip != null ? _clip.length : 1.0; }
-        }
-
-        public double frameRate
-        {
-            get { return _clip != null ? _clip.frameRate : 50.0; }
-        }
-
-        public ulong frameCount
-        {
-            get { return (ulong)System.Math.Round(length * frameRate); }
-        }
-
-        public double time
-        {
-            get { return _time; }
-            set { _time = System.Math.Max(0.0, System.Math.Min(value, length)); }
-        }
-
-        public long frame
-        {
-            get { return (long)System.Math.Floor(_time * frameRate); }
-            set { time = value / frameRate; }
         }
 
         public void Prepare()
@@ -125,22 +61,6 @@ namespace UnityEngine.Video
             {
                 started?.Invoke(this);
             }
-        }
-
-        public void Pause()
-        {
-            if (_playing)
-            {
-                _paused = true;
-            }
-        }
-
-        public void Stop()
-        {
-            _playing = false;
-            _paused = false;
-            _prepared = false;
-            _time = 0.0;
         }
 
         private void Awake()
@@ -182,14 +102,6 @@ namespace UnityEngine.Video
                 _playing = false;
             }
             loopPointReached?.Invoke(this);
-        }
-
-        private void ResetPlayback()
-        {
-            _playing = false;
-            _paused = false;
-            _prepared = false;
-            _time = 0.0;
         }
     }
 }
