@@ -28,6 +28,12 @@ namespace DG.Tweening
             PlayerLoop.OnUpdate += Update;
         }
 
+        // A new start of the game (PlayerLoop.Reset) has no tweens left from the last one.
+        internal static void Clear()
+        {
+            _tweens.Clear();
+        }
+
         internal static int ForEach(System.Predicate<Tween> match, System.Action<Tween> action)
         {
             int count = 0;

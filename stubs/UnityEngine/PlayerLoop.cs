@@ -70,6 +70,7 @@ namespace UnityEngine
             _destroys.Clear();
             _scriptableObjects.Clear();
             _installing.Clear();
+            DG.Tweening.TweenManager.Clear();
             Time.Reset();
             Random.InitState(0);
             Input.ResetAll();
