@@ -222,6 +222,14 @@ namespace Play
         {
             // Of world objects with the same name, the one in sight is the one tapped.
             var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ToList();
+            var picture = name.LastIndexOf(" [", StringComparison.Ordinal);
+            if (picture > 0 && name.EndsWith("]"))
+            {
+                // A line as screen prints it: the end of a path and its picture.
+                var sprite = name.Substring(picture + 2, name.Length - picture - 3);
+                return active.FirstOrDefault(go => go.GetComponent<Image>()?.sprite?.name == sprite && ("/" + Path(go)).EndsWith("/" + name.Substring(0, picture)));
+            }
+
             if (name.Contains("/"))
             {
                 return active.FirstOrDefault(go => ("/" + Path(go)).EndsWith("/" + name)); // the end of a path shown by screen

@@ -211,8 +211,20 @@ namespace Game.Tests
             Assert.Contains("Zombie", bites);
             Assert.True(zombie.GetObject.transform.position.z < 5);
 
-            Scene.Resolve<DamageSystem.DamageManager>().DoDamage(zombie.GetObject, 40);
-            host.Wait(3);
+            // The quest's spear in hand: a tap on the zombie's marker turns the player to it, the action button strikes.
+            var hand = Scene.ResolveId<Containers.IStorage>("belt").Cells[0];
+            var spear = Scene.ResolveId<Containers.IStorage>("backpack").Cells.Single(c => c.Thing != null && c.Thing.Uid.Uid == "Spear");
+            hand.Reset();
+            hand.Put(spear.Thing, 1);
+            host.Click("_hudMarker(Clone)/_marker(Clone)/_sprite [Zombie]");
+            for (var i = 0; i < 4 && experience.Count == 0; i++)
+            {
+                host.Click("ActionButton");
+                System.Threading.Thread.Sleep(600);
+                host.Wait(1);
+            }
+
+            host.Wait(2);
             Assert.Contains("Tutorial06.04 Start", messages);
             Assert.Equal(new[] { 15 }, experience);
             Assert.Equal(LayerMask.NameToLayer("DropContainer"), zombie.GetObject.layer);
