@@ -220,8 +220,8 @@ namespace Play
 
         private static GameObject Find(string name)
         {
-            // Of world objects with the same name, the one in sight is the one tapped.
-            var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ToList();
+            // Of world objects with the same name, the one in sight (and with a collider) is the one tapped.
+            var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ThenBy(go => go.GetComponent<Collider>() != null ? 0 : 1).ToList();
             var picture = name.LastIndexOf(" [", StringComparison.Ordinal);
             if (picture > 0 && name.EndsWith("]"))
             {

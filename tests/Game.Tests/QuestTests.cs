@@ -264,6 +264,35 @@ namespace Game.Tests
             Assert.Equal(4, Count("Rope"));
         }
 
+        // Past the zombie the tutorial asks for a Radar (Quest7), whose islands let Quest8 lead to the tutorial island;
+        // landing there starts Quest12, which ends the tutorial, and the way back to the raft finishes it.
+        [Fact]
+        public void AfterTheZombieARadarLeadsToTheTutorialIslandAndTheWayBackEndsTheTutorial()
+        {
+            var host = EnterGameDirectly();
+            Scene.Resolve<Statistics.Signals.StatisticsAdd>().Fire("quest.end.Quest6", 1);
+            host.Wait(0.5f);
+            Assert.NotNull(Started("Quest7"));
+
+            var radar = Scene.Resolve<Construct.Model.Constructions>().Find("Radar");
+            Scene.Resolve<Construct.Controllers.Builder>().Create(radar, Construct.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            WaitUntil(host, () => Started("Quest8") != null);
+            host.Wait(2);
+            host.Click("Sandbank(Clone)"); // the tutorial island, which the camera turned to
+            host.Click("_ok");
+            host.Wait(25);
+            WaitUntil(host, () => Started("Quest12") != null);
+            Assert.False(EventQuestStarter.TutorialDone);
+
+            // Off the island's edge: the way back to the raft.
+            host.Drag("_joystickMove", 0, -100, 12);
+            host.Click("_ok");
+            host.Wait(2);
+            WaitUntil(host, () => Started("Quest12") == null);
+            Assert.Equal(1, Statistic("quest.end.Quest12"));
+            Assert.True(EventQuestStarter.TutorialDone);
+        }
+
         [Fact]
         public void TappingTheTentsMarkerCountsTheTalkAndTheStrangerSpeaks()
         {

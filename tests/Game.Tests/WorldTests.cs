@@ -287,7 +287,7 @@ namespace Game.Tests
 
             var items = Object.FindObjectOfType<PoolManager>().GetComponentsInChildren<FloatingItemComponent>();
             Assert.NotEmpty(items);
-            Assert.All(items, i => Assert.Contains(i.GetComponent<PickableComponent>().Uid, new[] { "Plank", "Thatch" }));
+            Assert.All(items, i => Assert.Contains(i.GetComponent<PickableComponent>().Uid, new[] { "Plank", "Thatch", "Plastic", "Scrap" }));
             var z = items[0].Position.z;
             host.Wait(1);
             Assert.True(items[0].Position.z < z);

@@ -523,7 +523,7 @@ namespace Markers
             {
                 return string.Empty;
             }
-            var res = TimeUtil.GetHMSFromSecons(time);
+            var res = TimeUtil.GetHMSFromSecons(time / TimeSpan.TicksPerSecond);
 
             return res;
         }
