@@ -32,9 +32,10 @@ namespace UnityEngine
 
         private float FeetOffset => center.y - Math.Max(height, 2f * radius) * 0.5f;
 
-        private float Ground(Vector3 pos)
+        // The highest top below the feet at their highest on the way (a fall does not pass through a floor).
+        private float Ground(Vector3 pos, float fromY)
         {
-            float feet = pos.y + FeetOffset, best = float.NegativeInfinity;
+            float feet = Math.Max(pos.y, fromY) + FeetOffset, best = float.NegativeInfinity;
             foreach (Collider c in Collider.Active.ToArray())
             {
                 if (c == this || c._destroyed || !c.enabled || c.isTrigger || c.transform.IsChildOf(transform)) continue;
@@ -50,7 +51,7 @@ namespace UnityEngine
         {
             if (!enabled) return CollisionFlags.None;
             Vector3 pos = transform.position + motion;
-            float ground = Ground(pos);
+            float ground = Ground(pos, transform.position.y);
             collisionFlags = CollisionFlags.None;
             if (pos.y + FeetOffset <= ground + 1e-4f)
             {

@@ -69,6 +69,26 @@ namespace Game.Tests
             Assert.Equal(new[] { "SharkAttack Start", "SharkAttack Finish", "SharkDestroy Timer" }, messages);
         }
 
+        // The shark of a new player only circles; when the tutorial ends (Quest12 starts), its attack is timed,
+        // 240-420 s away.
+        [Fact]
+        public void WhenTheTutorialEndsTheSharkTimesItsAttack()
+        {
+            var host = Start();
+            var timer = Object.FindObjectOfType<Acme.Utils.GameTimer>();
+            bool attackTimed() => Enumerable.Range(1, 100).Any(id => timer.GetRemainingTime(id) > 230 && timer.GetRemainingTime(id) <= 420);
+            Assert.NotNull(Enemy<ManagerEnemyShark>());
+            Assert.False(attackTimed());
+
+            Scene.Resolve<Statistics.Signals.StatisticsAdd>().Fire("quest.end.Quest8", 1);
+            Scene.Resolve<Statistics.Signals.StatisticsInc>().Fire("player.jumps");
+            Assert.True(Quests.EventQuestStarter.TutorialDone);
+            Assert.True(attackTimed());
+
+            // A new player again, so that the finished tutorial (a static) does not reach the next tests.
+            TestGame.StartGame(3);
+        }
+
         [Fact]
         public void AKilledSharkBecomesLootThatGoesToTheBackpack()
         {

@@ -274,8 +274,14 @@ namespace Game.Tests
             host.Wait(0.5f);
             Assert.NotNull(Started("Quest7"));
 
-            var radar = Scene.Resolve<Construct.Model.Constructions>().Find("Radar");
-            Scene.Resolve<Construct.Controllers.Builder>().Create(radar, Construct.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Scene.Resolve<AddItem>().Fire("Scrap", 6);
+            Scene.Resolve<AddItem>().Fire("Plastic", 4);
+            foreach (var tap in new[] { "_craftingButton", "Radar.Name", "_buttonCraftEnabled", "ActionButton", "_okButton" })
+            {
+                host.Click(tap);
+                host.Wait(1);
+            }
+
             WaitUntil(host, () => Started("Quest8") != null);
             host.Wait(2);
             host.Click("Sandbank(Clone)"); // the tutorial island, which the camera turned to

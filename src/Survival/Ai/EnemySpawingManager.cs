@@ -45,15 +45,17 @@ namespace Survival.Ai
         private readonly EndGameTimer _endGameTimer;
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly QuestStepStart _questStepStart;
+        private readonly TutorialDone _tutorialDone;
 
         private IEnemyManager _shark;
         private int _sharkTimer;
         private int _raidTimer;
         private bool _isPlayerOnIsland;
+        private bool _sharkIdlesForNewPlayer;
 
         public EnemySpawingManager(EnemyFabric fabric, VehiclesSpawingManager vehicles, EnemyModels models,
             Managers managers, Builder builder, GameTimer gameTimer, EndGameTimer endGameTimer,
-            PlayerOnIsland playerOnIsland, QuestStepStart questStepStart)
+            PlayerOnIsland playerOnIsland, QuestStepStart questStepStart, TutorialDone tutorialDone)
         {
             _fabric = fabric;
             _vehicles = vehicles;
@@ -64,6 +66,7 @@ namespace Survival.Ai
             _endGameTimer = endGameTimer;
             _playerOnIsland = playerOnIsland;
             _questStepStart = questStepStart;
+            _tutorialDone = tutorialDone;
         }
 
         public void Initialize()
@@ -71,6 +74,7 @@ namespace Survival.Ai
             _endGameTimer.Listen(OnEndGameTimer);
             _playerOnIsland.Listen(OnPlayerOnIsland);
             _questStepStart.Listen(OnQuestStepStart);
+            _tutorialDone.Listen(OnTutorialDone);
 
             CreateShark();
             StartRaidTimer();
@@ -81,6 +85,7 @@ namespace Survival.Ai
             _endGameTimer.Unlisten(OnEndGameTimer);
             _playerOnIsland.Unlisten(OnPlayerOnIsland);
             _questStepStart.Unlisten(OnQuestStepStart);
+            _tutorialDone.Unlisten(OnTutorialDone);
         }
 
         public void SharkRestart()
@@ -111,6 +116,21 @@ namespace Survival.Ai
             var point = new Vector3(Mathf.Cos(angle) * radius, SHARK_DEPTH, Mathf.Sin(angle) * radius);
             var heading = new Vector3(0f, -angle * Mathf.Rad2Deg, 0f);
             _shark = _fabric.Create(model.Index, point, heading);
+            _sharkIdlesForNewPlayer = !EventQuestStarter.TutorialDone;
+        }
+
+        // A shark made while the player still counted as new only circles (the end of the tutorial is known at the
+        // first statistic after the quests load): once it is known, a shark that times its attacks takes its place.
+        private void OnTutorialDone()
+        {
+            if (!_sharkIdlesForNewPlayer || _shark == null)
+            {
+                return;
+            }
+
+            _fabric.Destroy(_shark.GetObject, false);
+            _shark = null;
+            CreateShark();
         }
 
         private void OnQuestStepStart(string quest, int step)
