@@ -220,6 +220,12 @@ namespace Play
 
         private static GameObject Find(string name)
         {
+            // "<name> #2": the second of the objects that the name finds (markers that look alike).
+            var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.*) #(\d+)$");
+            var skip = nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0;
+            name = nth.Success ? nth.Groups[1].Value : name;
+            GameObject Pick(IEnumerable<GameObject> found) => found.Skip(skip).FirstOrDefault();
+
             // Of world objects with the same name, the one in sight (and with a collider) is the one tapped.
             var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ThenBy(go => go.GetComponent<Collider>() != null ? 0 : 1).ToList();
             var picture = name.LastIndexOf(" [", StringComparison.Ordinal);
@@ -227,19 +233,19 @@ namespace Play
             {
                 // A line as screen prints it: the end of a path and its picture.
                 var sprite = name.Substring(picture + 2, name.Length - picture - 3);
-                return active.FirstOrDefault(go => go.GetComponent<Image>()?.sprite?.name == sprite && ("/" + Path(go)).EndsWith("/" + name.Substring(0, picture)));
+                return Pick(active.Where(go => go.GetComponent<Image>()?.sprite?.name == sprite && ("/" + Path(go)).EndsWith("/" + name.Substring(0, picture))));
             }
 
             if (name.Contains("/"))
             {
-                return active.FirstOrDefault(go => ("/" + Path(go)).EndsWith("/" + name)); // the end of a path shown by screen
+                return Pick(active.Where(go => ("/" + Path(go)).EndsWith("/" + name))); // the end of a path shown by screen
             }
 
-            return active.FirstOrDefault(go => go.name == name && IsUi(go))
-                ?? active.FirstOrDefault(go => go.name == name || go.name == name + "(Clone)")
-                ?? active.FirstOrDefault(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase))
-                ?? active.FirstOrDefault(go => go.GetComponent<Text>()?.text == name) // a label: the tap reaches its button
-                ?? active.FirstOrDefault(go => "[" + go.GetComponent<Image>()?.sprite?.name + "]" == name); // a picture, as screen shows it
+            return Pick(active.Where(go => go.name == name && IsUi(go)))
+                ?? Pick(active.Where(go => go.name == name || go.name == name + "(Clone)"))
+                ?? Pick(active.Where(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase)))
+                ?? Pick(active.Where(go => go.GetComponent<Text>()?.text == name)) // a label: the tap reaches its button
+                ?? Pick(active.Where(go => "[" + go.GetComponent<Image>()?.sprite?.name + "]" == name)); // a picture, as screen shows it
         }
 
         private static bool InSight(GameObject go)
