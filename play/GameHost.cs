@@ -194,11 +194,22 @@ namespace Play
 
             // What the camera shows of the world: objects that a tap can reach, nearest first.
             var camera = Camera.main;
-            foreach (var go in PlayerLoop.AllObjects(false).Where(go => !(go.transform is RectTransform) && go.GetComponent<Collider>() != null && InSight(go) && camera != null)
-                         .OrderBy(go => Vector3.Distance(go.transform.position, camera.transform.position)).Take(20))
+            var sight = PlayerLoop.AllObjects(false).Where(go => !(go.transform is RectTransform) && go.GetComponent<Collider>() != null && InSight(go) && camera != null).ToList();
+            var aimed = Aimed(camera, sight);
+            foreach (var go in sight.OrderBy(go => Vector3.Distance(go.transform.position, camera.transform.position)).Take(20))
             {
-                _output.WriteLine("in sight: " + go.name + " at " + Vector3.Distance(go.transform.position, camera.transform.position).ToString("0") + " m");
+                _output.WriteLine("in sight: " + go.name + " at " + Vector3.Distance(go.transform.position, camera.transform.position).ToString("0") + " m"
+                                  + (go == aimed ? " (in the crosshair)" : ""));
             }
+        }
+
+        // The crosshair is the screen's centre: of the objects in sight, the nearest that the ray through it meets.
+        private static GameObject Aimed(Camera camera, List<GameObject> sight)
+        {
+            if (camera == null) return null;
+            var ray = camera.ScreenPointToRay(new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
+            float Hit(GameObject go) => go.GetComponent<Collider>().enabled && go.GetComponent<Collider>().bounds.IntersectRay(ray, out var d) ? d : float.PositiveInfinity;
+            return sight.Where(go => Hit(go) < float.PositiveInfinity).OrderBy(Hit).FirstOrDefault();
         }
 
         public IEnumerable<string> ScreenLines()

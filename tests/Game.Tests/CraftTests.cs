@@ -278,28 +278,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABuildingInTheCrosshairIsTurnedInPlaceThenRemoved()
+        public void TheLotteryBoxInTheCrosshairIsChosenTurnedMovedThenRemoved()
         {
             var host = Start();
-            Build(host, "Bonfire");
-            LookDown(host, 18);
+            Type(host, "_replaceButton");
+            host.Drag("_joystickLook", -300, 0, 0.02f);
+            LookDown(host, 12);
+            host.Screen();
+            Assert.Contains("in sight: LotteryBox(Clone) at 2 m (in the crosshair)", TestGame.Output.ToString());
 
-            Type(host, "_replaceButton", "_getForReplace");
-            var bonfire = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Bonfire");
-            Assert.False(bonfire.GetComponent<UnityEngine.Collider>().enabled);
+            Type(host, "_getForReplace", "_rotate");
             Assert.True(Shows(host, "_panel(Clone)/_remove"));
-
-            Type(host, "_rotate", "_replace");
-            host.Wait(1f);
-            Assert.True(bonfire.GetComponent<UnityEngine.Collider>().enabled);
-            Assert.Equal(90, bonfire.Section.Angle);
-            Assert.Equal(1, Built("Bonfire"));
+            host.Drag("_joystickLook", 300, 0, 0.02f);
+            LookDown(host, 10);
+            Type(host, "_replace");
+            var box = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "LotteryBox");
+            Assert.Equal(new UnityEngine.Vector3(1, 0, 2), box.transform.position);
+            Assert.Equal(90, box.Section.Angle);
 
             Type(host, "_replaceButton", "_getForReplace", "_remove", "_yesButton");
-            Assert.Equal(0, Built("Bonfire"));
-            Assert.Null(Scene.Resolve<StationManager>().FindStation("Bonfire"));
+            Assert.Equal(0, Built("LotteryBox"));
+            Assert.Null(Scene.Resolve<StationManager>().FindStation("LotteryBox"));
             host.Wait(16f);
-            Assert.DoesNotContain(TestGame.Resolve<IDataService>().GetObject<BuilderJson>("Builder").Sections, x => x.Element == "Bonfire");
+            Assert.DoesNotContain(TestGame.Resolve<IDataService>().GetObject<BuilderJson>("Builder").Sections, x => x.Element == "LotteryBox");
         }
 
         [Fact]
