@@ -23,7 +23,7 @@ namespace Play
         private static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Installers.SplashInstaller" },
-            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Survival.Map.TimelinesInstaller", "Installers.OtmelSettingsInstaller", "Installers.PrefabsInstaller", "Dublons.DublonsInstaller" },
+            ["Map"] = new[] { "Installers.MapInstaller", "Installers.MapSettings", "Installers.OtmelSettingsInstaller", "Installers.PrefabsInstaller", "Dublons.DublonsInstaller" },
             ["Game"] = new[]
             {
                 "Installers.SurvivalInstaller", "Installers.PrefabsInstaller", "Installers.OtmelSettingsInstaller",
@@ -42,7 +42,7 @@ namespace Play
         private static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" },
-            ["Map"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.MyVideoPlayer", "Other.AudioPlayer", "Survival.Map.Dummy" },
+            ["Map"] = new[] { "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
                 "Acme.Gui.UIHudInterface", "Acme.Gui.UIHudController", "Other.AudioPlayer", "Survival.Views.Movement",

@@ -1,4 +1,3 @@
-using System;
 using DefaultNamespace;
 using Services.Ads;
 using UnityEngine;
@@ -20,14 +19,6 @@ public class YAdsController : MonoBehaviour
         }
 
         AdNetwork.Show("Insert", type + ":" + place);
-    }
-
-    public static void ShowReward(int type, Action onReward)
-    {
-        if (AdNetwork.Show("Reward", type.ToString()))
-        {
-            onReward?.Invoke();
-        }
     }
 
     public static void Exit()

@@ -94,9 +94,9 @@ namespace MainScreen
         private void ShowPrivacy()
         {
             Debug.Log("MainScreen---MainScreenWindowManager2.ShowPrivacy=============>  " + _view.name);
-            bool isPrivacyShowed = _dataService.GetBool("IsPermissionShow");
             _dataService.SetBool("IsPermissionShow", true);
             _dataService.Save();
+            bool isPrivacyShowed = _dataService.GetBool("IsPermissionShow");
             bool isPremiumShowed = _dataService.GetBool("IsPremiumShow");
             if (isPrivacyShowed == false)
             {

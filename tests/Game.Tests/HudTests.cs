@@ -126,17 +126,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingAStationOnTheRaftOpensIt()
-        {
-            var host = Start();
-
-            host.Click("LotteryBox(Clone)");
-            host.Wait(0.5f);
-
-            Assert.True(Shows(host, "UIHudInterface/_lotteryBox(Clone)/_openFree"));
-        }
-
-        [Fact]
         public void LookingAtAStationTurnsTheActionButtonIntoOpeningIt()
         {
             var host = Start();

@@ -156,20 +156,17 @@ namespace Game.Tests
             Assert.Equal("-, ThatchShirt 1, ThatchPants 1", Cells("equipment", 3));
         }
 
+        // The first commit's Listen closes the popup right after the Android "showTip" (J29).
         [Fact]
-        public void TheChangeNamePopupStaysOpenUntilTheNameIsAccepted()
+        public void TheChangeNamePopupClosesAtOnce()
         {
             var host = OpenBackpack();
+            var name = TestGame.Resolve<PlayerManager>().GetPlayerJson().Name;
             host.Click("_change");
-            host.Wait(0.2f);
-            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_changeNamePopup(Clone)/_accept"));
-
-            Object.FindObjectsOfType<UnityEngine.UI.InputField>().Single(f => f.name == "_inputField").text = "Sailor";
-            host.Click("_accept");
             host.Wait(0.2f);
 
             Assert.DoesNotContain(host.ScreenLines(), l => l.Contains("_changeNamePopup(Clone)"));
-            Assert.Equal("Sailor", TestGame.Resolve<PlayerManager>().GetPlayerJson().Name);
+            Assert.Equal(name, TestGame.Resolve<PlayerManager>().GetPlayerJson().Name);
         }
 
         [Fact]

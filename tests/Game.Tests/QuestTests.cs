@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // Quests, the tutorial and the story dialogs, from the start: Splash, Map (privacy, Play), then the Game scene.
+    // Quests, the tutorial and the story dialogs, from the start: Splash, Map (Play), then the Game scene.
     public class QuestTests
     {
         private static DiContainer Scene => TestGame.Scene;
@@ -31,7 +31,6 @@ namespace Game.Tests
             SaveGameManager.SandboxEnabled = false;
             var host = TestGame.Start("Splash", saveDir);
             host.Wait(5);
-            host.Click("_accept");
             host.Click("_playButton");
             host.Wait(2);
             return host;

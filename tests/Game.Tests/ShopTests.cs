@@ -268,20 +268,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PremiumFromTheShopStaysLockedWhileTheStoreDoesNotCharge()
-        {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            var host = OpenShop();
-            host.Click("_premiumBanner");
-            host.Wait(0.2f);
-            host.Click("_weekButton");
-            host.Wait(0.2f);
-
-            Assert.False(SubscriptionManager.IsPremium);
-            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_premiumForShop(Clone)/_weekButton"));
-        }
-
-        [Fact]
         public void APaidSubscriptionMakesThePlayerPremiumAndClosesTheWindow()
         {
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

@@ -10,7 +10,8 @@ namespace Game.Tests
         [Fact]
         public void IncrementFiresHappenedWithTheTotalAndIsKeptForTheNextStart()
         {
-            TestGame.Start();
+            var saveDir = System.IO.Directory.CreateTempSubdirectory("raft").FullName;
+            TestGame.Start("Splash", saveDir);
             var happened = new List<(string, int)>();
             TestGame.Resolve<StatisticsHappened>().Listen((key, total) => happened.Add((key, total)));
 
@@ -18,6 +19,7 @@ namespace Game.Tests
             TestGame.Resolve<StatisticsInc>().Fire("player.fishCaught");
 
             Assert.Equal(("player.fishCaught", 2), happened[happened.Count - 1]);
+            TestGame.Start("Splash", saveDir);
             Assert.Equal(2, TestGame.Resolve<StatisticsManager>().Get("player.fishCaught"));
         }
     }

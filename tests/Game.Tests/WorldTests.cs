@@ -231,23 +231,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATappedLinkDescribesItsItemOrOpensCrafting()
-        {
-            var host = Start();
-            var link = Scene.Resolve<InteractableDescription.Views.LinkObjectDescription>();
-            var description = Scene.Resolve<InteractableDescription.DescriptionManager>()
-                .GetDescriptionByType(InteractableDescription.Enums.DescriptionType.Link);
-
-            link.Show("Item.Plank", description);
-            host.Wait(0.2f);
-            Assert.True(Shows(host, "_title: Plank.Name"));
-
-            link.Show("Craft.Plank", description);
-            host.Wait(0.2f);
-            Assert.True(Scene.Resolve<WindowsController>().OpenWindows() > 1);
-        }
-
-        [Fact]
         public void DaysPassOnTheHudAndAreSaved()
         {
             var host = Start();

@@ -74,7 +74,11 @@ namespace Dublons
             Debug.Log("2020---2222 ");
             if (delta < 0)
             {
-                YAdsController.ShowReward(0, () => _player.Dublon += 15);
+                _player.Dublon += 15;
+                AndroidJavaObject jo =
+                    new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject jos = jo.GetStatic<AndroidJavaObject>("currentActivity");
+                jos.Call<string>("showReward", 0);
                 return;
             }
             else

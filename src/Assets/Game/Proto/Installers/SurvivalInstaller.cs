@@ -446,6 +446,7 @@ namespace Installers
 				.FromComponentInHierarchy()
 				.AsSingle();
 
+			this.Container.BindInterfacesAndSelfTo<RaftManager>().AsSingle();
 			
 			this.Container.BindInterfacesAndSelfTo<TutorialManager>().AsSingle().WithArguments(new TutorialManager.Settings(_startQuest));
 			this.Container.BindInterfacesAndSelfTo<RegionQuestLineManager>().AsSingle();	

@@ -57,6 +57,7 @@ namespace Survival.Windows
                     obj1.Call("showTip");
             }
 
+            OnClose();
             Debug.Log($"Survival.Windows---{this.GetType().Name}===2====>  " + _view.name);
             _view.Listen(OnClose, OnAccept, OnClose, _player.Name);
         }

@@ -14,11 +14,6 @@ using DefaultNamespace.ModernShop.Mail;
 using Setting.Models;
 using Spreadsheets.Stepables;
 using Survival.Map;
-using Survival.MapEvents;
-using Containers.Controllers;
-using Containers.Models;
-using Plugins.Extensions.CrossPromoModule.CrossPromoWindow;
-using UnityEngine.Playables;
 using Survival.Signals;
 using Survival.Views.HintStatus;
 using Survival.Windows;
@@ -39,7 +34,6 @@ namespace Installers
 			InstallMainScreen();
 			InstallSignals();
 			InstallHelpers();
-			InstallLocationMap();
 			EnterTo<MainScreenWindowManager2>();
 		}
 
@@ -102,38 +96,6 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.Bind<BlockingTimers>().AsSingle();
             Container.Bind<Survival.Scales.Interfaces.ICharacteristicManager>().To<Survival.Scales.CharacteristicsManagerMock>().AsSingle();
-		}
-
-		private void InstallLocationMap()
-		{
-			Container.DeclareSignal<MapSignals.LookAt>();
-			Container.DeclareSignal<MapSignals.ZoomIn>();
-			Container.DeclareSignal<MapSignals.ZoomOut>();
-			Container.DeclareSignal<MapSignals.Misclick>();
-			Container.DeclareSignal<AddItem>();
-			Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<MapManager.Transitions>().AsSingle();
-			Container.BindInterfacesAndSelfTo<MarkerManager>().AsSingle();
-			Container.Bind<LocationFactory>().AsSingle();
-			Container.Bind<ILocation>().WithId("Raft").To<RaftLocationController>().AsCached();
-			Container.Bind<ILocation>().WithId("House").To<HouseLocationController>().AsCached();
-			Container.Bind<ILocation>().WithId("Temple").To<TempleLocationController>().AsCached();
-			Container.Bind<ILocation>().WithId("BoatIsland").To<BoatLocationController>().AsCached();
-			Container.Bind<ILocation>().WithId("Islands").To<IslandsLocationController>().AsCached();
-			Container.BindInterfacesAndSelfTo<MapCameraManager>().AsSingle();
-			Container.Bind<Dummy>().FromComponentInHierarchy().AsSingle();
-			Container.Bind<PlayableDirector>().FromComponentInHierarchy().AsSingle();
-			Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
-			Container.Bind<CrossPromoWindowStarter>().AsSingle();
-			Container.BindInterfacesAndSelfTo<EventPanelManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<EventPanelManager.Transitions>().AsSingle();
-			Container.Bind<MapEventsManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<EventRewardManager>().AsSingle();
-			Container.Bind<ContainersFactory>().AsSingle();
-			Container.Bind<StackContainer>().FromMethod(c => c.Container.Resolve<ContainersFactory>().SuperStack(
-				new Storage.Settings {Uid = "Backpack", Size = 15}, new Storage.Settings {Uid = "Belt", Size = 5})).AsSingle();
-			Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
 		}
 
 		private void EnterTo<T>() where T : IWindowManager

@@ -11,7 +11,6 @@ namespace Installers
       [SerializeField] private EventPanel _eventPanel;
       [SerializeField] private CameraPanel _mapCamPanel;
       [SerializeField] private LocationsDb _dataBase;
-      [SerializeField] private Survival.MapEvents.LocationEventsSetting _events;
 
       public override void InstallBindings()
       {
@@ -19,7 +18,6 @@ namespace Installers
          Container.Bind<EventPanel>().FromComponentInNewPrefab(_eventPanel).AsSingle();
          Container.Bind<CameraPanel>().FromComponentInNewPrefab(_mapCamPanel).AsSingle();
          Container.BindInstance(_dataBase);
-         Container.BindInstance(_events);
          Container.Bind<Other.AudioPlayer>().FromComponentInHierarchy().AsSingle();
          
          foreach (var l in _dataBase.Locations)
