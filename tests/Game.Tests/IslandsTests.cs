@@ -182,19 +182,42 @@ namespace Game.Tests
             Assert.Equal(1, TestGame.Resolve<StatisticsManager>().Get("Anchor.Swim.2"));
         }
     
+        // J71: past a region's border the built Radar's station offers that region; started, the region is in progress,
+        // and its result taken opens the region on the map, whose anchor the raft may then sail to.
         [Fact]
-        public void ARegionBorderOnTheMapClosesItAndAsksForTheRadar()
+        public void ARegionBorderOpensTheRadarWhoseRegionRecipeOpensTheRegion()
         {
             var host = StartWithRadar();
-            host.Click("_mapButton");
-            host.Wait(0.5f);
+            var radar = Scene.Resolve<RadarManager>();
+            var journey = Scene.Resolve<JourneyManager>();
+            Services.Ads.AdNetwork.Answer = Services.Ads.AdAnswer.Watched;
+            try
+            {
+                foreach (var tap in new[] { "_mapButton", "Anchor2", "Radar.2.Name", "_cook" })
+                {
+                    Assert.True(host.Click(tap), tap);
+                    host.Wait(0.5f);
+                }
 
-            host.Click("Anchor2");
-            host.Wait(0.5f);
+                Assert.True(radar.RegionInProgress("Radar.2"));
+                Assert.Equal(new[] { 1 }, journey.GetOpenRegions());
 
-            Assert.False(MapShown);
-            Assert.Contains(Screen(host), l => l.EndsWith("_crafting(Clone)/_close"));
-            Assert.Equal(Position.Anchor, PlayerState);
+                host.Click("_progressDisplay/_slot0/_speedUp");
+                host.Wait(0.5f);
+                host.Click("_progressDisplay/_slot0/_take");
+                host.Wait(0.5f);
+
+                Assert.False(radar.RegionInProgress("Radar.2"));
+                Assert.Equal(new[] { 1, 2 }, journey.GetOpenRegions());
+                Assert.True(MapShown);
+                host.Click("Anchor2");
+                host.Wait(0.5f);
+                Assert.Contains(Screen(host), l => l.EndsWith("_anchorSwimWindow(Clone)/_description: FAR REEF"));
+            }
+            finally
+            {
+                Services.Ads.AdNetwork.Answer = Services.Ads.AdAnswer.NotAvailable;
+            }
         }
 
         [Fact]

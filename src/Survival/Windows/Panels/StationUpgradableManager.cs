@@ -12,6 +12,7 @@ using ItemsPurchase;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 using Survival.Controllers;
+using Survival.GlobalMap;
 using Survival.Interfaces;
 using Survival.Models;
 using Survival.Signals;
@@ -26,6 +27,8 @@ namespace Survival.Windows.Panels
     // the list is cooked from the inventory in a free slot, faster by the bonus of the station's level; every dish
     // counts towards the next level, whose upgrade window opens once enough are done. Slots are bought for dublons
     // (the first one for a video), a dish is hastened for a video, and premium recipes need the subscription.
+    // The Radar's recipes are regions ("Radar.<region>"): one started is in progress, its result taken closes the
+    // station and opens the region on the map.
     public class StationUpgradableManager : ICrafting, IStepable
     {
         public class Transitions
@@ -56,6 +59,8 @@ namespace Survival.Windows.Panels
         private readonly StationRecipeSelect _recipeSelect;
         private readonly StationRecipeReset _recipeReset;
         private readonly Transitions _transitions;
+        private readonly RadarManager _radar;
+        private readonly OnBack _onBack;
 
         private StationInstance _instance;
         private StationSlots _slots;
@@ -66,7 +71,8 @@ namespace Survival.Windows.Panels
         public StationUpgradableManager(UIStationUpgradablePanel view, StationManager stations, StackContainer container,
             LocalizationManager localization, ProcessesManager processes, DublonSignals dublons, AdvertiseShow advertise,
             StatisticsAdd statisticsAdd, TryRemoveItems removeItems, StationRecipeSelect recipeSelect,
-            StationRecipeReset recipeReset, Transitions transitions)
+            StationRecipeReset recipeReset, Transitions transitions, RadarManager radar,
+            OnBack onBack)
         {
             _view = view;
             _stations = stations;
@@ -80,6 +86,8 @@ namespace Survival.Windows.Panels
             _recipeSelect = recipeSelect;
             _recipeReset = recipeReset;
             _transitions = transitions;
+            _radar = radar;
+            _onBack = onBack;
         }
 
         public string Uid => "StationUpgradable";
@@ -263,6 +271,11 @@ namespace Survival.Windows.Panels
             }
 
             _slots.Start(slot, recipe, duration);
+            if (_instance.Name == "Radar")
+            {
+                _radar.SetRegionInProgress(recipe.Result[0].Thing.Uid);
+            }
+
             _instance.Data.First(x => x.Key == "ProcessCount").Value++;
             RefreshLevel();
             RefreshSlots();
@@ -274,6 +287,15 @@ namespace Survival.Windows.Panels
 
         private void OnCollect(int index)
         {
+            if (_instance.Name == "Radar" && _slots.State(index) == StationSlots.Ready)
+            {
+                var region = _slots.Output(index).Thing.Uid.Uid;
+                _slots.Clear(index);
+                _onBack.Fire();
+                _radar.SetRegionOpen(region);
+                return;
+            }
+
             if (!_slots.Collect(index, _container, _statisticsAdd, _transitions.Alert))
             {
                 return;
