@@ -49,6 +49,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADeathResumedBeforeARespawnIsChosenOpensGameOver()
+        {
+            var saves = System.IO.Directory.CreateTempSubdirectory("raft").FullName;
+            SaveGameManager.SandboxEnabled = false;
+            var host = TestGame.Start("Game", saves);
+            host.Wait(0.2f);
+            TestGame.Scene.Resolve<Survival.Signals.Damage>().Fire("Shark", 100);
+            host.Wait(1);
+
+            host = TestGame.Start("Map", saves);
+            host.Wait(0.1f);
+            host.Click("_accept");
+            host.Click("_playButton");
+            host.Wait(2);
+
+            Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_heading: YOU WERE EATEN BY A SHARK"));
+        }
+
+        [Fact]
         public void DublonRespawnTakesItsPriceFromTheWalletAndSavesIt()
         {
             var host = StartDead("Hunger", 25);

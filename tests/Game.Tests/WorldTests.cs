@@ -80,7 +80,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MainMenuAsksFirstThenLoadsTheMap()
+        public void MainMenuAsksFirstThenLoadsTheMapWherePlayLoadsTheGameAgain()
         {
             var host = Start();
             host.Click("_settingsButton");
@@ -95,6 +95,11 @@ namespace Game.Tests
             host.Click("_yesButton");
             host.Wait(0.5f);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
+
+            host.Click("_accept");
+            host.Click("_playButton"); // the second scene change through the one Loading of the project context
+            host.Wait(2);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

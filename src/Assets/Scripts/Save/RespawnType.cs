@@ -11,6 +11,7 @@ namespace Save
         Video,
         Dublon,
         OneWay,
-        System
+        // A death whose respawn is not chosen yet (saved as None): SaveGameManager.Load sends it to GameOver.
+        System = None
     }
 }
