@@ -60,7 +60,6 @@ namespace Game.Tests
 
             host = TestGame.Start("Map", saves);
             host.Wait(0.1f);
-            host.Click("_accept");
             host.Click("_playButton");
             host.Wait(2);
 

@@ -96,7 +96,6 @@ namespace Game.Tests
             host.Wait(0.5f);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
 
-            host.Click("_accept");
             host.Click("_playButton"); // the second scene change through the one Loading of the project context
             host.Wait(2);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
