@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,6 +18,8 @@ namespace Play
     public class GameHost
     {
         private readonly TextWriter _output;
+        private readonly Stopwatch _clock = Stopwatch.StartNew();
+        private double _frameEnd;
 
         public GameHost(TextWriter output)
         {
@@ -23,6 +27,10 @@ namespace Play
         }
 
         public bool Quit { get; private set; }
+
+        // As on a device, a frame lasts its step on the wall clock, where the game's own timers run (play sets it;
+        // tests drive the frames as fast as they go).
+        public bool WallClock { get; set; }
 
         public void Boot(string firstScene = "Splash")
         {
@@ -53,7 +61,7 @@ namespace Play
                     Key(argument);
                     break;
                 case "drag":
-                    var drag = argument.Split(' ');
+                    var drag = System.Text.RegularExpressions.Regex.Split(argument, " (?!#)"); // ' #2' stays with its name
                     if (drag.Length == 2)
                     {
                         DragOnto(drag[0], drag[1]);
@@ -76,15 +84,27 @@ namespace Play
         {
             for (float t = 0; t < seconds && !Quit; t += Time.fixedDeltaTime)
             {
-                PlayerLoop.RunFrame();
+                Frame();
                 Quit |= Application.IsQuitRequested;
+            }
+        }
+
+        private void Frame()
+        {
+            PlayerLoop.RunFrame();
+            if (WallClock)
+            {
+                // A late frame is not made up for: the next one starts from then.
+                var now = _clock.Elapsed.TotalSeconds;
+                _frameEnd = Math.Max(_frameEnd + Time.fixedDeltaTime, now);
+                Thread.Sleep(TimeSpan.FromSeconds(_frameEnd - now));
             }
         }
 
         public void Key(string name)
         {
             Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
-            PlayerLoop.RunFrame();
+            Frame();
         }
 
         // Presses on that object, drags the finger by (dx, dy) and holds it there that long, then lifts it.
@@ -107,7 +127,7 @@ namespace Play
             Wait(seconds);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-            PlayerLoop.RunFrame();
+            Frame();
         }
 
         // Drags that object with a finger and lets it go over the other one (an item onto a cell).
@@ -129,7 +149,7 @@ namespace Play
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-            PlayerLoop.RunFrame();
+            Frame();
         }
 
         public bool Click(string name)
@@ -168,7 +188,7 @@ namespace Play
                 ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerClickHandler);
             }
 
-            PlayerLoop.RunFrame();
+            Frame();
             Physics.TapTarget = null;
             return true;
         }
@@ -188,7 +208,7 @@ namespace Play
             foreach (var go in PlayerLoop.AllObjects(false).Where(IsUi))
             {
                 // An image shows its sprite's name, as the screen would show the picture.
-                var sprite = go.GetComponent<Image>()?.sprite?.name;
+                var sprite = Shown<Image>(go)?.sprite?.name;
                 _output.WriteLine(Line(go) + (string.IsNullOrEmpty(sprite) ? "" : " [" + sprite + "]"));
             }
 
@@ -208,8 +228,15 @@ namespace Play
 
         private static string Line(GameObject go)
         {
-            var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMP_Text>()?.text;
+            var text = Shown<Text>(go)?.text ?? Shown<TMP_Text>(go)?.text;
             return string.IsNullOrEmpty(text) ? Path(go) : Path(go) + ": " + text.Replace("\n", " / ");
+        }
+
+        // A picture or label that is switched off does not show (an emptied cell keeps its old ones).
+        private static T Shown<T>(GameObject go) where T : Behaviour
+        {
+            var component = go.GetComponent<T>();
+            return component != null && component.enabled ? component : null;
         }
 
         private static bool IsUi(GameObject go)
@@ -233,7 +260,7 @@ namespace Play
             {
                 // A line as screen prints it: the end of a path and its picture.
                 var sprite = name.Substring(picture + 2, name.Length - picture - 3);
-                return Pick(active.Where(go => go.GetComponent<Image>()?.sprite?.name == sprite && ("/" + Path(go)).EndsWith("/" + name.Substring(0, picture))));
+                return Pick(active.Where(go => Shown<Image>(go)?.sprite?.name == sprite && ("/" + Path(go)).EndsWith("/" + name.Substring(0, picture))));
             }
 
             if (name.Contains("/"))
@@ -244,8 +271,8 @@ namespace Play
             return Pick(active.Where(go => go.name == name && IsUi(go)))
                 ?? Pick(active.Where(go => go.name == name || go.name == name + "(Clone)"))
                 ?? Pick(active.Where(go => string.Equals(go.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase)))
-                ?? Pick(active.Where(go => go.GetComponent<Text>()?.text == name)) // a label: the tap reaches its button
-                ?? Pick(active.Where(go => "[" + go.GetComponent<Image>()?.sprite?.name + "]" == name)); // a picture, as screen shows it
+                ?? Pick(active.Where(go => Shown<Text>(go)?.text == name)) // a label: the tap reaches its button
+                ?? Pick(active.Where(go => "[" + Shown<Image>(go)?.sprite?.name + "]" == name)); // a picture, as screen shows it
         }
 
         private static bool InSight(GameObject go)

@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Play
 {
@@ -6,17 +8,21 @@ namespace Play
     {
         public static int Main(string[] args)
         {
-            var host = new GameHost(Console.Out);
+            var host = new GameHost(Console.Out) { WallClock = true };
             host.Boot(args.Length > 0 ? args[0] : "Splash");
-            string line;
-            while (!host.Quit && (line = Console.ReadLine()) != null)
-            {
-                host.Execute(line);
-            }
 
+            // The game runs on while the next line is awaited, and after the last one, until it quits.
+            var line = Task.Run(Console.ReadLine);
             while (!host.Quit)
             {
-                host.Execute("wait 1");
+                if (!line.IsCompleted || line.Result == null)
+                {
+                    host.Wait(Time.fixedDeltaTime);
+                    continue;
+                }
+
+                host.Execute(line.Result);
+                line = Task.Run(Console.ReadLine);
             }
 
             return 0;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (Unity engine): headless answers; persistentDataPath from RAFT_SAVE_DIR.
+// Stand-in for UnityEngine.Application (Unity engine): headless answers, the network reachable as on a device;
+// persistentDataPath from RAFT_SAVE_DIR.
 // Stand-in only: SetPersistentDataPath (tests), IsQuitRequested (read by the start), OpenedUrls.
 using System;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Raft";
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static string persistentDataPath
         {

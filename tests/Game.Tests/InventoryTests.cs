@@ -123,18 +123,19 @@ namespace Game.Tests
             host.Wait(0.2f);
 
             Assert.Equal("-, Rope 2, Thatch 4, QuestCanned 2, QuestBottle 2, -", Cells("backpack", 6));
+            Assert.Single(host.ScreenLines(), l => l.EndsWith("_inventory/_prefab(Clone)/_label: 4")); // Thatch's
         }
 
         [Fact]
         public void DraggingAnItemOntoAnEmptyCellMovesItAndOntoAnotherItemSwapsThem()
         {
-            OpenBackpack();
+            var host = OpenBackpack();
             var cells = Grid("_inventory");
 
             Drag(cells[0], cells[6]);
             Assert.Equal("-, Rope 2, Thatch 4, QuestCanned 2, QuestBottle 2, -, Plank 4", Cells("backpack", 7));
 
-            Drag(cells[1], cells[6]);
+            host.Execute("drag _inventory/_prefab(Clone) #2 _inventory/_prefab(Clone) #7");
             Assert.Equal("-, Plank 4, Thatch 4, QuestCanned 2, QuestBottle 2, -, Rope 2", Cells("backpack", 7));
         }
 

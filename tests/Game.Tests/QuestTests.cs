@@ -79,12 +79,12 @@ namespace Game.Tests
             var experience = 0;
             Scene.Resolve<AddExpirience>().Listen(e => experience += e);
 
+            host.WallClock = true; // the quest ends on the game's timer, on the wall clock as play runs it
             host.Click("_backpackButton");
             host.Click("_close");
             host.Wait(0.5f);
-            Assert.Equal("1/1", Counter(host));
-            WaitUntil(host, () => Started("Quest1") == null);
 
+            Assert.Null(Started("Quest1"));
             Assert.Equal(1, Statistic("quest.end.Quest1"));
             Assert.Equal(10, experience);
             Assert.Equal(6, Count("Plank"));

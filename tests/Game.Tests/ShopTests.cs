@@ -49,7 +49,7 @@ namespace Game.Tests
         public void Dispose()
         {
             AdNetwork.Answer = AdAnswer.NotAvailable;
-            Application.internetReachability = NetworkReachability.NotReachable;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Store.SetPaidForTest("special_offer", false);
             Store.SetPaidForTest("week_premium_subscription", false);
 
@@ -102,6 +102,7 @@ namespace Game.Tests
         [Fact]
         public void WithoutInternetBuyingAPackOnlySaysSo()
         {
+            Application.internetReachability = NetworkReachability.NotReachable;
             var host = OpenShop();
             host.Click("_button");
             host.Wait(0.2f);
@@ -114,7 +115,6 @@ namespace Game.Tests
         [Fact]
         public void AnUnpaidPackGivesNothing()
         {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             var host = OpenShop();
             host.Click("_button");
             host.Wait(0.2f);
@@ -128,7 +128,6 @@ namespace Game.Tests
         [Fact]
         public void APaidPackAddsItsDublonsMailsTheRestAndTurnsAdsOff()
         {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Store.SetPaidForTest("special_offer", true);
             var host = OpenShop();
             host.Click("_button");
@@ -156,7 +155,6 @@ namespace Game.Tests
         [Fact]
         public void AnUnavailableVideoOpensVideoUnavailableAndGivesNothing()
         {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             var host = OpenShop("RUBRIC.MONEY");
             host.Click("_button");
             host.Wait(0.2f);
@@ -270,7 +268,6 @@ namespace Game.Tests
         [Fact]
         public void PremiumFromTheShopStaysLockedWhileTheStoreDoesNotCharge()
         {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             var host = OpenShop();
             host.Click("_premiumBanner");
             host.Wait(0.2f);
@@ -284,7 +281,6 @@ namespace Game.Tests
         [Fact]
         public void APaidSubscriptionMakesThePlayerPremiumAndClosesTheWindow()
         {
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Store.SetPaidForTest("week_premium_subscription", true);
             var host = OpenShop();
             var premium = false;
