@@ -108,6 +108,13 @@ namespace Play
                 go.name = "Player";
                 go.tag = "Player";
             }
+
+            // The debris' pool is the scene's spawn zone, a prefab instance: IslandsViewManager finds it by that name and
+            // hides and shows it with the raft ("Construction") while the player is on an island.
+            foreach (var go in objects.Where(o => o.name == "PoolManager"))
+            {
+                go.name = "SpawnZone(Clone)";
+            }
         }
 
         private static object Create(Type type)

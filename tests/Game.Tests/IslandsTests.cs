@@ -295,6 +295,9 @@ namespace Game.Tests
             var player = Object.FindObjectOfType<Movement>().transform.position;
             Assert.True(Vector3.Distance(player, new Vector3(-320f, 1f, 240f)) < 2f, player.ToString());
             Assert.Equal(1, Scene.Resolve<JourneyManager>().GetAvailableIsland(new Index(1, 1)).VisitCount);
+            var enemy = Scene.Resolve<IslandsGenerator>().IslandManagers.Single(m => m.GetModel().Index == new Index(1, 1)).GetModel().Enemies.Single();
+            Assert.Equal("Crab", enemy.Uid); // the island's enemy (EnemiesOnIslands), on it
+            Assert.Contains(Scene.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == enemy.UniqueUid);
         }
 
         [Fact]
@@ -442,7 +445,8 @@ namespace Game.Tests
             Assert.Equal(Position.Anchor, PlayerState);
             Assert.Equal(new[] { false }, onIsland);
             var player = Object.FindObjectOfType<Movement>().transform.position;
-            Assert.True(new Vector2(player.x, player.z).magnitude < 5f, player.ToString());
+            Assert.True(new Vector2(player.x, player.z).magnitude < 5f && player.y > 0f, player.ToString()); // on its floor
+            Assert.NotNull(GameObject.Find("Construction")); // the raft is shown again
             var again = Scene.Resolve<IslandsGenerator>().IslandManagers.Single(m => m.GetModel().Index == new Index(1, 1));
             Assert.NotSame(island, again);
         }
