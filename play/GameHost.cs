@@ -216,9 +216,9 @@ namespace Play
             var camera = Camera.main;
             var sight = PlayerLoop.AllObjects(false).Where(go => !(go.transform is RectTransform) && go.GetComponent<Collider>() != null && InSight(go) && camera != null).ToList();
             var aimed = Aimed(camera, sight);
-            foreach (var go in sight.OrderBy(go => Vector3.Distance(go.transform.position, camera.transform.position)).Take(20))
+            foreach (var go in sight.OrderBy(Distance).Take(20))
             {
-                _output.WriteLine("in sight: " + go.name + " at " + Vector3.Distance(go.transform.position, camera.transform.position).ToString("0") + " m"
+                _output.WriteLine("in sight: " + go.name + " at " + Distance(go).ToString("0") + " m"
                                   + (go == aimed ? " (in the crosshair)" : ""));
             }
         }
@@ -264,8 +264,10 @@ namespace Play
             name = nth.Success ? nth.Groups[1].Value : name;
             GameObject Pick(IEnumerable<GameObject> found) => found.Skip(skip).FirstOrDefault();
 
-            // Of world objects with the same name, the one in sight (and with a collider) is the one tapped.
-            var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ThenBy(go => go.GetComponent<Collider>() != null ? 0 : 1).ToList();
+            // Of world objects with the same name, the one in sight (and with a collider) is the one tapped, the nearest
+            // first as screen lists them.
+            var active = PlayerLoop.AllObjects(false).OrderBy(go => InSight(go) ? 0 : 1).ThenBy(go => go.GetComponent<Collider>() != null ? 0 : 1)
+                .ThenBy(Distance).ToList();
             var picture = name.LastIndexOf(" [", StringComparison.Ordinal);
             if (picture > 0 && name.EndsWith("]"))
             {
@@ -296,6 +298,13 @@ namespace Play
 
             var point = camera.WorldToScreenPoint(go.transform.position);
             return point.z > 0 && point.x >= 0 && point.x <= UnityEngine.Screen.width && point.y >= 0 && point.y <= UnityEngine.Screen.height;
+        }
+
+        // A world object's distance from the camera (a UI element's is 0).
+        private static float Distance(GameObject go)
+        {
+            var camera = Camera.main;
+            return go.transform is RectTransform || camera == null ? 0f : Vector3.Distance(go.transform.position, camera.transform.position);
         }
 
         private static Vector2 ScreenPoint(GameObject go)

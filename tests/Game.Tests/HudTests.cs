@@ -126,6 +126,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATapOnTheNameOfTwoPlanksInSightHooksTheNearer()
+        {
+            var host = Start();
+            host.Drag("_joystickLook", 0, 450, 0.02f); // up to the horizon
+            var spawn = Scene.Resolve<TestSpawnPickable>();
+            var planks = new[] { 25f, 7f }.Select(distance =>
+            {
+                spawn.Fire("Plank");
+                var plank = Object.FindObjectsOfType<PickableComponent>().Last().gameObject;
+                var forward = Camera.main.transform.forward;
+                plank.transform.position = Camera.main.transform.position + new Vector3(forward.x, 0, forward.z).normalized * distance - Vector3.up * 1.6f;
+                return plank;
+            }).ToList();
+
+            host.Click("Plank(Clone)ActiveSpawn");
+            host.Wait(6);
+
+            Assert.True(planks[0].activeSelf);
+            Assert.False(planks[1].activeSelf);
+        }
+
+        [Fact]
         public void LookingAtAStationTurnsTheActionButtonIntoOpeningIt()
         {
             var host = Start();
