@@ -101,6 +101,19 @@ namespace Play
             }
         }
 
+        // The finger's events reach the game in the next frame's Update, as Unity's EventSystem sends them (so a scene
+        // that they load opens at that frame's end).
+        private static void InNextFrame(Action events)
+        {
+            Action once = null;
+            once = () =>
+            {
+                PlayerLoop.OnUpdate -= once;
+                events();
+            };
+            PlayerLoop.OnUpdate += once;
+        }
+
         public void Key(string name)
         {
             Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
@@ -119,14 +132,20 @@ namespace Play
 
             var start = ScreenPoint(target);
             var data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start };
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
-            data.position = start + new Vector2(dx, dy);
-            data.delta = new Vector2(dx, dy);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+            InNextFrame(() =>
+            {
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+                data.position = start + new Vector2(dx, dy);
+                data.delta = new Vector2(dx, dy);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+            });
             Wait(seconds);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            InNextFrame(() =>
+            {
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            });
             Frame();
         }
 
@@ -142,13 +161,16 @@ namespace Play
             }
 
             var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target), pressPosition = ScreenPoint(target) };
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
-            data.position = ScreenPoint(over);
-            data.pointerEnter = ExecuteEvents.GetEventHandler<IEventSystemHandler>(over) ?? over; // the cell under the finger, not its picture
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
-            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            InNextFrame(() =>
+            {
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+                data.position = ScreenPoint(over);
+                data.pointerEnter = ExecuteEvents.GetEventHandler<IEventSystemHandler>(over) ?? over; // the cell under the finger, not its picture
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            });
             Frame();
         }
 
@@ -163,31 +185,33 @@ namespace Play
 
             var point = ScreenPoint(target);
             var data = new PointerEventData(EventSystem.current) { position = point, pressPosition = point };
-            var collider = target.GetComponent<Collider>();
-            if (collider != null || target.GetComponent<Collider2D>() != null)
+            InNextFrame(() =>
             {
-                // Unity also sends the mouse messages to the collider under the tap (the world map's buttons).
-                target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
-                target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
-            }
+                var collider = target.GetComponent<Collider>();
+                if (collider != null || target.GetComponent<Collider2D>() != null)
+                {
+                    // Unity also sends the mouse messages to the collider under the tap (the world map's buttons).
+                    target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                    target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                }
 
-            var receivers = new List<GameObject> { target };
-            if (collider != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
-            {
-                // A tap on a world object is a tap on the screen where it stands: the ray from there hits its collider.
-                Physics.TapTarget = collider;
-                var hits = new List<RaycastResult>();
-                EventSystem.current.RaycastAll(data, hits);
-                receivers = hits.Count > 0 ? new List<GameObject> { hits[0].gameObject } : ScreenHandlers();
-            }
+                var receivers = new List<GameObject> { target };
+                if (collider != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null)
+                {
+                    // A tap on a world object is a tap on the screen where it stands: the ray from there hits its collider.
+                    Physics.TapTarget = collider;
+                    var hits = new List<RaycastResult>();
+                    EventSystem.current.RaycastAll(data, hits);
+                    receivers = hits.Count > 0 ? new List<GameObject> { hits[0].gameObject } : ScreenHandlers();
+                }
 
-            foreach (var receiver in receivers)
-            {
-                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerDownHandler);
-                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerUpHandler);
-                ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerClickHandler);
-            }
-
+                foreach (var receiver in receivers)
+                {
+                    ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerDownHandler);
+                    ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerUpHandler);
+                    ExecuteEvents.ExecuteHierarchy(receiver, data, ExecuteEvents.pointerClickHandler);
+                }
+            });
             Frame();
             Physics.TapTarget = null;
             return true;

@@ -1,5 +1,6 @@
 using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
+using Containers;
 using Save;
 using Statistics.Signals;
 using Survival.Controllers;
@@ -79,6 +80,24 @@ namespace Game.Tests
             var saved = TestGame.Resolve<PlayerManager>().LoadData();
             Assert.Equal(15, saved.Dublon);
             Assert.Equal(RespawnType.Dublon, saved.RespawnType);
+        }
+
+        [Fact]
+        public void ADublonRespawnComesBackWithTheBackpackAndTheBeltThePlayerDiedWith()
+        {
+            var host = TestGame.StartGame();
+            TestGame.Scene.Resolve<Survival.Signals.Damage>().Fire("Hunger", 100);
+            host.Wait(1);
+            host.Click("_next");
+            host.Wait(1);
+
+            host.Click("DublonButton");
+            host.Click("DublonButton");
+            host.Wait(1);
+
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.Equal("Plank", TestGame.Scene.ResolveId<IStorage>("backpack").Cells[0].Thing.Uid.Uid);
+            Assert.Equal("Hook", TestGame.Scene.ResolveId<IStorage>("belt").Cells[0].Thing.Uid.Uid);
         }
     }
 }
