@@ -72,6 +72,7 @@ namespace Play
                         float.Parse(drag[3], CultureInfo.InvariantCulture));
                     break;
                 case "quit":
+                    Application.Quit(); // as closing the app on a device: OnApplicationQuit reaches the game
                     Quit = true;
                     break;
                 default:
