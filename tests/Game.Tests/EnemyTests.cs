@@ -189,6 +189,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnAnIslandATapOnACrabWithTheSpearInHandStrikesItUntilItDies()
+        {
+            var host = Start();
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var backpack = Scene.ResolveId<Containers.IStorage>("backpack");
+            backpack.Cells.First(c => c.Thing == null).Put(Scene.Resolve<Things.Models.Items>().Get(new Things.Models.ThingType("Spear")), 1);
+            host.Click("_backpackButton");
+            host.Wait(0.5f);
+            host.DragOnto("[Spear]", "[Hook]");
+            host.Click("_backpack(Clone)/_close");
+            host.Wait(0.5f);
+            Scene.Resolve<Survival.GlobalMap.PlayerPositionManager>().VisitIsland(new Survival.Islands.Data.Index(1, 1));
+            Scene.Resolve<Survival.Ai.EnemySpawingManagerForIsland>().CreateCrab(new Vector3(4, 0, 1));
+            var crab = Enemy<Survival.Ai.Crab.CrabManager>();
+            Scene.Resolve<PlayerLookAt>().Fire(crab.GetObject.transform.position, 0.1f);
+            host.Wait(0.3f);
+
+            for (var i = 0; i < 4 && experience.Count == 0; i++)
+            {
+                host.Click("Crab");
+                host.Wait(1);
+                System.Threading.Thread.Sleep(600);
+            }
+
+            Assert.Equal(new[] { 5 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), crab.GetObject.layer);
+        }
+
+        [Fact]
         public void AnIslandSpiderDetectsThePlayerComesAndBites()
         {
             var host = Start();
