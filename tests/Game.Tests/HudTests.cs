@@ -318,6 +318,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheThirstAlertOverTheHudIsClosedTheMoveStickWalksThePlayerAgain()
+        {
+            var host = Start();
+            var player = Object.FindObjectOfType<Movement>().transform;
+            var characteristics = Scene.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
+
+            characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.down, 0, 70));
+            host.Wait(0.5f);
+            Assert.True(Shows(host, "UIHudInterface/_thirstHungerAlert(Clone)/_thirstText: 30"));
+            host.Click("_close");
+            host.Wait(0.5f);
+            var before = player.position;
+
+            host.Drag("_joystickMove", 0, -80, 1);
+
+            Assert.True(Vector3.Distance(before, player.position) > 1f);
+        }
+
+        [Fact]
         public void ABlowFlashesTheHudFromItsSideAndLowersHealth()
         {
             var host = Start();

@@ -137,6 +137,8 @@ namespace Survival.Windows.Panels
             _view.ActivateActionButton(_activeButton);
             RefreshButtons();
             Step();
+            // The HUD is on top again (a window over it closed): the player walks and the controls work.
+            _screenState.Fire(ScreenState.HUD);
         }
 
         public void Unlisten()
