@@ -1,6 +1,7 @@
 // Stand-in only: Object.Instantiate's copy. Clones the whole GameObject tree; a component's serialized fields
 // (public or [SerializeField]; every field of the engine's own components) are copied, references into the cloned
-// tree are remapped to the clones, [Serializable] classes and lists are copied, other references shared.
+// tree are remapped to the clones, [Serializable] classes (every field of the engine's own, as AnimationCurve) and lists
+// are copied, other references shared.
 // A copy made under a RectTransform is UI throughout (RectTransforms), as a UI prefab is in Unity.
 // Null references that the placeholders' depth bound left in the prefab are filled on the copy; the clone then wakes
 // (Awake/OnEnable) if it is active in the scene.
@@ -164,7 +165,9 @@ namespace UnityEngine
             if (deep && nest < 8 && Placeholders.IsSerializableClass(t))
             {
                 object n = Activator.CreateInstance(t, true);
-                foreach (FieldInfo f in JsonUtility.SerializedFields(t)) f.SetValue(n, Copy(f.GetValue(v), map, true, nest + 1));
+                IEnumerable<FieldInfo> fields = t.Assembly == typeof(Object).Assembly
+                    ? t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : JsonUtility.SerializedFields(t);
+                foreach (FieldInfo f in fields) f.SetValue(n, Copy(f.GetValue(v), map, true, nest + 1));
                 return n;
             }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): Newtonsoft.Json over Unity's rules (public and
-// [SerializeField] fields, no properties); Unity object references are written and read by name, a LayerMask is
-// read from its layers' names.
+// [SerializeField] fields, no properties, the engine's own structs and classes such as AnimationCurve too); Unity
+// object references are written and read by name, a LayerMask is read from its layers' names.
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
@@ -81,7 +81,7 @@ namespace UnityEngine
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
-                if (objectType.Assembly == typeof(Object).Assembly && objectType.IsValueType)
+                if (objectType.Assembly == typeof(Object).Assembly && (objectType.IsValueType || !typeof(Object).IsAssignableFrom(objectType)))
                 {
                     return objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false)).Cast<MemberInfo>().ToList();
                 }

@@ -14,7 +14,7 @@
 // an Animator's "m_Events" are its clips' animation events (Animator.StateEvent), a collider's "m_IsTrigger" makes it a trigger;
 // a child may be an object {"name": "path", "$tag": .., "$layer": .., "$children": [..], <fields of the named component>};
 // an inline object given for a field with "$prefab": true is a prefab asset (one that the code only instantiates);
-// "$position": [x, y, z] places the object, "$scale": [x, y, z] sizes it; an abstract type named by a string is its subclass of that name).
+// "$position": [x, y, z] places the object, "$scale": [x, y, z] sizes it, "$size": [w, h] gives its RectTransform that size; an abstract type named by a string is its subclass of that name).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,9 +103,15 @@ namespace UnityEngine
                     scaled.transform.localScale = new Vector3((float)sc[0], (float)sc[1], (float)sc[2]);
                 }
 
+                if (o["$size"] is JArray sz && target is Component sized && sized.transform is RectTransform rt)
+                {
+                    rt.sizeDelta = new Vector2((float)sz[0], (float)sz[1]);
+                }
+
                 o.Remove("$children");
                 o.Remove("$position");
                 o.Remove("$scale");
+                o.Remove("$size");
                 o.Remove("$prefab");
                 o.Remove("$tag");
                 o.Remove("$layer");

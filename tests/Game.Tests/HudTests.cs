@@ -237,6 +237,29 @@ namespace Game.Tests
             Assert.Contains("player.fishCaught", caught);
             Assert.True(Scene.ResolveId<IStorage>("backpack").Cells.Sum(c => c.Quantity) > before);
             Assert.True(belt.Cells[0].Durability < 100);
+
+            // The next bites: a tap while the ring is still shrinking loses the fish; once it has shrunk onto the
+            // bobber (its _image shows), a tap catches.
+            for (var cast = 2; cast <= 3; cast++)
+            {
+                host.Wait(1);
+                host.Click("ActionButton");
+                host.Wait(1.5f);
+                Assert.True(Shows(host, "_fishingBobber(Clone)/_buttonSprite"));
+                host.Click("ActionButton");
+                host.Wait(1);
+                Assert.Equal(cast - 1, caught.Count(s => s == "player.fishCaught"));
+
+                host.Click("ActionButton");
+                for (var i = 0; i < 50 && !Shows(host, "_fishingBobber(Clone)/_image"); i++)
+                {
+                    host.Wait(0.2f);
+                }
+
+                host.Click("ActionButton");
+                host.Wait(0.5f);
+                Assert.Equal(cast, caught.Count(s => s == "player.fishCaught"));
+            }
         }
 
         [Fact]
