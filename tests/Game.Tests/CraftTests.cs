@@ -231,11 +231,16 @@ namespace Game.Tests
             Scene.Resolve<AddItem>().Fire("Plank", 1);
             Type(host, "FoodStorage");
             Assert.True(Shows(host, "_statusStorage(Clone)/_statusValue: 100/120"));
-            Type(host, "_statusStorage(Clone)/_upgrade");
+            Type(host, "_statusStorage(Clone)/_upgradePanel/_upgrade");
 
             Assert.Equal(140, hunger.Maximum);
             Assert.True(Shows(host, "_statusStorage(Clone)/_statusValue: 100/140"));
             Assert.Equal(new[] { 0, 0 }, new[] { Count("Plank"), Count("Rope") });
+
+            // Its last level: the max-level label, and no upgrade button or cost slots to tap.
+            Assert.True(Shows(host, "_statusStorage(Clone)/_maxLevel"));
+            Assert.DoesNotContain(host.ScreenLines(), l => l.Contains("_statusStorage(Clone)/_upgradePanel"));
+            Assert.False(host.Click("_statusStorage(Clone)/_upgradePanel/_upgrade"));
         }
 
         [Fact]
