@@ -244,6 +244,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWaterStorageFromTheRaftTabRaisesMaximumThirst()
+        {
+            var host = Start();
+            var thirst = Scene.Resolve<Survival.Models.PlayerStatus>().Thirst;
+            Scene.Resolve<AddItem>().Fire("Plastic", 2);
+
+            Build(host, "WaterStorage");
+
+            Assert.Equal(120, thirst.Maximum);
+            Assert.Equal(new[] { 0, 1 }, new[] { Count("Plastic"), Count("Rope") });
+            Type(host, "WaterStorage");
+            Assert.True(Shows(host, "_statusStorage(Clone)/_statusValue: 100/120"));
+        }
+
+        [Fact]
         public void AProcessSlotIsBoughtForDublonsAndAFullStationSendsItsInputBack()
         {
             var host = Start();
