@@ -89,6 +89,25 @@ namespace Game.Tests
             TestGame.StartGame(3);
         }
 
+        // The map (or an island trip) pauses the game while the shark bites: the piece stays until the pause ends.
+        [Fact]
+        public void ASharkBitingWhenTheGamePausesStopsAndBitesThePieceOffAfterThePause()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            Scene.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+            host.Wait(5);
+
+            Scene.Resolve<Pause>().Fire(true);
+            host.Wait(15);
+            Assert.Equal(pieces, Object.FindObjectsOfType<ConstructionInstance>().Length);
+
+            Scene.Resolve<Pause>().Fire(false);
+            host.Wait(12);
+            Assert.Equal(pieces - 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+        }
+
         [Fact]
         public void AKilledSharkBecomesLootThatGoesToTheBackpack()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Acme.Gui.Signals;
 using Acme.Utils;
 using Construct.Controllers;
 using Installers;
@@ -46,6 +47,7 @@ namespace Survival.Ai
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly QuestStepStart _questStepStart;
         private readonly TutorialDone _tutorialDone;
+        private readonly Pause _pause;
 
         private IEnemyManager _shark;
         private int _sharkTimer;
@@ -55,7 +57,7 @@ namespace Survival.Ai
 
         public EnemySpawingManager(EnemyFabric fabric, VehiclesSpawingManager vehicles, EnemyModels models,
             Managers managers, Builder builder, GameTimer gameTimer, EndGameTimer endGameTimer,
-            PlayerOnIsland playerOnIsland, QuestStepStart questStepStart, TutorialDone tutorialDone)
+            PlayerOnIsland playerOnIsland, QuestStepStart questStepStart, TutorialDone tutorialDone, Pause pause)
         {
             _fabric = fabric;
             _vehicles = vehicles;
@@ -67,6 +69,7 @@ namespace Survival.Ai
             _playerOnIsland = playerOnIsland;
             _questStepStart = questStepStart;
             _tutorialDone = tutorialDone;
+            _pause = pause;
         }
 
         public void Initialize()
@@ -75,6 +78,7 @@ namespace Survival.Ai
             _playerOnIsland.Listen(OnPlayerOnIsland);
             _questStepStart.Listen(OnQuestStepStart);
             _tutorialDone.Listen(OnTutorialDone);
+            _pause.Listen(OnGamePause);
 
             CreateShark();
             StartRaidTimer();
@@ -86,6 +90,7 @@ namespace Survival.Ai
             _playerOnIsland.Unlisten(OnPlayerOnIsland);
             _questStepStart.Unlisten(OnQuestStepStart);
             _tutorialDone.Unlisten(OnTutorialDone);
+            _pause.Unlisten(OnGamePause);
         }
 
         public void SharkRestart()
@@ -213,6 +218,22 @@ namespace Survival.Ai
                 _raidTimer = 0;
                 Raid();
                 StartRaidTimer();
+            }
+        }
+
+        // The enemies alive when the game pauses (the map, an island trip) stop, and go on when it ends.
+        private void OnGamePause(bool isPause)
+        {
+            foreach (var enemy in _fabric.GetManagers().Values.ToList())
+            {
+                if (isPause)
+                {
+                    enemy.Pause();
+                }
+                else
+                {
+                    enemy.Resume();
+                }
             }
         }
 
