@@ -79,6 +79,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
 
         protected override void OnDie()
         {
+            ans = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();

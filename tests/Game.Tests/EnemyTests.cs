@@ -315,6 +315,40 @@ namespace Game.Tests
             Assert.True(Object.FindObjectsOfType<ConstructionInstance>().Length < pieces);
         }
 
+        // Left alone (the player away from the raft), a swimmer goes from piece to piece: each stop is within its bite.
+        [Fact]
+        public void AZombieSwimmerLeftAloneEatsOnePieceOfTheRaftAfterAnother()
+        {
+            var host = Start();
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            GameObject.Find("Player").transform.position = new Vector3(-20, 0, -20);
+            Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(60);
+
+            Assert.True(Object.FindObjectsOfType<ConstructionInstance>().Length <= pieces - 5);
+        }
+
+        // A swimmer struck to death and struck again stays a loot body and gives its experience once.
+        [Fact]
+        public void AZombieSwimmerStruckAgainAfterItDiesStaysDeadAndGivesItsExperienceOnce()
+        {
+            var host = Start();
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var zombie = Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(20);
+
+            var damage = Scene.Resolve<DamageSystem.DamageManager>();
+            damage.DoDamage(zombie.GetObject, 60);
+            host.Wait(0.5f);
+            damage.DoDamage(zombie.GetObject, 20);
+            damage.DoDamage(zombie.GetObject, 20);
+            host.Wait(5);
+
+            Assert.Equal(new[] { 20 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), zombie.GetObject.layer);
+        }
+
         [Fact]
         public void AZombieCommandoSwimsFromARaidRaftClimbsAboardAttacksAndDiesIntoLoot()
         {
