@@ -89,6 +89,25 @@ namespace Game.Tests
             TestGame.StartGame(3);
         }
 
+        // The map (or an island trip) pauses the game while the shark bites: the piece stays until the pause ends.
+        [Fact]
+        public void ASharkBitingWhenTheGamePausesStopsAndBitesThePieceOffAfterThePause()
+        {
+            var host = Start();
+            var shark = Enemy<ManagerEnemyShark>();
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            Scene.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+            host.Wait(5);
+
+            Scene.Resolve<Pause>().Fire(true);
+            host.Wait(15);
+            Assert.Equal(pieces, Object.FindObjectsOfType<ConstructionInstance>().Length);
+
+            Scene.Resolve<Pause>().Fire(false);
+            host.Wait(12);
+            Assert.Equal(pieces - 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+        }
+
         [Fact]
         public void AKilledSharkBecomesLootThatGoesToTheBackpack()
         {
@@ -324,6 +343,40 @@ namespace Game.Tests
             host.Wait(20);
             Assert.True(Vector3.Distance(raft.position + new Vector3(0, 0.2f, 0), zombie.GetObject.transform.position) > 0.5f);
             Assert.True(Object.FindObjectsOfType<ConstructionInstance>().Length < pieces);
+        }
+
+        // Left alone (the player away from the raft), a swimmer goes from piece to piece: each stop is within its bite.
+        [Fact]
+        public void AZombieSwimmerLeftAloneEatsOnePieceOfTheRaftAfterAnother()
+        {
+            var host = Start();
+            var pieces = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            GameObject.Find("Player").transform.position = new Vector3(-20, 0, -20);
+            Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(60);
+
+            Assert.True(Object.FindObjectsOfType<ConstructionInstance>().Length <= pieces - 5);
+        }
+
+        // A swimmer struck to death and struck again stays a loot body and gives its experience once.
+        [Fact]
+        public void AZombieSwimmerStruckAgainAfterItDiesStaysDeadAndGivesItsExperienceOnce()
+        {
+            var host = Start();
+            var experience = new List<int>();
+            Scene.Resolve<AddExpirience>().Listen(experience.Add);
+            var zombie = Raft("BigRaft", "ZombieSwimmerOnRaft");
+            host.Wait(20);
+
+            var damage = Scene.Resolve<DamageSystem.DamageManager>();
+            damage.DoDamage(zombie.GetObject, 60);
+            host.Wait(0.5f);
+            damage.DoDamage(zombie.GetObject, 20);
+            damage.DoDamage(zombie.GetObject, 20);
+            host.Wait(5);
+
+            Assert.Equal(new[] { 20 }, experience);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), zombie.GetObject.layer);
         }
 
         [Fact]
