@@ -451,6 +451,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithTheAxeInHandATreeGivesPlanksEveryThreeHits()
+        {
+            var host = StartWithRadar();
+            var hand = Scene.ResolveId<Containers.IStorage>("belt").Cells[0];
+            hand.Reset();
+            hand.Put(Scene.Resolve<Things.Models.Items>().Get("Axe"), 1);
+            var markers = new List<Marker>();
+            Scene.Resolve<ListenMarker>().Listen(markers.Add);
+            LandOn(host, "Island_1_1");
+            var backpack = Scene.ResolveId<StackContainer>("Backpack");
+            var planks = backpack.Count("Plank");
+
+            for (var hit = 0; hit < 3; hit++)
+            {
+                Tap(host, MarkerOver(ResType.Tree, markers, host).gameObject);
+                host.Wait(3);
+            }
+
+            Assert.InRange(backpack.Count("Plank"), planks + 1, planks + 2);
+        }
+
+        [Fact]
         public void TheHomeButtonOnAnIslandTakesThePlayerBackToTheRaft()
         {
             var host = StartWithRadar();
