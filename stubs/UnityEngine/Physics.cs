@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Physics (Unity engine): queries test rays and spheres against the enabled colliders'
-// world bounds in the active scene. Stand-in only: TapTarget, a collider that a ray through it hits first,
-// whatever the layer mask (the start sets it for "click <name>" on a world object); trigger messages between
+// world bounds in the active scene. Stand-in only: TapTarget, a collider that a ray through it hits first when
+// the layer mask takes it (the start sets it for "click <name>" on a world object); trigger messages between
 // colliders whose bounds meet.
 using System;
 using System.Collections.Generic;
@@ -77,7 +77,7 @@ namespace UnityEngine
         {
             bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             return Collider.Active.ToArray()
-                .Where(c => c.enabled && !c._destroyed && c.gameObject.activeInHierarchy && ((tap && c == TapTarget) || (((1 << c.gameObject.layer) & mask) != 0 && (triggers || !c.isTrigger))));
+                .Where(c => c.enabled && !c._destroyed && c.gameObject.activeInHierarchy && ((1 << c.gameObject.layer) & mask) != 0 && ((tap && c == TapTarget) || triggers || !c.isTrigger));
         }
 
         internal static RaycastHit MakeHit(Collider c, Ray ray, float d)

@@ -449,5 +449,74 @@ namespace Game.Tests
             Assert.Contains("SpittingSpider", bites);
             Assert.True(spider.GetObject.transform.position.z > 6);
         }
+
+        // The bow in the hand (the belt's first cell) and arrows in the backpack.
+        private static Containers.IStorage TakeBow(GameHost host, int arrows)
+        {
+            var items = Scene.Resolve<Things.Models.Items>();
+            var backpack = Scene.ResolveId<Containers.IStorage>("backpack");
+            backpack.Cells.First(c => c.Thing == null).Put(items.Get(new Things.Models.ThingType("Bow")), 1);
+            backpack.Cells.First(c => c.Thing == null).Put(items.Get(new Things.Models.ThingType("Arrow")), arrows);
+            host.Click("_backpackButton");
+            host.Wait(0.5f);
+            host.DragOnto("[Bow]", "[Hook]");
+            host.Click("_backpack(Clone)/_close");
+            host.Wait(0.5f);
+            return backpack;
+        }
+
+        private static int Arrows(Containers.IStorage backpack) => backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Arrow").Sum(c => c.Quantity);
+
+        [Fact]
+        public void TheBowInTheHandShootsAnArrowFromTheBackpack()
+        {
+            var host = Start();
+            var backpack = TakeBow(host, 2);
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("/ActionButton/_ammo: 2"));
+
+            host.Click("ActionButton");
+            host.Wait(1);
+
+            Assert.Equal(1, Arrows(backpack));
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("/ActionButton/_ammo: 1"));
+            var arrow = GameObject.Find("Ammo").transform.GetChild(0);
+            Assert.True(Vector3.Distance(arrow.position, Camera.main.transform.position) > 5);
+        }
+
+        // Past the tutorial the shark circles some 9 m out, beyond the spear: a tap on it turns the player to it,
+        // the action button shoots, and its body is then loot that a tap opens.
+        [Fact]
+        public void ArrowsShotFromTheRaftKillTheCirclingSharkIntoLoot()
+        {
+            var dir = System.IO.Directory.CreateTempSubdirectory("raft").FullName;
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, Acme.Cloud.DataService.FileDataService.FileName), "{ \"save.started.event.quests\": { \"Quests\": [\"Quest12\"] } }");
+            SaveGameManager.SandboxEnabled = false;
+            var host = TestGame.Start("Game", dir);
+            host.Wait(3);
+            var backpack = TakeBow(host, 6);
+            var shark = Enemy<ManagerEnemyShark>();
+            Scene.Resolve<PlayerLookAt>().Fire(shark.GetObject.transform.position, 0.1f);
+            host.Wait(0.3f);
+
+            // Four arrows of 25 against its 100 HP.
+            for (var i = 0; i < 4; i++)
+            {
+                host.Click("Shark");
+                host.Wait(0.2f);
+                host.Click("ActionButton");
+                host.Wait(1.5f);
+                System.Threading.Thread.Sleep(1000);
+            }
+
+            host.Wait(3);
+            Assert.Equal(LayerMask.NameToLayer("DropContainer"), shark.GetObject.layer);
+            Assert.Equal(2, Arrows(backpack));
+            host.Click("Shark");
+            host.Wait(0.5f);
+            Assert.Contains(host.ScreenLines(), l => l.EndsWith("_dropContainer(Clone)/_onTakeAll"));
+
+            // A new player again, so that the finished tutorial (a static) does not reach the next tests.
+            TestGame.StartGame(3);
+        }
     }
 }
