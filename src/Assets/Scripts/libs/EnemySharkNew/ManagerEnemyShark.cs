@@ -228,6 +228,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
 
         protected override void OnDie()
         {
+            ans = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
