@@ -451,7 +451,7 @@ namespace Game.Tests
         }
 
         // The bow in the hand (the belt's first cell) and arrows in the backpack.
-        private static Containers.IStorage TakeBow(GameHost host, int arrows)
+        private static void TakeBow(GameHost host, int arrows)
         {
             var items = Scene.Resolve<Things.Models.Items>();
             var backpack = Scene.ResolveId<Containers.IStorage>("backpack");
@@ -462,22 +462,19 @@ namespace Game.Tests
             host.DragOnto("[Bow]", "[Hook]");
             host.Click("_backpack(Clone)/_close");
             host.Wait(0.5f);
-            return backpack;
         }
-
-        private static int Arrows(Containers.IStorage backpack) => backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Arrow").Sum(c => c.Quantity);
 
         [Fact]
         public void TheBowInTheHandShootsAnArrowFromTheBackpack()
         {
             var host = Start();
-            var backpack = TakeBow(host, 2);
+            TakeBow(host, 2);
             Assert.Contains(host.ScreenLines(), l => l.EndsWith("/ActionButton/_ammo: 2"));
 
             host.Click("ActionButton");
             host.Wait(1);
 
-            Assert.Equal(1, Arrows(backpack));
+            Assert.Equal(1, Scene.ResolveId<Containers.Controllers.StackContainer>("Backpack").Count("Arrow"));
             Assert.Contains(host.ScreenLines(), l => l.EndsWith("/ActionButton/_ammo: 1"));
             var arrow = GameObject.Find("Ammo").transform.GetChild(0);
             Assert.True(Vector3.Distance(arrow.position, Camera.main.transform.position) > 5);
@@ -493,7 +490,7 @@ namespace Game.Tests
             SaveGameManager.SandboxEnabled = false;
             var host = TestGame.Start("Game", dir);
             host.Wait(3);
-            var backpack = TakeBow(host, 6);
+            TakeBow(host, 6);
             var shark = Enemy<ManagerEnemyShark>();
             Scene.Resolve<PlayerLookAt>().Fire(shark.GetObject.transform.position, 0.1f);
             host.Wait(0.3f);
@@ -510,7 +507,7 @@ namespace Game.Tests
 
             host.Wait(3);
             Assert.Equal(LayerMask.NameToLayer("DropContainer"), shark.GetObject.layer);
-            Assert.Equal(2, Arrows(backpack));
+            Assert.Equal(2, Scene.ResolveId<Containers.Controllers.StackContainer>("Backpack").Count("Arrow"));
             host.Click("Shark");
             host.Wait(0.5f);
             Assert.Contains(host.ScreenLines(), l => l.EndsWith("_dropContainer(Clone)/_onTakeAll"));
