@@ -62,14 +62,7 @@ namespace Play
                     break;
                 case "drag":
                     var drag = System.Text.RegularExpressions.Regex.Split(argument, " (?!#)"); // ' #2' stays with its name
-                    if (drag.Length == 2)
-                    {
-                        DragOnto(drag[0], drag[1]);
-                        break;
-                    }
-
-                    Drag(drag[0], float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture),
-                        float.Parse(drag[3], CultureInfo.InvariantCulture));
+                    DragCommand(drag);
                     break;
                 case "quit":
                     Application.Quit(); // as closing the app on a device: OnApplicationQuit reaches the game
@@ -79,6 +72,33 @@ namespace Play
                     _output.WriteLine("unknown command: " + parts[0] + " (click <name>, key <KeyCode>, drag <name> <dx> <dy> <seconds>, drag <name> <onto name>, wait <seconds>, screen, quit)");
                     break;
             }
+        }
+
+        // The last three words are the move when they are numbers; else the words split where both names find an object.
+        private void DragCommand(string[] words)
+        {
+            var n = words.Length;
+            var style = NumberStyles.Float | NumberStyles.AllowThousands;
+            if (n >= 4 && float.TryParse(words[n - 3], style, CultureInfo.InvariantCulture, out var dx)
+                && float.TryParse(words[n - 2], style, CultureInfo.InvariantCulture, out var dy)
+                && float.TryParse(words[n - 1], style, CultureInfo.InvariantCulture, out var seconds))
+            {
+                Drag(string.Join(" ", words, 0, n - 3), dx, dy, seconds);
+                return;
+            }
+
+            for (var i = 1; i < n; i++)
+            {
+                var name = string.Join(" ", words, 0, i);
+                var onto = string.Join(" ", words, i, n - i);
+                if ((Find(name) != null && Find(onto) != null) || i == n - 1)
+                {
+                    DragOnto(name, onto);
+                    return;
+                }
+            }
+
+            _output.WriteLine("drag needs <name> <dx> <dy> <seconds> or <name> <onto name>");
         }
 
         public void Wait(float seconds)
