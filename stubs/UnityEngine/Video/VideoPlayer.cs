@@ -63,6 +63,13 @@ namespace UnityEngine.Video
             }
         }
 
+        public void Stop()
+        {
+            _playing = false;
+            _paused = false;
+            _time = 0;
+        }
+
         private void Awake()
         {
             if (_targetCamera == null)

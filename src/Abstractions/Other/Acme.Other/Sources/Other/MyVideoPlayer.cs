@@ -70,6 +70,7 @@ namespace Other
             _splashImage.SetActive(true);
             _skipButton.Unlisten();
             _skipButton.Deactivate();
+            _videoPlayer.Stop();
             _videoPlayer.targetCamera.enabled = false;
             _startPlay = false;
             IncShow();
