@@ -60,7 +60,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
       _attackRange = 1;
 
       float.TryParse(parameters[0], out _movementSpeed);
-      float.TryParse(parameters[1], out _attackRange);
+      if (parameters.Length > 1)
+        float.TryParse(parameters[1], out _attackRange);
     }
 
     public void Move(Vector3 point, float time)
@@ -414,9 +415,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
         int index = UnityEngine.Random.Range(0, points.Length);
         Vector3 point = points[index] + heightForRaycast;
 
-        if (!Physics.Raycast(heightForRaycast, point, 0.4f))
+        if (!Physics.Raycast(heightForRaycast, points[index], 0.4f))
         {
-          return new Vector3(point.x, transform.position.y, point.z) / 3;
+          return new Vector3(point.x, transform.position.y, point.z);
         }
       }
       Debug.Log("нужно рушить, идти некуда");
