@@ -156,7 +156,7 @@ namespace Survival.Views.Panels
 		public bool PressCellButton(ThingClass type)
 		{
 			Debug.Log("UIHudBeltPanel.PressCellButton3==========>   " + gameObject.name);
-			if (_beltStorage.Selected == null || _beltStorage.Selected.Thing.Kind == type)
+			if (_beltStorage.Selected == null || _beltStorage.Selected.Thing?.Kind == type)
 			{
 				return true;
 			}
