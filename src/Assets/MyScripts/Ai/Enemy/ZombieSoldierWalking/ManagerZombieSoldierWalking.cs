@@ -110,12 +110,15 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldierWalking
         
         private void EndTimer(int timerId)
         {
-            if (_timerId != timerId || _obj == null || this == null ||
+            if (_obj == null || this == null ||
                 UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Game")
             {
                 Unlisten();
                 return;
             }
+
+            if (_timerId != timerId)
+                return;
 
             if (_markerForSequence != 0)
             {
