@@ -181,17 +181,15 @@ namespace InteractableInterface
 
 				if (selectedComponent != null)
 				{
-					if (_componentSelect.Path != selectedComponent.IComponent.Path)
+					if (_componentSelect.Path != selectedComponent.IComponent.Path ||
+						_componentSelect.ComponentUid != selectedComponent.IComponent.ComponentUid)
 					{
-						if (_componentSelect.ComponentUid != selectedComponent.IComponent.ComponentUid)
+						if (lastSelectComponent != null)
 						{
-							if (lastSelectComponent != null)
-							{
-								Deselect(lastSelectComponent);
-							}
-
-							Select(selectedComponent);
+							Deselect(lastSelectComponent);
 						}
+
+						Select(selectedComponent);
 					}
 
 					_componentSelect = new Select(selectedComponent);
