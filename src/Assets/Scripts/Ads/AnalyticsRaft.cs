@@ -311,6 +311,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event(s);
                 _lastSendEvents.LastSendEvents.Add(s);
+                SaveEvents();
                 return true;
             }
             return false;
@@ -339,6 +340,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event("tracking_ad_coins_spent_20");
                 _lastSendEvents.LastSendEvents.Add("tracking_ad_coins_spent_20");
+                SaveEvents();
             }
         }
 
