@@ -98,8 +98,7 @@ namespace Construct.Model
 					var find = _sections[pos.Z].FindAll(s =>
 						s.X == pos.X
 						&& s.Y == pos.Y
-						&& s.Z == pos.Z
-						&& s.Orientation == orientation);
+						&& s.Z == pos.Z);
 					if (find.FindAll(z => z.Orientation == Air.Ground).Count > 0)
 					{
 						connected = true;
