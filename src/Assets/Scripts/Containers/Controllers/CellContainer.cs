@@ -107,6 +107,8 @@ namespace Containers.Controllers {
                         Storage.Cells[a].Swap(other);
                     } else {
                         Item tempThing = cell.Thing;
+                        int tempQuantity = cell.Quantity;
+                        int tempDurability = cell.Durability;
                         cell.Set(other.Thing, cell.StackSize);
                         other.Remove(cell.StackSize);
 
@@ -116,8 +118,8 @@ namespace Containers.Controllers {
 
                         foreach (var itemCell in enableCell) {
                             int maxStackSize = Mathf.Min(itemCell.StackSize, itemCell.Thing.StackSize);
-                            if (itemCell.Quantity + cell.StackSize <= maxStackSize) {
-                                itemCell.Put(tempThing, cell.StackSize);
+                            if (itemCell.Quantity + tempQuantity <= maxStackSize) {
+                                itemCell.Put(tempThing, tempQuantity);
                                 isPut = true;
                                 break;
                             }
@@ -125,14 +127,19 @@ namespace Containers.Controllers {
 
                         if (!isPut) {
                             if (container.Full()) {
+                                cell.Set(tempThing, tempQuantity, tempDurability);
+                                other.Add(cell.StackSize);
                                 return false;
                             }
 
                             int cellIndex = container.FindFirstEmpty();
-                            if(cellIndex == -1)
+                            if(cellIndex == -1) {
+                                cell.Set(tempThing, tempQuantity, tempDurability);
+                                other.Add(cell.StackSize);
                                 return false;
+                            }
                             
-                            container.Storage.Cells[cellIndex].Put(tempThing, cell.StackSize);
+                            container.Storage.Cells[cellIndex].Put(tempThing, tempQuantity);
                         }
                     }
                 }
