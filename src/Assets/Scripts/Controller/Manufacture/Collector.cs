@@ -131,7 +131,9 @@ namespace Manufactures
                 var index = _random.Next(0, Recipe.Result.Length);
                 var result = Recipe.Result[index];
                 var output = GetOutputOrEmpty(result.Thing.Uid);
-                var real = count * result.Amount;
+                if (output == null)
+                    continue;
+                var real = result.Amount;
                 if (output.IsEmpty())
                 {
                     output.Set(result.Item, real, 0);
