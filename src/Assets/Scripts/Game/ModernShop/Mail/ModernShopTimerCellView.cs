@@ -40,7 +40,7 @@ namespace DefaultNamespace.ModernShop
                 {
                     _timer.Activate();
                     _button.Deactivate();
-                    string hmSfromSecons = TimeUtil.GetHMSFromSecons(result);
+                    string hmSfromSecons = TimeUtil.GetHMSFromSecons(result / TimeSpan.TicksPerSecond);
                     _timer.text = hmSfromSecons;
                 }
                 this._updateTime = Time.time + 0.5f;
