@@ -38,7 +38,7 @@ namespace Survival.GlobalMap.Data
 
         private static bool Visit(IVisit place)
         {
-            return place.Visit();
+            return place != null && place.Visit();
         }
 
         public void AddIsland(PlaceIndex island)
