@@ -49,7 +49,7 @@ namespace Push.Local
             {
                 Random rng = new Random();
                 var pushIndex = rng.Next(_settings.PushCount);
-                _controller.SendPushInHour(id, string.Empty, string.Empty, hour);
+                _controller.SendPushInHour(id, Application.productName, _localizationManager.Get("LocalPush", pushIndex.ToString()), hour);
             }
         }
 
