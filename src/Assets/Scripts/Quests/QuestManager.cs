@@ -229,7 +229,7 @@ namespace Quests
             var forDone = new List<string>();
             foreach (var quest in _quests)
             {
-                if (!IsComplete(quest))
+                if (quest.State == QuestState.Finished || !IsComplete(quest))
                 {
                     continue;
                 }
@@ -695,8 +695,7 @@ namespace Quests
                 {
                     return f.Uid == uid;
                 });
-                _quests.Clear();
-                _quests.Add(y);
+                _quests.RemoveAll(f => f.Uid == uid && f != y);
             }
             return y == null ? default(QuestProgress) : GetProgress(y);
         }
@@ -728,7 +727,6 @@ namespace Quests
                 else
                 {
                     steps[num] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
-                    continue;
                 }
 
                 var val = ConditionValue(condition, conditionEntry.Value);
@@ -837,7 +835,7 @@ namespace Quests
         private void Save()
         {
             Debug.Log("Save quests");
-            if (_quests.Count > 0)
+            if (_quests.Count > 0 && !SaveGameManager.SandboxEnabled)
             {
                 var json = new QuestsJson(_quests);
                 _dataService.SetObject("Quests.Progress", json);
