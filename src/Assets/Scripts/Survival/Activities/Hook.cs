@@ -202,6 +202,7 @@ namespace Survival.Activities
         {
             DisableHook();
             _hook.Take();
+            _percent = 0;
         }
 
         public override void Disable()
@@ -223,6 +224,7 @@ namespace Survival.Activities
             _hook.Take();
             _hook.HookDefaulState();
             DisableHook();
+            _percent = 0;
         }
 
         private void DisableHook()
