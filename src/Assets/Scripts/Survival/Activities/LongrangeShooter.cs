@@ -102,7 +102,7 @@ namespace Survival.Activities
                 }
             }
             
-            for (int i = 0; i < _numbersForDestory.Count; i++)
+            for (int i = _numbersForDestory.Count - 1; i >= 0; i--)
             {
                 if (_ammo[_numbersForDestory[i]].Obj != null)
                 {
