@@ -270,7 +270,7 @@ namespace Survival.Windows.Panels
             }
             else
             {
-                if (_recipeIndex <= -1)
+                if (_recipeIndex <= -1 || _player.RecipeTimers[_recipeIndex] == long.MaxValue)
                 {
                     if (Save.SaveGameManager.SandboxEnabled)
                     {
