@@ -132,7 +132,7 @@ namespace Survival.Windows.Panels
             {
                 if (cell.Thing == null)
                 {
-                    return;
+                    continue;
                 }
 
                 if (_container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
