@@ -137,7 +137,7 @@ namespace Survival.Views.TextMessage
 
 		private bool Hide()
 		{
-			if(!_visible ||
+			if(!_visible && !(_show != null && _show.IsActive()) ||
 			   _hide != null && _hide.IsActive())
 			{
 				return false;
