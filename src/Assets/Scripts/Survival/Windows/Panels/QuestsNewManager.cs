@@ -368,10 +368,14 @@ namespace Survival.Windows.Panels
             List<Condition> questConditions = _quests.Quests[index].Conditions;
             Quest questConfig = _db.Get(entry.Uid);
             
-            for (int i = 0; i < questConditions.Count; i++)
+            for (int i = 0, j = 0; i < questConfig.Conditions.Count && j < questConditions.Count; i++)
             {
-                if (questConditions[i].Count < entry.Conditions[i].Count)
-                    questConditions[i].Count = Mathf.Clamp((int)entry.Conditions[i].Count, 0, (int)questConfig.Conditions[i].Value);
+                if (!questConfig.Conditions[i].Visible)
+                    continue;
+
+                if (questConditions[j].Count < entry.Conditions[i].Count)
+                    questConditions[j].Count = Mathf.Clamp((int)entry.Conditions[i].Count, 0, (int)questConfig.Conditions[i].Value);
+                j++;
             }
             
             Save();
