@@ -202,6 +202,8 @@ namespace InteractableTutorial
         {
             UnregisterStep();
             _selectSteps = null;
+            _currentStepIndex = -1;
+            Save();
         }
 
         private void UnregisterStep()
