@@ -117,7 +117,7 @@ namespace Survival.Views.UIPanels
                 _button.Set("Station", "Chest.CollectAll");
                 _description.Set("Interface", "ContainerOpened.Description");
             }
-            var text = "ContainerOpened.Description";
+            var text = button.IsEmpty() ? "ContainerOpened.Description" : "ContainerOpened.Description4";
             if(!description.IsEmpty())
                 text = description;
             _description.Set("Interface", text);
