@@ -264,13 +264,12 @@ namespace Survival.Windows.Panels
             var av = _view.Available;
             for (var i = 0; i < _instance.StorageOutput.Cells.Length; i++)
             {
-                if (i >= 2) continue;
-                if (!_instance.StorageOutput.Cells[i].IsEmpty())
+                if (i < 2 && !_instance.StorageOutput.Cells[i].IsEmpty())
                 {
                     return false;
                 }
 
-                if (!_instance.StorageOutput.Cells[i].IsEmpty() && av[i - 2])
+                if (i >= 2 && !_instance.StorageOutput.Cells[i].IsEmpty() && av[i - 2])
                 {
                     return false;
                 }
