@@ -107,7 +107,8 @@ namespace Survival.Windows
 
             _onBack.Fire();
 
-            UnityEngine.Object.FindObjectOfType<ExitFromScene>().enabled = false;
+            var exit = UnityEngine.Object.FindObjectOfType<ExitFromScene>();
+            if (exit != null) exit.enabled = false;
 
             _islandsGenerator.UpdateMarkers();
             _shading.ShowShading(OnReturn, false);
@@ -124,9 +125,9 @@ namespace Survival.Windows
             _playerPositionManager.BackToRaft();
             var model = _spawing.GetModel();
             
-            _playerOnIsland.Fire(false, model.Index);
+            if (model != null) _playerOnIsland.Fire(false, model.Index);
             
-            _islandsGenerator.RegenerateIsland(model.Index);
+            if (model != null) _islandsGenerator.RegenerateIsland(model.Index);
             _islandsGenerator.Save();
             _hudControlsManager.StartFlashing(true);
             _hudControlsManager.StartStopTraining();
