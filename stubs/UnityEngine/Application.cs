@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (Unity engine): headless answers, the network reachable as on a device;
+// Stand-in for UnityEngine.Application (Unity engine): headless answers, the platform and the network as on a device;
 // persistentDataPath from RAFT_SAVE_DIR.
 // Stand-in only: SetPersistentDataPath (tests), IsQuitRequested (read by the start), OpenedUrls.
 using System;
@@ -12,6 +12,11 @@ namespace UnityEngine
         NotReachable = 0,
         ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
+    }
+
+    public enum RuntimePlatform
+    {
+        Android = 11
     }
 
     public static class Application
@@ -28,6 +33,7 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Raft";
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static string persistentDataPath

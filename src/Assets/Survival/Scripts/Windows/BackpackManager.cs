@@ -68,6 +68,7 @@ namespace Survival.Windows
         {
             Debug.Log($"Survival.Windows---{this.GetType().Name}=======>  " + _view.name);
 
+            if (Application.platform == RuntimePlatform.Android)
             using (AndroidJavaClass class1 = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
                 using (AndroidJavaObject obj1 = class1.GetStatic<AndroidJavaObject>("currentActivity"))
