@@ -128,7 +128,7 @@ namespace Survival.Windows
 
             bool isClaimed = false;
             RaycastHit cach;
-            if (Physics.Raycast(position, hit, out cach, dir))
+            if (Physics.Raycast(position, hit - position, out cach, dir))
             {
                 isClaimed = cach.transform.gameObject.name.Contains("Door");
             }
