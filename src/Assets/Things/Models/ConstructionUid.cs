@@ -42,7 +42,7 @@ namespace Things.Models
 
 		public static bool operator ==(ConstructionUid a, ConstructionUid b)
 		{
-			return a.Is(b);
+			return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && !ReferenceEquals(b, null) && a.Is(b));
 		}
 
 		public static bool operator !=(ConstructionUid a, ConstructionUid b)
