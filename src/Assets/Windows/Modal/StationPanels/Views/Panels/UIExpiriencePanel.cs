@@ -63,6 +63,7 @@ namespace Survival.Views.UIPanels
                 try
                 {
                     StopCoroutine(_routine);
+                    _routine = null;
                 }
                 catch
                 {
