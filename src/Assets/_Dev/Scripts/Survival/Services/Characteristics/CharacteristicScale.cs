@@ -22,6 +22,8 @@ namespace Survival.Scales.Characteristics
             var states = data.Intervals;
             if (states == null)
             {
+                _states = new Interval[0];
+                Value = data.Value;
                 return;
             }
 
