@@ -53,7 +53,7 @@ namespace Construct.Model
             SectionChild[] children = null;
             var upperZ = Z + 2;
 
-            if (Angle == 0)
+            if (Angle == 0 || Angle == 180)
             {
                 children = new[]
                 {
@@ -86,7 +86,7 @@ namespace Construct.Model
                 for (int j = 0; j < 5; j++)
                 {
                     children[pos++] = GroundChild(x, y, upperZ);
-                    if (j > 0)
+                    if (j < 4)
                     {
                         x += 2;
                     }
@@ -114,7 +114,7 @@ namespace Construct.Model
                 for (int j = 0; j < supportPillarSize; j++)
                 {
                     children[pos++] = CenterChild(x, y, lowerZ);
-                    if (j > 0)
+                    if (j < supportPillarSize - 1)
                     {
                         x += 2;
                     }
