@@ -157,7 +157,7 @@ namespace Survival.Windows
             var item = _container.ItemsToDrop.Cells[index].Thing;
             var count = _container.ItemsToDrop.Cells[index].Quantity;
             _view.AddPrizeForShow(item, count);
-            return new PrizeItem(item, count);
+            return new PrizeItem(item, count) { Index = index };
         }
 
         private void OnClose()
@@ -236,7 +236,7 @@ namespace Survival.Windows
         {
             _stepOpenPrize++;
             _prizeItems.Remove(itemForGive);
-            _container.ItemsToDrop.Cells[index] = null;
+            _container.ItemsToDrop.Cells[itemForGive.Index] = null;
             _view.RemovePrize(index);
             if (_stepOpenPrize < _setting.Costs.Length)
             {
@@ -273,6 +273,8 @@ namespace Survival.Windows
             public Item Item;
 
             public int Count;
+
+            public int Index;
 
             public PrizeItem(Item item, int count)
             {
