@@ -155,7 +155,7 @@ namespace Survival.Activities
         {
             var result = child;
 
-            while (!result.parent.CompareTag("BuildFoundation"))
+            while (result.parent == null || !result.parent.CompareTag("BuildFoundation"))
             {
                 result = result.parent;
                 if (result == null || result.parent == null)
