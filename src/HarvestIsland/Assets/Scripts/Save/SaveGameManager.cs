@@ -153,6 +153,7 @@ namespace Save
             Save();
             _unLoadLevel.Unlisten(Dispose);
             _pause.Unlisten(OnPause);
+            SurvivalInstaller.OnQuit -= SurvivalInstallerOnOnQuit;
         }
 
         private void SurvivalInstallerOnOnQuit()
