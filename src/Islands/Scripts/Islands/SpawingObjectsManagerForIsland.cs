@@ -105,7 +105,8 @@ namespace Survival.Islands
         public void Create(EnvironmentModel places, IslandModel model)
         {
             _model = model;
-            _model.Containers = _fabric.CreateContainersFromTable(_model);
+            if (_model != null)
+                _model.Containers = _fabric.CreateContainersFromTable(_model);
 
             if (places == null)
             {
@@ -221,7 +222,9 @@ namespace Survival.Islands
                 if (_model.Enemies.Count == 0)
                     return;
                 var transform = _environmentModel.GetPlaceForEnemy(0);
-                _model.Enemies[0].UniqueUid = _enemySpawing.Spawn(_model.Enemies[0], transform).GetUid;
+                var firstEnemyManager = _enemySpawing.Spawn(_model.Enemies[0], transform);
+                if (firstEnemyManager != null)
+                    _model.Enemies[0].UniqueUid = firstEnemyManager.GetUid;
             }
         }
 
