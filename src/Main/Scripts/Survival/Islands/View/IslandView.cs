@@ -42,8 +42,12 @@ namespace Survival.Islands.View {
 		}
 		
 		public void IslandOn() {
-			if (_island != null)
+			if (_island != null) {
+				_island.gameObject.SetActive(true);
+				if (_image != null)
+					_image.gameObject.SetActive(false);
 				return;
+			}
 
 			var islandPoints = ResourceLoader.Get<IslandPoints>(_islandPath);
 			if (islandPoints == null) {
