@@ -60,10 +60,11 @@ namespace Manufactures
             }
 
             var steps = int.MaxValue;
+            var empty = Output.Count(f => f.IsEmpty());
             foreach (var result in Recipe.Result)
             {
                 var output = GetOutputOrEmpty(result.Thing.Uid);
-                if (output == null || result.Amount < 1)
+                if (output == null || result.Amount < 1 || (output.IsEmpty() && --empty < 0))
                 {
                     return -1;
                 }
