@@ -110,6 +110,8 @@ namespace Construct.Controllers
             
             var instance = Create(section, construction);
             
+            _statisticsAdd.Fire($"build.item.{instance.Element}", 1d);
+            
             Save();
 
             return instance;
@@ -174,8 +176,6 @@ namespace Construct.Controllers
             _recommendedRadiusForShark = MostDistantConstruction() + 6f;
             _raftSizeByCoordX = MostDistantCoord("x");
             _raftSizeByCoordZ = MostDistantCoord("z");
-            
-            _statisticsAdd.Fire($"build.item.{instance.Element}", 1d);
             
             return instance;
         }
@@ -270,7 +270,7 @@ namespace Construct.Controllers
                         || stationInstance.StorageInput == null
                         || stationInstance.StorageInput.Cells == null)
                     {
-                        return false;
+                        continue;
                     }
                     
                     for (var index = 0; index < stationInstance.StorageInput.Cells.Length; index++)
@@ -384,7 +384,7 @@ namespace Construct.Controllers
                 "NetForCatching"
             };
 
-            foreach (var uid in redundantBuildings)
+            foreach (var uid in _instances.Values.Where(x => redundantBuildings.Contains(x.Element)).Select(x => x.Uid).ToList())
             {
                 if (_instances.ContainsKey(uid))
                 {
