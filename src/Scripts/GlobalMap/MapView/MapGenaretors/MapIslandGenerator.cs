@@ -112,6 +112,8 @@ namespace Survival.GlobalMap.MapView.MapGenerator
             switch (quest.QuestTypes[step].Type)
             {
                 case Quest.Type.Island:
+                    _pulseIsland = quest.QuestTypes[step].Parameter;
+                    break;
                 case Quest.Type.Anchor:
                     _pulseAnchor = quest.QuestTypes[step].Parameter;
                     break;
