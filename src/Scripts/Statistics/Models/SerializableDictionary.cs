@@ -68,7 +68,7 @@ namespace Statistics.Models
 		{
 			Total = a.Total + b.Total,
 			Count = a.Count + 1,
-			Average = a.Total / a.Count,
+			Average = (a.Total + b.Total) / (a.Count + 1),
 			Last = b.Last
 		};
 
