@@ -64,7 +64,7 @@ namespace Statistics
 		private void OnInc(string key)
 		{
 			if (!_isLoaded) return;
-			OnAdd(key, 1);
+			_localEntries.Add(key, new StatisticEntry(1));
 			_local.Add(key, 1);
 			_change.Fire(key);
 			var value = GetLocalEntry(key);
@@ -169,7 +169,7 @@ namespace Statistics
 		{
 			foreach (var val in _localEntries) _globalEntries.Add(val.Key, val.Value);
 
-			foreach (var val in _local) _globalEntries.Add(val.Key, new StatisticEntry(val.Value));
+			foreach (var val in _local) if (!_localEntries.ContainsKey(val.Key)) _globalEntries.Add(val.Key, new StatisticEntry(val.Value));
 			_globalEntries.Save();
 		}
 
