@@ -55,6 +55,7 @@ namespace Containers.Controllers
                 }
             }
 
+            Storage.Fire();
             return false;
         }
 
