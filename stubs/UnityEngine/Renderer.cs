@@ -35,6 +35,16 @@ namespace UnityEngine
             }
         }
 
+        public Material[] sharedMaterials
+        {
+            get => (Material[])Shared.Clone();
+            set
+            {
+                _materials = value ?? new Material[0];
+                _instanced = false;
+            }
+        }
+
         public Material material
         {
             get

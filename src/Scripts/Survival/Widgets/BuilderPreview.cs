@@ -55,17 +55,17 @@ namespace Survival.Widgets {
                 _mesh.transform.SetParent(_transform, false);
                 _mesh.transform.localPosition = new Vector3();
                 _mesh.transform.rotation = new Quaternion();
+
+                _renderer = GetComponentsInChildren<MeshRenderer>();
             }
 
-            _renderer = GetComponentsInChildren<MeshRenderer>();
-
             foreach (var rend in _renderer) {
-                Material[] mats = new Material[rend.materials.Length];
+                Material[] mats = new Material[rend.sharedMaterials.Length];
                 for (int i = 0; i < mats.Length; i++) {
                     mats[i] = material;
                 }
 
-                rend.materials = mats;
+                rend.sharedMaterials = mats;
             }
 
             _transform.SetPositionAndRotation (position, rotation);
