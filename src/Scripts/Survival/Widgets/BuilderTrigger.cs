@@ -7,9 +7,12 @@ namespace Survival.Widgets {
 
         private bool _isTriggerStay;
 
+        private int _triggerCount;
+
         private void OnTriggerEnter(Collider other)
         {       
             Debug.Log("trigger enter = " + other.name);
+            _triggerCount++;
             IsTrigger = true;
             
         }
@@ -17,7 +20,8 @@ namespace Survival.Widgets {
         private void OnTriggerExit(Collider other)
         {       
             Debug.Log("trigger exit = " + other.name);
-            IsTrigger = false;
+            _triggerCount--;
+            IsTrigger = _triggerCount > 0;
         }
     }
 }
