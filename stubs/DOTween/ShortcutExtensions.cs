@@ -108,6 +108,15 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
+        public static int DORewind(this Component target)
+        {
+            return TweenManager.ForEach(t => Equals(t._target, target), t =>
+            {
+                t.Goto(0f);
+                t.Pause();
+            });
+        }
+
         public static int DOPause(this Component target)
         {
             return TweenManager.ForEach(t => Equals(t._target, target) && t._playing, t => t.Pause());

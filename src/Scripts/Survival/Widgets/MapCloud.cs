@@ -9,7 +9,8 @@ namespace Survival.Widgets {
 
         public void OnEnable()
         {
-	        transform.DOKill(true);
+	        transform.DORewind();
+	        transform.DOKill();
 	        var pos = transform.localPosition;
 	        _zStart = pos.z;
 	        transform.localPosition = pos;
