@@ -81,6 +81,7 @@ namespace Survival.Widgets
                
                 if (!string.IsNullOrEmpty(backgroundIcon))
                 {
+                    _background.enabled = true;
                     _background.SetSprite(backgroundIcon);
                 }
 
@@ -139,6 +140,8 @@ namespace Survival.Widgets
             {
                 _icon.enabled = false;
                 GameObjectHelpers.Deactivate(_health);
+                _amount.text = string.Empty;
+                GameObjectHelpers.Deactivate(_weaponIcons);
             }
         }
 
