@@ -81,7 +81,7 @@ public class UIUpgradableResultSlot : MonoBehaviour
     public void IconsSet(string icon, string background)
     {
         _image.SetSprite(icon);
-        _description.enabled = (icon != "unknown_cell_02");
+        if (_description != null) _description.enabled = (icon != "unknown_cell_02");
         _background.SetSprite(background);
         _count.text = string.Empty;
     }
