@@ -43,5 +43,13 @@ namespace Survival.UIController
                 _animator.SetTrigger("Show");
             }
         }
+
+        private void OnDestroy()
+        {
+            if (_state != null)
+            {
+                _state.Update -= StateOnUpdate;
+            }
+        }
     }
 }
