@@ -250,6 +250,7 @@ namespace Survival.Islands.ResOnIsland
 
             for (var i = 0; i < existingResources.Count; i++)
             {
+                _resObjectsOnIslandExisting.Add(null);
                 var objType = existingResources[i].GetComponent<ResOnIslandComponentMarker>();
                 if (objType == null)
                 {
@@ -274,11 +275,13 @@ namespace Survival.Islands.ResOnIsland
                 var countRes = _countCreatedRes.Find(x => x.ResType == objType.Type);
                 countRes.ResAmount++;
 
-                if (_savedExistingRes.DestroyTime[i] != 0)
+                _resObjectsOnIslandExisting[i] = existingResources[i].gameObject;
+                if (i < _savedExistingRes.DestroyTime.Length && _savedExistingRes.DestroyTime[i] != 0)
                 {
                     if (!RespawnExistingObject(i))
                     {
                         UnityEngine.Object.Destroy(existingResources[i].gameObject);
+                        _resObjectsOnIslandExisting[i] = null;
                         continue;
                     }
                 }
@@ -287,7 +290,6 @@ namespace Survival.Islands.ResOnIsland
 
                 existingResources[i].gameObject.layer = LayerMask.NameToLayer("ResOnIsland");
 
-                _resObjectsOnIslandExisting.Add(existingResources[i].gameObject);
                 _remainingResForExisting[i] = res.SummaryResForTake;
                 CreateResExistingMarker(existingResources[i].gameObject, i, objType.Type);
             }
@@ -445,7 +447,8 @@ namespace Survival.Islands.ResOnIsland
                 _remainingResForExisting[index]--;
                 if (_remainingResForExisting[index] <= 0)
                 {
-                    _savedExistingRes.DestroyTime[index] = _currentTime.Value;
+                    if (index < _savedExistingRes.DestroyTime.Length)
+                        _savedExistingRes.DestroyTime[index] = _currentTime.Value;
                     SaveRes();
                     var marker = _markersForExisting[index];
                     _unlistenMarker.Fire(marker);
@@ -673,8 +676,10 @@ namespace Survival.Islands.ResOnIsland
         private bool RespawnExistingObject(int index)
         {
             var hoursPassed = HoursPassed(_savedExistingRes.DestroyTime[index]);
-            if (index < _existingResources.Count &&
-                hoursPassed < _existingResources[index].RespawnHours)
+            var type = _resObjectsOnIslandExisting[index].GetComponent<ResOnIslandComponentMarker>().Type;
+            var res = _existingResources.Find(x => x.Type == type);
+            if (res != null &&
+                hoursPassed < res.RespawnHours)
                 return false;
             _savedExistingRes.DestroyTime[index] = 0;
             SaveRes();
