@@ -55,6 +55,7 @@ namespace InteractableDescription.Views
 			_title.text 	= title;
 			_text.text 		= text;
 			_level.text		= level;
+			_recipes.text	= reicpes;
 			_icon.SetSprite(icon);
 			_onHide = onHide;
 
