@@ -81,6 +81,7 @@ namespace Survival.Views.Panels
                         _recipes.Add(item);
                     }
 
+                    _interactables[indexRecipe].SetComponentUid(recipe.Uid);
                     _recipes[indexRecipe].gameObject.SetActive(true);
                     _recipes[indexRecipe].Set(_localization.Get(recipe.Uid, "Name", false), recipe.Icon);
                     _recipes[indexRecipe].Listen(indexRecipe, _onSelect);
