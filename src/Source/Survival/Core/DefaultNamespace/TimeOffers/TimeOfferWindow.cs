@@ -29,6 +29,7 @@ namespace DefaultNamespace.TimeOffers
 
         public void Listen(Action onClose, Action onBuy)
         {
+            _onClose = onClose;
             _closeButton.Listen(onClose);
             _buyButton.Listen(onBuy);
         }
