@@ -124,7 +124,7 @@ namespace Survival.Widgets.UI.Cells_Controllers
         {
             if (cell.Thing == null)
             {
-                _item = null;
+                Clear();
                 return;
             }
 
