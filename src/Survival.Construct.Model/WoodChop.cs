@@ -10,6 +10,7 @@ namespace Construct.Model
         private ParticleSystem _chops2;
 
         private bool _play;
+        private GameObject _foundation;
 
         public void Show(Vector3 pos)
         {
@@ -22,7 +23,9 @@ namespace Construct.Model
 
         public void ShowConstructions(bool show)
         {
-            var go = GameObject.FindGameObjectWithTag("BuildFoundation");
+            if (_foundation == null)
+                _foundation = GameObject.FindGameObjectWithTag("BuildFoundation");
+            var go = _foundation;
             if (go!=null)
             {
                 go.SetActive(show);
