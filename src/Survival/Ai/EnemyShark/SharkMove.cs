@@ -53,7 +53,10 @@ namespace Survival.Ai.EnemyShark
             _idleSpeed = 1f;
             if (parameters.Length > 0)
             {
-                float.TryParse(parameters[0], out _idleSpeed);
+                if (float.TryParse(parameters[0], out var speed))
+                {
+                    _idleSpeed = speed;
+                }
             }
 
             _newPlayer = parameters.Length > 1 && parameters[1] == "newplayer";
