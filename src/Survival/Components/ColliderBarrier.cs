@@ -69,7 +69,7 @@ public class ColliderBarrier : MonoBehaviour
 		RaycastHit hit;
 		Physics.Raycast(transform.position, Vector3.down, out hit);
 
-		if (hit.collider.gameObject.layer == _foundationLayer)
+		if (hit.collider != null && hit.collider.gameObject.layer == _foundationLayer)
 		{
 			var ci = hit.collider.GetComponent<Construct.Model.ConstructionInstance>();
 			if (ci)
