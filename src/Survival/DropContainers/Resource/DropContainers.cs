@@ -22,7 +22,7 @@ namespace DropContainers.Resource
                     $"[DropContainers] can't find container model for type = {drop}\nReturn 'open' container.");
             }
 
-            return container ?? Get(TypeDropContainers.Open);
+            return container ?? (drop == TypeDropContainers.Open ? Get(drop.ToString()) : Get(TypeDropContainers.Open));
         }
 
         public Models.DropContainerModel Get(DropContainerComponent drop)
