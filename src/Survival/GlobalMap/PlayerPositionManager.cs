@@ -75,7 +75,7 @@ namespace Survival.GlobalMap
 
 			set
 			{
-				if (PlayerPosition.State == value)
+				if (PlayerPosition.State == value && _positionObserver.Value == value)
 				{
 					return;
 				}
