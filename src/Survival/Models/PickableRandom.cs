@@ -49,7 +49,7 @@ namespace Survival.Models
             }
 
             ItemEntry[] result = SetEntries(items, count);
-            int countActually = count;
+            int countActually = result.Length;
             ItemEntry[] returned = new ItemEntry[countActually];
 
             result.CopyTo(returned, 0);
@@ -73,6 +73,13 @@ namespace Survival.Models
             {
                 while (attempts > 0)
                 {
+                    total = items.Sum(e => e.Chance);
+                    if (total <= 0)
+                    {
+                        Array.Resize(ref result, index);
+                        break;
+                    }
+
                     float rnd = UnityEngine.Random.Range(0, total);
                     float acu = 0;
 
