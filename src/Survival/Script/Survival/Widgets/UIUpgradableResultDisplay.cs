@@ -54,6 +54,11 @@ namespace Survival.Widgets
                 {
                     Destroy(itemDescription);
                 }
+                var findDescription =  _output.gameObject.GetComponent<ItemObjectFindDescription>();
+                if (findDescription != null)
+                {
+                    Destroy(findDescription);
+                }
                 var int_description =  _output.gameObject.AddComponent<ItemObjectDescription>();
                 int_description.SetItem(item);
                 _di.InjectGameObject(int_description.gameObject);
@@ -63,6 +68,11 @@ namespace Survival.Widgets
                 if (describable != null)
                 {
                     Destroy(describable);
+                }
+                var objectDescription =  _output.gameObject.GetComponent<ItemObjectDescription>();
+                if (objectDescription != null)
+                {
+                    Destroy(objectDescription);
                 }
                 var int_description =  _output.gameObject.AddComponent<ItemObjectFindDescription>();
                 int_description.SetItem(item);
