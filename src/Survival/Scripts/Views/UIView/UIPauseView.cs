@@ -161,6 +161,7 @@ namespace Survival.Views.UIView
             _instagramButton.Unlisten();
             _rateUsButton.Unlisten();
             _mainMenuButton.Unlisten();
+            _newGame.Unlisten();
 
         }
 
