@@ -96,7 +96,7 @@ namespace Survival.Windows
             {
                 OnDublons = () => _dublonSignals.DublonSubtract.Fire(UnityEngine.Mathf.Abs(_nextCost), () =>
                     {
-                        OnEnoughDublons();
+                        ExtendBackpack();
                         _transitions.Back.Fire();
                     },
                      () =>
@@ -147,6 +147,12 @@ namespace Survival.Windows
 
         void OnEnoughDublons()
         {
+            ExtendBackpack();
+            _transitions.Back.Fire();
+        }
+
+        private void ExtendBackpack()
+        {
             if (SceneManager.GetActiveScene().buildIndex == 1)
             {
                 (_inventory as Containers.Models.Storage).Resize(_nextSize);
@@ -156,7 +162,6 @@ namespace Survival.Windows
                 _inventoryNext.Fire();
             }
             _onExtend();
-            OnClose();
         }
 
         public void Open(Action[] values)
