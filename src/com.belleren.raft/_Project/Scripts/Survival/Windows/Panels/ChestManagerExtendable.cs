@@ -187,10 +187,11 @@ namespace Survival.Windows.Panels
                 {
                     for (int j = 0; j < toCells.Length; j++)
                     {
-                        if (toCells[j] == null || toCells[j].Thing == null)
+                        if (toCells[j] != null && toCells[j].Thing == null)
                         {
                             toCells[j].Set(cells[i].Thing, cells[i].Quantity, cells[i].Durability);
                             cells[i].Reset();
+                            break;
                         }
                     }
                 }
