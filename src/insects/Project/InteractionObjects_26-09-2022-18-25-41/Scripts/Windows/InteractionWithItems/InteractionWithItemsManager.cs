@@ -169,7 +169,9 @@ namespace InteractionObjects.Windows.InteractionWithItems
                     || storage.Cells[i].Thing == null)
                     return false;
 
-                exist.Add(storage.Cells[i].Thing.Uid.Uid, storage.Cells[i].Quantity);
+                int prevQuantity;
+                exist.TryGetValue(storage.Cells[i].Thing.Uid.Uid, out prevQuantity);
+                exist[storage.Cells[i].Thing.Uid.Uid] = prevQuantity + storage.Cells[i].Quantity;
             }
 
             foreach (var needItemPair in _needItems)
