@@ -160,6 +160,7 @@ public class UIBonfireProgressSlot : MonoBehaviour
 		{
 			if (firstBuy)
 			{
+				GameObjectHelpers.Deactivate(_buy);
 				GameObjectHelpers.Activate(_firstBuy);
 			}
 			else
