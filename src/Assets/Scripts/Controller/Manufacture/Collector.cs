@@ -98,7 +98,7 @@ namespace Manufactures
                 if (total > result.Item.StackSize)
                     return -1;
                 var freeStack = result.Item.StackSize - output.Quantity;
-                var fit = Mathf.Min(result.Amount, freeStack);
+                var fit = Mathf.Min(result.Amount, freeStack / result.Amount);
 
                 amounts[i] = fit;
             }

@@ -166,6 +166,8 @@ namespace Manufactures
 			foreach (var result in Recipe.Result)
 			{
 				var output = GetOutputOrEmpty(result.Thing.Uid);
+				if (output == null)
+					continue;
 				var real = count * result.Amount;
 				if (output.IsEmpty())
 				{
