@@ -137,6 +137,18 @@ namespace Game.Tests
 
             host.Execute("drag _inventory/_prefab(Clone) #2 _inventory/_prefab(Clone) #7");
             Assert.Equal("-, Plank 4, Thatch 4, QuestCanned 2, QuestBottle 2, -, Rope 2", Cells("backpack", 7));
+
+            // An oversized swap into a full backpack gives nothing away.
+            var items = Scene.Resolve<Things.Models.Items>();
+            var backpack = new CellContainer(Scene.ResolveId<IStorage>("backpack"), items);
+            foreach (var c in backpack.Storage.Cells) c.Set(items.Get("Thatch"), 20);
+            backpack.Storage.Cells[0].Set(items.Get("Plank"), 5);
+            var slot = new CellContainer(new Containers.Models.Storage(new Containers.Models.Storage.Settings { Size = 1, Uid = "slot" }), items);
+            slot.Storage.Cells[0].SetStackSize(2);
+            slot.Storage.Cells[0].Set(items.Get("Rope"), 1);
+            Assert.False(slot.SwapOrCombine(0, backpack.Storage.Cells[0], backpack));
+            Assert.Equal("Rope 1", slot.Storage.Cells[0].Thing.Uid.Uid + " " + slot.Storage.Cells[0].Quantity);
+            Assert.Equal(5, backpack.Storage.Cells[0].Quantity);
         }
 
         [Fact]
@@ -276,6 +288,7 @@ namespace Game.Tests
 
             host.Click("_putAllInChest");
             host.Wait(0.2f);
+            Assert.True(Scene.Resolve<Builder>().IsItemInChest("Plank"));
             var chest = Scene.Resolve<StationManager>().Current.StorageInput;
             Assert.Equal("-, -, -, -, -, -", Cells("backpack", 6));
             Assert.Equal("Plank 4, Rope 2, Thatch 4, QuestCanned 2, QuestBottle 2, -", string.Join(", ", chest.Cells.Take(6)
