@@ -156,6 +156,10 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 2 }, new[] { trip.Start, trip.Finish });
             Assert.InRange(Scene.Resolve<JourneyManager>().GetTripRemainingTime(), 100, 120);
             Assert.Contains(Screen(host), l => l.EndsWith("_anchorSwim/_time: 01:59"));
+
+            host = Restart(SaveDir);
+            Assert.Equal(Position.ToAnchor, PlayerState);
+            Assert.Contains(Screen(host), l => l.Contains("_anchorSwim/_time: "));
         }
 
         [Fact]
@@ -338,6 +342,12 @@ namespace Game.Tests
             host.Wait(25);
 
             Assert.Equal(Position.Island, PlayerState);
+
+            host.Click("_mapButton");
+            host.Wait(0.5f);
+            host.Click("_ok");
+            host.Wait(3);
+            Assert.Equal(Position.Anchor, PlayerState);
         }
 
         [Fact]
