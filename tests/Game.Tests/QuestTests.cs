@@ -307,6 +307,10 @@ namespace Game.Tests
             tap();
             Assert.Equal(1, TestGame.Resolve<StatisticsManager>().Get("Interaction.Tent.hello"));
             Assert.Contains(host.ScreenLines(), l => l.EndsWith("_dialogView(Clone)/_leftPanel/_text: Dialog.Tent.0"));
+
+            host.Click("_close");
+            host.Wait(1);
+            Assert.DoesNotContain(host.ScreenLines(), l => l.Contains("_dialogView(Clone)/"));
         }
 
         [Fact]
