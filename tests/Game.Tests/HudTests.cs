@@ -285,8 +285,19 @@ namespace Game.Tests
         public void TheHookIsNotThrownWhileSwimming()
         {
             var host = Start();
-            host.Drag("_joystickMove", 0, 80, 3);
             var hook = Scene.Resolve<Survival.Drawers.HookDrawer>();
+
+            // A throw cut short by a swim does not keep the hook from the next one.
+            host.Click("ActionButton");
+            host.Wait(0.4f);
+            Scene.Resolve<Swimming>().Fire(true);
+            host.Wait(0.5f);
+            Scene.Resolve<Swimming>().Fire(false);
+            host.Click("ActionButton");
+            host.Wait(1.5f);
+            Assert.True(hook.gameObject.activeSelf);
+
+            host.Drag("_joystickMove", 0, 80, 3);
 
             host.Click("ActionButton");
             host.Wait(1);
