@@ -98,7 +98,7 @@ namespace Manufactures
                 if (total > result.Item.StackSize)
                     return -1;
                 var freeStack = result.Item.StackSize - output.Quantity;
-                var fit = Mathf.Min(result.Amount, freeStack);
+                var fit = Mathf.Min(result.Amount, freeStack / result.Amount);
 
                 amounts[i] = fit;
             }
@@ -131,7 +131,9 @@ namespace Manufactures
                 var index = _random.Next(0, Recipe.Result.Length);
                 var result = Recipe.Result[index];
                 var output = GetOutputOrEmpty(result.Thing.Uid);
-                var real = count * result.Amount;
+                if (output == null)
+                    continue;
+                var real = result.Amount;
                 if (output.IsEmpty())
                 {
                     output.Set(result.Item, real, 0);

@@ -82,7 +82,7 @@ namespace Manufactures
                 if (total > result.Item.StackSize)
                     return -1;
                 var freeStack = result.Item.StackSize - output.Quantity;
-                var fit = Mathf.Min(result.Amount, freeStack);
+                var fit = Mathf.Min(result.Amount, freeStack / result.Amount);
 
                 amounts[i] = fit;
             }
@@ -113,6 +113,8 @@ namespace Manufactures
             foreach (var result in Recipe.Result)
             {
                 var output = GetOutputOrEmpty(result.Thing.Uid);
+                if (output == null)
+                    continue;
                 var real = count * result.Amount;
                 if (output.IsEmpty())
                 {
