@@ -1,4 +1,4 @@
-// Stand-in only: blank placeholders for the assets that Unity would load (DESIGN.md "Assets").
+// Stand-in only: blank placeholders for the assets that Unity would load.
 // A new game component (AddComponent) or ScriptableObject gets its null serialized Unity-object fields filled,
 // 3 levels deep: a component field takes a component of its type already on the same object, else it (and a
 // GameObject field) becomes a new child object named after the field; it is a prefab asset instead (outside the

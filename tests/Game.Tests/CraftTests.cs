@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // Crafting, stations and building on the raft (J34-J43), typed as a player would, from the Game scene's start.
+    // Crafting, stations and building on the raft, typed as a player would, from the Game scene's start.
     public class CraftTests
     {
         private static DiContainer Scene => TestGame.Scene;

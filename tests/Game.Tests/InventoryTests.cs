@@ -169,7 +169,7 @@ namespace Game.Tests
             Assert.Equal("-, ThatchShirt 1, ThatchPants 1", Cells("equipment", 3));
         }
 
-        // The first commit's Listen closes the popup right after the Android "showTip" (J29).
+        // The first commit's Listen closes the popup right after the Android "showTip".
         [Fact]
         public void TheChangeNamePopupClosesAtOnce()
         {

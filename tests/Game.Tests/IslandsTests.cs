@@ -32,7 +32,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // The world map, the raft's journey between anchors and the islands around an anchor (J68-J78), played through
+    // The world map, the raft's journey between anchors and the islands around an anchor, played through
     // the HUD's map button, the map's buttons and the island windows.
     public class IslandsTests
     {
@@ -186,7 +186,7 @@ namespace Game.Tests
             Assert.Equal(1, TestGame.Resolve<StatisticsManager>().Get("Anchor.Swim.2"));
         }
     
-        // J71: past a region's border the built Radar's station offers that region; started, the region is in progress,
+        // Past a region's border the built Radar's station offers that region; started, the region is in progress,
         // and its result taken opens the region on the map, whose anchor the raft may then sail to.
         [Fact]
         public void ARegionBorderOpensTheRadarWhoseRegionRecipeOpensTheRegion()
