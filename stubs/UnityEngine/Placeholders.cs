@@ -295,8 +295,7 @@ namespace UnityEngine
             {
                 if (typeof(ScriptableObject).IsAssignableFrom(type))
                 {
-                    ScriptableObject so = ScriptableObject.Create(type, true);
-                    return so;
+                    return ScriptableObject.Create(type, true);
                 }
 
                 if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
