@@ -83,7 +83,7 @@ namespace Game.Tests
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
-            host.Wait(0.02f);
+            host.Wait(Time.fixedDeltaTime);
         }
 
         private static Position PlayerState => Scene.Resolve<PlayerPositionManager>().GetState();
