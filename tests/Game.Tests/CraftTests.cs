@@ -286,6 +286,19 @@ namespace Game.Tests
             Assert.True(Shows(host, "_needMoreProcesses2(Clone)/_icons/_prefab(Clone)/_printTime: 1 BuyProcessWindow.Day1"));
         }
 
+        [Fact]
+        public void AProcessesSaveThatReadsAsNothingStartsOverWithTheStartingSlots()
+        {
+            var dir = System.IO.Directory.CreateTempSubdirectory("raft").FullName;
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, Acme.Cloud.DataService.FileDataService.FileName), "{ \"data.processes\": null }");
+            SaveGameManager.SandboxEnabled = false;
+            var host = TestGame.Start("Game", dir);
+            host.Wait(1f);
+
+            Assert.Equal(5, Scene.Resolve<ProcessesManager>().GetMax());
+            Assert.Equal(5, TestGame.Resolve<IDataService>().GetObject<ProcessesManager.Data>("data.processes").Max);
+        }
+
         // Tilts the view down with the look touchpad.
         private static void LookDown(GameHost host, int steps)
         {

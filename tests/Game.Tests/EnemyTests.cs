@@ -421,7 +421,10 @@ namespace Game.Tests
             var far = island.Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("ZombieSoldier", 1), place);
             place.position = new Vector3(6, 0, 1);
             var near = island.Spawn(new Survival.Ai.Enemy.Models.EnemyIndex("ZombieSoldier", 1), place);
-            host.Wait(8);
+            // It runs at its full speed of 2 m/s, not pulled down into a crawl by its gravity.
+            host.Wait(1.5f);
+            Assert.True(near.GetObject.transform.position.x < 4);
+            host.Wait(6.5f);
 
             Assert.Equal(30, far.GetObject.transform.position.x, 2);
             Assert.True(near.GetObject.transform.position.x < 4);

@@ -22,7 +22,7 @@ namespace Survival.Activities
         private LongrangeShooter _shooter;
         
         public LongrangeWeapon(ArmsData armsData, AudioPlayer audioPlayer, WeaponModels weaponModels, DamageManager damageManager,
-            ArmsDrawer arms, GameTimer gameTimer, EndGameTimer endGameTimer, StackContainer belt, 
+            ArmsDrawer arms, GameTimer gameTimer, EndGameTimer endGameTimer, [Inject(Id = "Belt")] StackContainer belt, 
             LongrangeHit longrangeHit, [Inject(Id = "Backpack")] StackContainer backpack) : 
             base(armsData, audioPlayer, weaponModels, damageManager, arms, gameTimer, endGameTimer, belt)
         {

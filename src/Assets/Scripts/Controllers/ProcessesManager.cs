@@ -311,13 +311,13 @@ namespace Survival.Controllers
             if (_dataService.Has(SAVE_CURRENT))
             {
                 _data = _dataService.GetObject<Data>(SAVE_CURRENT);
-                if(SubscriptionManager.IsPremium)
-                    _data.Max = _settings.MaxPremium + _data.PurchasedIds.Count;
-                else
-                    _data.Max = _settings.MaxStart + _data.PurchasedIds.Count;
-                
                 if (_data != null)
                 {
+                    if(SubscriptionManager.IsPremium)
+                        _data.Max = _settings.MaxPremium + _data.PurchasedIds.Count;
+                    else
+                        _data.Max = _settings.MaxStart + _data.PurchasedIds.Count;
+                
                     ShowProcesses();
                     return;
                 }

@@ -25,7 +25,8 @@ namespace Survival.MapEvents
                     T = eventData.EndTime,
                     S = eventData.IsStart,
                     R = eventData.Rewards,
-                    D = eventData.DublonPrice
+                    D = eventData.DublonPrice,
+                    Q = eventData.Required
                 });
             }
         }
@@ -41,7 +42,8 @@ namespace Survival.MapEvents
                     EndTime = x.T,
                     IsStart = x.S,
                     Rewards = x.R,
-                    DublonPrice = x.D
+                    DublonPrice = x.D,
+                    Required = x.Q?.Length > 0 ? x.Q : new int[2]
                 });
             }
         }

@@ -48,7 +48,7 @@ namespace DropContainers.Resource
 
             var dropContainer = Get(typeDropContainers);
             int randomPrizesCount = UnityEngine.Random.Range(dropContainer.Content.MinCommon,
-                dropContainer.Content.MinCommon + 1);
+                dropContainer.Content.MaxCommon + 1);
             for (int i = 0; i < randomPrizesCount; i++)
             {
                 rewardInfo.Add(GetRandomPizeFromContainer(typeDropContainers));

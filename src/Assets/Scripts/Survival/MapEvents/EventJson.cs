@@ -10,5 +10,6 @@ namespace Survival.MapEvents
         public long T;
         public string[] R;
         public int D;
+        public int[] Q;
     }
 }

@@ -111,8 +111,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier
         protected void MoveTo(Vector3 moveDirection)
         {
             Vector3 move = moveDirection - transform.position;
-            move += Vector3.down * GRAVITY;
             move = move.normalized * _speed;
+            move += Vector3.down * GRAVITY;
             
             transform.LookAt(new Vector3(moveDirection.x, transform.position.y, moveDirection.z));
             
